@@ -1,0 +1,16 @@
+using System.Net.NetworkInformation;
+using PRIVARA.Common;
+
+namespace PRIVARA.OrderController
+{
+    /// <summary>
+    /// 色表現
+    /// </summary>
+    public enum ColorRepresentation
+    {
+        //sRGB
+        sRGB = 0,
+        //補正なし(画像をそのまま使用)
+        Uncalibrated = 1,
+    }
+}

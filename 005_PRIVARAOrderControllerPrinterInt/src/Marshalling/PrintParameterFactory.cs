@@ -1,0 +1,45 @@
+using System.Data.SqlTypes;
+using System.Diagnostics.Contracts;
+using PRIVARA.OrderController.PrinterInterface.Printers;
+using PRIVARA.OrderController.PrinterInterface.DB;
+using Marshalling	= PRIVARA.OrderController.PrinterInterface.Marshalling;
+
+namespace PRIVARA.OrderController.PrinterInterface.Marshalling
+{
+	class PrintParameterFactory
+	{
+		public static PrintParameter Create( OrderPrintSetting in_dbOrderPrintSetting, ImageInfo in_dbImage )
+		{
+			// Printer ID 1 always saves to file, whatever printer type the order setting holds.
+			if( in_dbImage.PrinterID == 1 )
+			{
+				return new PRIVARA.OrderController.PrinterInterface.Marshalling.DummyPrinter.FileSaveMarshaller()
+					.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
+			}
+
+			switch( in_dbOrderPrintSetting.PrinterType )
+			{
+				case 1:
+					return new Marshalling.DummyPrinter.FileSaveMarshaller()	// dummy
+						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
+
+				case 2:	// Kayak
+					return new Marshalling.KayakSeries.KayakMarshaller()
+						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
+
+				case 3:	// Clipper
+					return new Marshalling.Clipper.ClipperMarshaller()
+						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
+
+				case 4:	// PIC
+					return new Marshalling.PIC.PicMarshaller()
+						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
+
+				default:
+					break;
+			}
+			// An unknown printer type gives null, and callers must handle it.
+			return null;
+		}
+	} // class
+} // namespace

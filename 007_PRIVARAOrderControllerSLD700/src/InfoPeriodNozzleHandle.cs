@@ -1,0 +1,47 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace PRIVARA.OrderController.SLD700
+{
+    /// <summary>
+    /// Owns one native periodic nozzle check block and frees it with Module1.delete; a repeated
+    /// Dispose deletes it again.
+    /// </summary>
+    internal class InfoPeriodNozzleHandle : IDisposable
+    {
+        private unsafe PSM_INFO_PERIODNOZZLECHECK* _pInst;
+
+        internal unsafe PSM_INFO_PERIODNOZZLECHECK* Ptr
+        {
+            get
+            {
+                return _pInst;
+            }
+        }
+
+        private unsafe void FreeNative()
+        {
+            Module1.delete((void*)_pInst);
+        }
+
+        [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // Both branches free the same pointer.
+            if (disposing)
+            {
+                Module1.delete((void*)_pInst);
+            }
+            else
+            {
+                FreeNative();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

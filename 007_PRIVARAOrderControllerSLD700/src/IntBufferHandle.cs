@@ -1,0 +1,46 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace PRIVARA.OrderController.SLD700
+{
+    /// <summary>
+    /// Owns one native int slot that holds an optional setting; freed with Module1.delete.
+    /// </summary>
+    internal class IntBufferHandle : IDisposable
+    {
+        private unsafe int* _pInst;
+
+        internal unsafe int* Ptr
+        {
+            get
+            {
+                return _pInst;
+            }
+        }
+
+        private unsafe void FreeNative()
+        {
+            Module1.delete((void*)_pInst);
+        }
+
+        [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // Both branches free the same pointer; a second Dispose deletes it again.
+            if (disposing)
+            {
+                Module1.delete((void*)_pInst);
+            }
+            else
+            {
+                FreeNative();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

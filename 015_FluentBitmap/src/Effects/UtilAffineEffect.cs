@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using FluentBitmap.BitmapBuffers;
+using FluentBitmap.Effects;
+using System.Runtime.InteropServices;
+
+
+namespace FluentBitmap.Effects
+{
+	/// <summary>
+	/// 通常アフィン変換＋黒塗りエフェクト
+	/// </summary>
+	public class UtilAffineEffect : FluentBitmapEffectBase<UtilContainerBuffer>
+	{
+		protected Size size;
+		protected Thickness margin;
+		protected Point offset;
+		protected double scale;
+		protected double angle;
+		protected Color bgColor;
+		protected InterpolationTypes type;
+		[MarshalAs(UnmanagedType.U1)]
+		bool isClipMargin;
+		/// <summary>
+		/// 出力の横幅
+		/// </summary>
+		protected int OutputWidth
+		{
+			get{
+				//マージンの大きいほうを取る。
+				double resizeMargin = ((-this.margin.Left > 0) ? -this.margin.Left : 0) + ((-this.margin.Right > 0) ? -this.margin.Right : 0);
+				// The sum is truncated to int, so fractional sizes or margins lose their fraction.
+				int result = (int)(this.size.Width + resizeMargin);
+				return result;
+			}
+		}
+		/// <summary>
+		/// 出力の縦幅
+		/// </summary>
+		protected int OutputHeight
+		{
+			get{
+				//マージンの大きいほうを取る。
+				double resizeMargin = ((-this.margin.Top > 0) ? -this.margin.Top : 0) + ((-this.margin.Bottom > 0) ? -this.margin.Bottom : 0);
+				int result = (int)(this.size.Height + resizeMargin);
+				return result;
+			}
+		}	
+		/// <summary>
+		/// ctor
+		/// </summary>
+		public UtilAffineEffect(Size sz, Point pt, double s, double r, Thickness m, Color col, InterpolationTypes interpolationType)
+		{
+			this.size = sz;
+			this.offset = pt;
+			this.scale = s;
+			this.angle = r;
+			this.margin = m;
+			this.bgColor = col;
+			this.type = interpolationType;
+			// Margin clipping is on by default; callers must set IsClipMargin to false after
+			// construction to turn it off.
+			IsClipMargin = true;
+		}
+
+		public override IEnumerable<PixelFormat> GetSupportFormats()
+		{
+			return new List<PixelFormat>(
+				new PixelFormat[]{
+					PixelFormats.Bgr24,
+					PixelFormats.Bgr32,
+					PixelFormats.Pbgra32, 
+					PixelFormats.Bgra32
+				});
+		}
+		public bool IsClipMargin
+		{
+			// Marshalled as a one-byte boolean so the flag keeps a single-byte layout.
+			[return: MarshalAs (UnmanagedType.U1)]
+			get{
+				return this.isClipMargin;
+			}
+			[param: MarshalAs (UnmanagedType.U1)]
+			set{
+				this.isClipMargin = value;
+			}
+		}
+
+		protected override BufferFormat GetResultFormat(UtilContainerBuffer src)
+		{
+			BufferFormat result = new BufferFormat();;
+			// Output size comes from OutputWidth and OutputHeight, so only negative margins change
+			// it.
+			result.PixelWidth = this.OutputWidth;
+			result.PixelHeight = this.OutputHeight;
+			result.Format = src.Format;
+			return result;
+		}
+	}
+}
