@@ -136,6 +136,11 @@ namespace PRIVARA.OrderController.Logging
             OutputLog( in_level, string.Format( in_format, in_args ), in_path, in_line );
         }
 
+        public static void OutputLog( LogLevel in_level, string in_format, params object[] in_args )
+        {
+            OutputLog( in_level, string.Format( in_format, in_args ), "---", 0 );
+        }
+
         public static void OutputLog(  object in_value,
                                        [System.Runtime.CompilerServices.CallerFilePath] string in_path = "",
                                        [System.Runtime.CompilerServices.CallerLineNumber] int   in_line = 0 )
@@ -213,7 +218,18 @@ namespace PRIVARA.OrderController.Logging
         Info,
         Error,
         Trace,
-        Debug
+        Debug,
+
+        // Names the other parts use for the same levels.
+        Information = Info,
+        Normal = Info,
+        WARN = Info,
+        Warn = Info,
+        ERROR = Error,
+        LOG_LEVEL_FAIL = Error,
+        Verbose = Trace,
+        DEBUG = Debug,
+        DebugPoint = Debug,
     }
 
     /// <summary>
