@@ -262,7 +262,7 @@ namespace PRIVARA.OrderController.DB {
 		/// <param name="sqlID"> Defファイルに定義されたDB_ID </param>
 		/// <param name="param"> SQLに渡すパラメタ配列 </param>
 		/// <returns> 実行結果 </returns>
-		public object Execute( string sqlID, object[] param = null ) {
+		public object Execute( string sqlID, params object[] param ) {
 			Stopwatch sw = Stopwatch.StartNew();
 			try {
 				try {

@@ -180,6 +180,8 @@ namespace PRIVARA.OrderController.DB
             FileChanged = 0x01,
             Poling      = 0x02,
             All         = FileChanged | Poling,
+            /// <summary> エラー情報の監視(ポーリング) </summary>
+            ERROR       = Poling,
         }
 
 
@@ -313,7 +315,7 @@ namespace PRIVARA.OrderController.DB
 
         public void EnableTrigger(bool enable = true)
         {
-            this.IsEnableTrigger.Enabled = enable;
+            DB.IsEnableTrigger.Enabled = enable;
         }
 
         #region Event Handler
@@ -559,9 +561,9 @@ namespace PRIVARA.OrderController.DB
                 }
 
                 // T_Imageのみの状態の場合、T_Order.ORDER_STATUS = 4, T_Order.SUB_STATUS = NULLとして出力
-                if (long.Parse(order[0]["ORDER_STATUS_ID"].ToString()) < (int)OrderStatus.Completed)
+                if (long.Parse(order[0]["ORDER_STATUS_ID"].ToString()) < (int)DBValue.OrderStat.Printed)
                 {
-                    order[0]["ORDER_STATUS_ID"] = (int)OrderStatus.Completed;
+                    order[0]["ORDER_STATUS_ID"] = (int)DBValue.OrderStat.Printed;
                     order[0]["SUB_STATUS_ID"] = System.DBNull.Value;
                 }
 
@@ -578,7 +580,7 @@ namespace PRIVARA.OrderController.DB
 
                 if (!exportNotPrintImage)
                 {
-                    images = images.Table.AsEnumerable().Where(o => long.Parse(o["PRINT_TYPE"].ToString()) != (int)ImagePrintType.None).AsDataView();
+                    images = images.Table.AsEnumerable().Where(o => long.Parse(o["PRINT_TYPE"].ToString()) != (int)DBValue.ImagePrintType.Disabled).AsDataView();
                 }
 
                 for (int i = 0; i < images.Count; i++)
@@ -591,7 +593,7 @@ namespace PRIVARA.OrderController.DB
                         img["MEDIA_WRITING_STATUS"] = 3;
                     }
 
-                    if (long.Parse(img["PRINT_TYPE"].ToString()) == (int)ImagePrintType.Blank)
+                    if (long.Parse(img["PRINT_TYPE"].ToString()) == (int)DBValue.ImagePrintType.Index)
                     {
                         img["PATH"] = DBNull.Value;
                     }

@@ -33,7 +33,9 @@ namespace PRIVARA.OrderController.DB
 		/// depend on it.
 		/// </summary>
 		DataTable _DataTable = new DataTable( "SQLDataTable" );
-		BindingListCollectionView _CollectionView;
+		// Held as object so that the class loads where WPF is absent (the updater and tests under
+		// Mono); only CollectionView needs the WPF type.
+		object _CollectionView;
 		
 		public static string ID {
 			get { return "ID"; }
@@ -67,7 +69,7 @@ namespace PRIVARA.OrderController.DB
 			get {
 				if (_CollectionView == null)
 					_CollectionView = new BindingListCollectionView( Table.DefaultView );
-				return _CollectionView;
+				return (BindingListCollectionView)_CollectionView;
 			}
 		}
 

@@ -377,23 +377,23 @@ namespace PRIVARA.OrderController.ErrorHandling
       if (UpdateNotify == null)
         return;
 
-      if (table == OrderDBAccessor.TableID.ERROR)
+      if (table == OrderDBAccessor.TableID.T_ERROR_INFO)
       {
         switch (type)
         {
-          case OrderDBAccessor.UpdateType.CREATE:
+          case OrderDBAccessor.UpdateType.Regist:
             // Only the kinds set in UpdateNotifyType are raised; its default, Undefined,
             // suppresses all of them.
             if (UpdateNotifyType.HasFlag(EventType.Occure))
               UpdateNotify(EventType.Occure);
             break;
-          case OrderDBAccessor.UpdateType.UPDATE:
+          case OrderDBAccessor.UpdateType.Update:
             if (UpdateNotifyType.HasFlag(EventType.Update))
               UpdateNotify(EventType.Update);
             break;
           // A deleted row is reported as Release, while setting Released through Release() changes
           // a row and so comes as Update.
-          case OrderDBAccessor.UpdateType.DELETE:
+          case OrderDBAccessor.UpdateType.Delete:
             if (UpdateNotifyType.HasFlag(EventType.Release))
               UpdateNotify(EventType.Release);
             break;
