@@ -6,6 +6,8 @@ using System.Data.SQLite;
 using System.IO;
 using System.Reflection;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace OrderController.Tests
 {
     /// <summary>
