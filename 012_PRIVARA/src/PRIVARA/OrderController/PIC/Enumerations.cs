@@ -109,6 +109,12 @@ namespace PRIVARA.OrderController.PIC
         DCMEC = 8,
         ECLUT = 9,
         APFFilm = 10,
+        /// <summary>
+        /// The application's ICC profile on 24-bit data; the driver adds no colour management.
+        /// </summary>
+        CM_24BIT = 11,
+        SELECT_ICC_PROFILE = CM_24BIT,
+        OFF = DCMNone,
     }
 
     public enum ColorSpace
@@ -190,6 +196,7 @@ namespace PRIVARA.OrderController.PIC
         Advance = 2,
         Utilities = 3,
         ABWP = 4,
+        KdtPreferences = Basic,
     }
 
     public enum DoubleSidedMode
@@ -223,11 +230,17 @@ namespace PRIVARA.OrderController.PIC
     public enum Error
     {
         None = 0,
+        NONE = None,
+        SUCCEEDED = None,
+        Success = None,
+        ERROR_OK = None,
+        EPSN_SUCCESS = None,
         FileOpen = 1,
         FileInfo = 2,
         FileAccess = 3,
         Memory = 4,
         Parameter = 5,
+        InvalidParameter = Parameter,
         Data = 6,
         Buffer = 7,
         NotInitialized = 8,
@@ -270,6 +283,20 @@ namespace PRIVARA.OrderController.PIC
         Multipage = 12, 
         MultipageOption = 13, 
         TrimMode = 14, 
+        ID_EXTEND_ITEM_COLOR_MANAGEMENT_EX = ColorManagementEx,
+        ID_EXTEND_ITEM_SOURCE = Source,
+        ID_EXTEND_ITEM_MARGINS = Margins,
+        ID_EXTEND_ITEM_SOURCE_OPTION = SourceOption,
+        ID_EXTEND_ITEM_PAGE = Page,
+        ID_EXTEND_ITEM_INK = Ink,
+        ID_EXTEND_ITEM_MEDIA = Media,
+        ID_EXTEND_ITEM_QUALITY = Quality,
+        ID_EXTEND_ITEM_COLOR_MANAGEMENT = ColorManagement,
+        ID_EXTEND_ITEM_ROLL_AUTOCUT = RollAutocut,
+        ID_EXTEND_ITEM_ADJUST_NO_MARGINS = AdjustNoMargins,
+        ID_EXTEND_ITEM_MULTIPAGE = Multipage,
+        ID_EXTEND_ITEM_MULTIPAGE_OPTION = MultipageOption,
+        ID_EXTEND_ITEM_TRIM_MODE = TrimMode,
         /// <summary>
         /// IDs fall into blocks of 20 from 90 onward; RollAutoRotateWidth is 71 even though it is
         /// listed last.
@@ -330,7 +357,8 @@ namespace PRIVARA.OrderController.PIC
         ExtModule = 1,
         APFResource = 2,
         EBAPIModule = 3,
-        STMModule = 4
+        STMModule = 4,
+        Printer = STMModule
     }
 
     /// <summary>
@@ -367,6 +395,7 @@ namespace PRIVARA.OrderController.PIC
     {
         NonICCProfile = 0,
         ICCMediaProfile = 1, 
+        Dll = ICCMediaProfile,
     }
 
     public enum ImportMode
@@ -471,6 +500,7 @@ namespace PRIVARA.OrderController.PIC
         FactoryOpen = 32,
         GetDriversQuality = 64,
         KeepCurrent = 128,
+        PIC_VERSION_PIC2 = PrinterSpecifies,
     }
 
     public enum ItemSupportAsExtendedOutput
@@ -493,7 +523,8 @@ namespace PRIVARA.OrderController.PIC
         /// <summary>
         /// Current and All share -1, as in Ink.
         /// </summary>
-        All = -1
+        All = -1,
+        NoMargins = NotExist
     }
 
     /// <summary>
@@ -538,6 +569,20 @@ namespace PRIVARA.OrderController.PIC
         SureLabProPaperMatte = 702,
         SureLabProPaperGlossy_EAI = 703,
         SureLabProPaperLuster_EAI = 704,
+        /// <summary>
+        /// Glossy roll papers of the dry-lab printer, next to its user media 720 to 735.
+        /// </summary>
+        PhotoPaperW102 = 705,
+        PhotoPaperGloss126 = 706,
+        PhotoPaperGloss153 = 707,
+    }
+
+    /// <summary>
+    /// Kinds of the media ICC profile names in a StringType's lValue1.
+    /// </summary>
+    public enum MediaICCProfileID
+    {
+        SupportICCProfileEx_24Bit = 1,
     }
 
     public enum MonitorID
@@ -663,7 +708,8 @@ namespace PRIVARA.OrderController.PIC
         /// <summary>
         /// Shares -1 with Current.
         /// </summary>
-        All = -1
+        All = -1,
+        PaperSizeInch = UserDefined_Temp
     }
 
     public enum PaperSuction
@@ -748,6 +794,7 @@ namespace PRIVARA.OrderController.PIC
         Laser = 3,
         DyeSublimation = 4,
         Other = 99,
+        kPrinterTypePCr = Inkjet,
     }
 
     public enum Quality
@@ -755,7 +802,10 @@ namespace PRIVARA.OrderController.PIC
         /// <summary>
         /// -1 selects detailed quality instead of a preset quality.
         /// </summary>
-        Detail = -1
+        Detail = -1,
+        Low = 1,
+        Standard = 2,
+        High = 3
     }
 
     public enum QualityUI
@@ -948,12 +998,16 @@ namespace PRIVARA.OrderController.PIC
         Quality = 4,
         RollAutocut = 5,
         InkSet = 6,
-        Ink = 7
+        Ink = 7,
+        MEDIA = Media,
+        kSPaperSurface = Media,
+        kSPrintQuality = Quality
     }
 
     public enum StringListID
     {
         IccProfile = 1,
+        MediaICCProfileNameEx = IccProfile,
     }
 
     public enum StringSubID
@@ -991,6 +1045,7 @@ namespace PRIVARA.OrderController.PIC
         Current = -1,
         AutoExpand = 1,
         RetainSize = 2,
+        OFF = RetainSize,
     }
 
     public enum TypeAPF

@@ -30,7 +30,7 @@ namespace PRIVARA.OrderController.PIC
 
       // device modeの取得
       byte[] devMode = null;
-      Error lRet = GetDevMode(out devMode);
+      Error lRet = GetDevMode(ref devMode);
       if (lRet != Error.None)
         return lRet;
       // A null converter means no printer name is set, reported as PrinterNotOpened.

@@ -472,17 +472,18 @@ public unsafe class StringType{
 		}
 
         internal void Set(PICEX_STRINGTYPEW* in_obj) {
-          // This reads the first field as a 32-bit address, so it only works in a 32-bit process.
           // The text is read as ANSI even though the struct name ends in W.
-          this.__pBuffer = Marshal.PtrToStringAnsi(new IntPtr((((int*)(in_obj))[0])));
-          this.__lValue1 = (int)((((int*)(in_obj))[1]));
-          this.__lValue2 = (int)((((int*)(in_obj))[2]));
-          // The resolution starts at byte 12, after the pointer and two ints.
-          this.__stResolution = new LongSize(((EPUTIL_SIZE*)(((byte*)in_obj) + 12)));
+          this.__pBuffer = Marshal.PtrToStringAnsi((IntPtr)in_obj->pBuffer);
+          this.__lValue1 = in_obj->lValue1;
+          this.__lValue2 = in_obj->lValue2;
+          this.__stResolution = new LongSize(&in_obj->stResolution);
         }
 
     internal StringType(PICEX_STRINGTYPEW* in_obj){
       this.Set(in_obj);
+    }
+
+    public StringType(){
     }
 
 };
@@ -583,6 +584,19 @@ internal unsafe class UserPresetTemp : IDisposable {
 	private PICEX_USERPRESET* _ptr;
 
 	internal UserPresetTemp(){_ptr = null;}
+
+	/// <summary>
+	/// Replaces the block with the native form of in_data and returns it.
+	/// </summary>
+	internal PICEX_USERPRESET* Convert(UserPreset[] in_data)
+	{
+		Cleanup();
+		_ptr = (PICEX_USERPRESET*)Marshal.AllocHGlobal(Math.Max(1, in_data.Length) * sizeof(PICEX_USERPRESET));
+		for(int i=0; i<in_data.Length; ++i){
+			in_data[i].ToNative(_ptr + i);
+		}
+		return _ptr;
+	}
 
       ///
       /// 클린업 작업

@@ -173,10 +173,9 @@ namespace PRIVARA.OrderController.PIC
             __lPrinterYear = in_obj->lPrinterYear;
             __lPIMPrintSupportFunc = (PIMSupport)in_obj->lPIMPrintSupportFunc;
             __lPrinterTypeAPF = (TypeAPF)in_obj->lPrinterTypeAPF;
-            // The pointer is narrowed to int, so this assumes a 32-bit process. The wrapper
-            // created here owns the function table, so calling Set again replaces it without
-            // disposing the previous one.
-            __pExFunctions = new ExFunctions((int)in_obj->pExFunctions);
+            // The wrapper created here owns the function table, so calling Set again replaces it
+            // without disposing the previous one.
+            __pExFunctions = new ExFunctions((nint)in_obj->pExFunctions);
             __lPrinterTypeEC = (TypeEC)in_obj->lPrinterTypeEC;
             __lPrinterTypeICCProfile = (IccProfile)in_obj->lPrinterTypeICCProfile;
             __lPrinterTypeInkSet = (InkSet)in_obj->lPrinterTypeInkSet;

@@ -11,6 +11,18 @@ namespace PRIVARA.OrderController.PIC
     {
         private unsafe PIC_EXFUNCPTR_PRINTERSPECIFIESW* _pInst;
 
+        /// <summary>
+        /// Keeps its own copy of the driver's table at in_pTable; no table gives a null Ptr.
+        /// </summary>
+        internal unsafe ExFunctionTable(nint in_pTable)
+        {
+            if (in_pTable != 0)
+            {
+                _pInst = (PIC_EXFUNCPTR_PRINTERSPECIFIESW*)Module1.@new((uint)sizeof(PIC_EXFUNCPTR_PRINTERSPECIFIESW));
+                *_pInst = *(PIC_EXFUNCPTR_PRINTERSPECIFIESW*)in_pTable;
+            }
+        }
+
         #pragma warning disable 0169
 
         internal unsafe PIC_EXFUNCPTR_PRINTERSPECIFIESW* Ptr
@@ -50,7 +62,7 @@ namespace PRIVARA.OrderController.PIC
     /// <summary>
     /// PIC_EXFUNCPTR_PRINTERSPECIFIESW構造体へのラッパー
     /// </summary>
-    public class ExFunctions : IDisposable
+    public partial class ExFunctions : IDisposable
     {
         private readonly ExFunctionTable _inst;
 
