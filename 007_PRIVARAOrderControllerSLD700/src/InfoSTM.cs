@@ -9,6 +9,11 @@ namespace PRIVARA.OrderController.SLD700
     /// </summary>
     public class InfoSTM : IUnManagedAccessable, IDisposable
     {
+        public InfoSTM()
+        {
+            _inst = new InfoStmHandle();
+        }
+
         #region Property
 
         public STM StmState

@@ -11,6 +11,11 @@ namespace PRIVARA.OrderController.SLD700
     {
         private unsafe PSM_INFO_STM* _pInst;
 
+        internal unsafe InfoStmHandle()
+        {
+            _pInst = (PSM_INFO_STM*)Module1.@new((uint)sizeof(PSM_INFO_STM));
+        }
+
         internal unsafe PSM_INFO_STM* Ptr
         {
             get

@@ -199,6 +199,7 @@ namespace PRIVARA.OrderController.SLD700
     internal class PaperHandle : IDisposable {
             private unsafe PSM_INFO_PAPER* _pInst;
             internal unsafe PSM_INFO_PAPER* Ptr { get { return _pInst; }}
+            internal unsafe PaperHandle() { _pInst = (PSM_INFO_PAPER*)Module1.@new((uint)sizeof(PSM_INFO_PAPER)); }
             ~PaperHandle() {Dispose(false);}
             private unsafe void Release() {          //通常routine
                 Module1.delete(_pInst);
@@ -229,6 +230,7 @@ namespace PRIVARA.OrderController.SLD700
         private Int32 __PaperRemaining = new Int32();
         private Int32 __PaperWidth = new Int32();
         private readonly PaperHandle _inst;
+        public InfoPaper() { _inst = new PaperHandle(); }
         public Int32 PaperType {
             get { return __PaperType; }
             set { __PaperType = value; }
@@ -297,6 +299,7 @@ namespace PRIVARA.OrderController.SLD700
     internal class InkCartridgeHandle : IDisposable {
             private unsafe PSM_INFO_INKCARTRIDGE* _pInst;
             internal unsafe PSM_INFO_INKCARTRIDGE* Ptr { get { return _pInst; }}
+            internal unsafe InkCartridgeHandle() { _pInst = (PSM_INFO_INKCARTRIDGE*)Module1.@new((uint)sizeof(PSM_INFO_INKCARTRIDGE)); }
             ~InkCartridgeHandle() {Dispose(false);}
             private unsafe void Release() {          //通常routine
                 Module1.delete(_pInst);
@@ -325,6 +328,7 @@ namespace PRIVARA.OrderController.SLD700
     public class InfoInkCartridge : IUnManagedSynchronizable, IDisposable {
         private Int32[] __InkRemainingAmount;
         private readonly InkCartridgeHandle _inst;
+        public InfoInkCartridge() { _inst = new InkCartridgeHandle(); }
         public Int32[] InkRemainingAmount {
             get { return __InkRemainingAmount; }
             private set { __InkRemainingAmount = value; }
@@ -474,7 +478,7 @@ namespace PRIVARA.OrderController.SLD700
     /// Splits one packed native block into three child wrappers: 3 + 8 + 1 Int32 values, 48 bytes
     /// in all.
     /// </summary>
-    public class InfoPack1 : IUnManagedSynchronizable, IDisposable {
+    public partial class InfoPack1 : IUnManagedSynchronizable, IDisposable {
         private InfoPaper __Paper;
         private InfoInkCartridge __InkCartridge;
         private InfoMaintenanceTank __MaintenanceTank;

@@ -54,9 +54,11 @@ namespace PRIVARA.OrderController.SLD700
 
         //  用紙情報
         Paper = 2,
+        PAPER = Paper,
 
         //  インクカートリッジ情報
         InkCartridge = 3,
+        INK = InkCartridge,
 
         //  メンテナンスタンク情報
         MaintenanceTank = 4,
@@ -106,7 +108,15 @@ namespace PRIVARA.OrderController.SLD700
         Black = 4,
         Magenta = 5,
         Reserved1 = 6,
-        Reserved2 = 7
+        Reserved2 = 7,
+
+        INK_YELLOW = Yellow,
+        INK_LIGHTCYAN = LightCyan,
+        INK_CYAN = Cyan,
+        INK_LIGHTMAGENTA = LightMagenta,
+        INK_BLACK = Black,
+        INK_MAGENTA = Magenta,
+        INK_WHITE = Reserved1
     }
 
 
@@ -119,7 +129,11 @@ namespace PRIVARA.OrderController.SLD700
         OwnsLocked = 1,
 
         //  ロックされている（自分以外から）。
-        SomeoneLocked = 2
+        SomeoneLocked = 2,
+
+        UNLOCKED = UnLocked,
+        LOCKED = SomeoneLocked,
+        PROCESSING = SomeoneLocked
     }
 
 
@@ -135,7 +149,10 @@ namespace PRIVARA.OrderController.SLD700
         MaintenanceTool = 1 << 0,
         PerformMaintenance = 1 << 1,
         Printing = 1 << 2,
-        Initialize = 1 << 3
+        Initialize = 1 << 3,
+
+        PRINTER_LOCK = MaintenanceTool,
+        CLEANING = PerformMaintenance
     }
 
     public enum MaintenanceID
@@ -231,7 +248,9 @@ namespace PRIVARA.OrderController.SLD700
     {
         File = 0,
         Stream = 1,
-        ChartFile = 100
+        ChartFile = 100,
+
+        BSTR = File
     }
 
     public enum PrintSettingType
@@ -263,7 +282,16 @@ namespace PRIVARA.OrderController.SLD700
         Busy = 6,
 
         //  プリンタファームウェアアップデート中
-        FirmUpdate = 100
+        FirmUpdate = 100,
+
+        READY = Standby,
+        PRINTING = Printing,
+        EVENTING = Error,
+        STARTUP = Operating,
+        COOLURACTIVE = Sleep,
+        SLD_OFFLINE = Offline,
+        VDEVICE_DISABLED = Offline,
+        ACTBUSY = Busy
     }
 
     /// <summary>
@@ -284,15 +312,21 @@ namespace PRIVARA.OrderController.SLD700
         Button1 = 1,
         Button2 = 2,
         Button3 = 3,
-        Button4 = 4
+        Button4 = 4,
+
+        EVENTING_OK = Button1,
+        EVENTING_YES = Button2,
+        EVENTING_NO = Button3,
+        EVENTING_OTHER = Button4
     }
 
-    public enum STM { ON, OFF }
+    public enum STM { ON, OFF, _YES = ON, _NO = OFF }
 
     public enum StateChangeObject
     {
         //  プリンターステータス
-        PrinterStatus = 0
+        PrinterStatus = 0,
+        _PRINTER_STATE_INFO = PrinterStatus
     }
 
 

@@ -386,6 +386,17 @@ namespace PRIVARA.OrderController.SLD700
 		{
 		}
 
+		/// <summary>
+		/// Loads the SDK module from in_path and keeps its handle for Free; false when it cannot
+		/// be loaded.
+		/// </summary>
+		public unsafe bool Load(string in_path)
+		{
+			Free();
+			_hModule = Module1.LoadLibrary(in_path);
+			return _hModule != null;
+		}
+
 		private void ReleaseOnDispose()
 		{
 			Free();
@@ -483,6 +494,31 @@ namespace PRIVARA.OrderController.SLD700
 				_sender[in_handle] = _sender[IntPtr.Zero];
 				_sender.Remove(IntPtr.Zero);
 			}
+		}
+
+		/// <summary>
+		/// Registers a handler of one of the public delegate types for in_handle (IntPtr.Zero
+		/// before the printer handle exists). A null handler registers nothing.
+		/// </summary>
+		internal void Register(IntPtr in_handle, Delegate in_delegate)
+		{
+			if (in_delegate != null)
+			{
+				SetSender(in_handle, GetType(in_delegate.GetType()), in_delegate);
+			}
+		}
+
+		/// <summary>
+		/// The native function pointer of the receiver for the kind of in_delegate, or
+		/// IntPtr.Zero for a null handler, so the SDK calls back only for registered kinds.
+		/// </summary>
+		internal IntPtr GetCallBack(Delegate in_delegate)
+		{
+			if (in_delegate == null)
+			{
+				return IntPtr.Zero;
+			}
+			return Marshal.GetFunctionPointerForDelegate(_reciever[GetType(in_delegate.GetType())]);
 		}
 
 		/// <summary>

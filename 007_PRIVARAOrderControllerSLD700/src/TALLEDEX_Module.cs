@@ -29,6 +29,36 @@ namespace PRIVARA.OrderController.SLD700
 	/// <summary>
 	/// Members are ordinal positions starting at 0, not minute counts; Minute30 is 4.
 	/// </summary>
+	/// <summary>
+	/// Event codes the print engine tells apart: a third-party ink cartridge.
+	/// </summary>
+	public enum EventCode
+	{
+		ERROR_INK_2ND = 20100
+	}
+	/// <summary>
+	/// Yes/no flags of an event record: the event occurred, the error needs a reset reply.
+	/// </summary>
+	public enum EventFlag
+	{
+		SLD_EVENT_Occurred = 1,
+		RESET_ERROR = 1
+	}
+	/// <summary>
+	/// What InitializePrinter does; single bits, so they combine.
+	/// </summary>
+	[System.Flags]
+	public enum InitializeFlags
+	{
+		CHECK_LOCK = 1,
+		GET_STATUS = 2
+	}
+	/// <summary>
+	/// Paper-feed adjustment of InfoPF; the stored number passes through as is.
+	/// </summary>
+	public enum PFValue
+	{
+	}
 	public enum EnergySavingTime
 	{
 		Minute0,
@@ -47,6 +77,7 @@ namespace PRIVARA.OrderController.SLD700
 	public enum Error
 	{
 		NoError = 0,
+		SLD_NOERROR = NoError,
 		ParameterError = -1,
 		InvalidPrinter = -2,
 		NotOpenPrinter = -3,
