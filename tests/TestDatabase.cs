@@ -19,6 +19,14 @@ namespace OrderController.Tests
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "oc-test-" + Guid.NewGuid().ToString("N"));
         public string DBFile => Path.Combine(Folder, "OrderController.db");
 
+        static TestDatabase()
+        {
+            // The suite's SQL functions, which System.Data.SQLite otherwise finds only in the
+            // assemblies loaded before its first connection.
+            SQLiteFunction.RegisterFunction(typeof(PRIVARA.OrderController.DB.TimeStamp));
+            SQLiteFunction.RegisterFunction(typeof(PRIVARA.OrderController.DB.IsEnableTrigger));
+        }
+
         public TestDatabase()
         {
             Directory.CreateDirectory(Folder);
