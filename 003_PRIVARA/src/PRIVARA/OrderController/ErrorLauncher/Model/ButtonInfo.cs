@@ -30,7 +30,7 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
         // リプライ時の動作
         ErrorReplyAction replyAction;
         /// <summary>
-        /// None sends a reply, Retry sends a request; any other value sends nothing.
+        /// Normal sends a reply, HoldMessage a request (retry); any other value sends nothing.
         /// </summary>
         public ErrorReplyAction ReplyAction
         {

@@ -65,10 +65,10 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
             InkErrorInfos = new ObservableCollection<ErrorInfo>();
 
             _errorHandler = new ErrorHandler("");
-            ErrorHandler.EventType type = ErrorHandler.EventType.NONE;
-            type |= ErrorHandler.EventType.CHANGED;
-            type |= ErrorHandler.EventType.UPDATED;
-            type |= ErrorHandler.EventType.REPLIED;
+            ErrorHandler.EventType type = ErrorHandler.EventType.Undefined;
+            type |= ErrorHandler.EventType.Occure;
+            type |= ErrorHandler.EventType.Update;
+            type |= ErrorHandler.EventType.Release;
             _errorHandler.UpdateNotifyType = type;
             _errorHandler.UpdateNotify += OnErrorUpdated;
         }
@@ -80,9 +80,9 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
         {
             lock (syncObject)
             {
-                // Fetches errors in the REPLIED and USER_ACTION_REQUIRED states, the same query as
+                // Fetches errors in the Replied and Occurred states, the same query as
                 // the initial check, so the diff compares like with like.
-                var newError = _errorHandler.Get(ErrorState.REPLIED, ErrorState.USER_ACTION_REQUIRED);
+                var newError = _errorHandler.Get(ErrorState.Replied, ErrorState.Occurred);
                 // 前回と比較して追加された
                 var notExist = newError.Where(o => !LastError.Any(s => s.PrinterID == o.PrinterID && s.ErrorID == o.ErrorID));
                 foreach (var item in notExist)
@@ -107,7 +107,7 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
         {
             lock (syncObject)
             {
-                var newError = _errorHandler.Get(ErrorState.REPLIED, ErrorState.USER_ACTION_REQUIRED);
+                var newError = _errorHandler.Get(ErrorState.Replied, ErrorState.Occurred);
                 foreach (var item in newError)
                 {
                     AddError(item);
@@ -144,20 +144,20 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
         /// <param name="error"></param>
         private void AddError(ErrorInfo error)
         {
-            // Lower levels are grouped per printer; Caution and above only raise an ink alert and
-            // are never put into PrinterInfos.
+            // The printer levels are grouped per printer; the third-party ink levels above them
+            // only raise an ink alert and are never put into PrinterInfos.
             switch (error.ErrorLevel)
             {
-                case ErrorLevel.NoError:        //エラー無し. 
-                case ErrorLevel.Info:			//情報表示.
-                case ErrorLevel.Warning:		//プリンタ続行可能なWarning.
-                case ErrorLevel.Cancel:			//待機中の行程のキャンセル.
+                case ErrorLevel.Information:	//情報表示.
+                case ErrorLevel.Attention:		//プリンタ続行可能なWarning.
+                case ErrorLevel.Error:			//プリンタ停止するError
+                case ErrorLevel.FatalError:		//致命的なエラー
                     AddNormalError(error);
                     break;
-                case ErrorLevel.Caution:		//続行可能なCaution.
-                case ErrorLevel.Recover:		//復帰可能なError.
-                case ErrorLevel.CriticalError:	//プリンタ停止するError
-                 case ErrorLevel.FatalError:	//アプリケーションエラー
+                case ErrorLevel.ThirdPartyInkError1:	//サードパーティインク
+                case ErrorLevel.ThirdPartyInkError2:
+                case ErrorLevel.ThirdPartyInkError3:
+                case ErrorLevel.ThirdPartyInkAttention:
                     AddInkError(error);
                     break;
             }
@@ -237,10 +237,10 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
             error.ButtonReply = info.ButtonCode;
             switch (info.ReplyAction)
             {
-                case ErrorReplyAction.None:
+                case ErrorReplyAction.Normal:
                     ReplyError(error);
                     break;
-                case ErrorReplyAction.Retry:
+                case ErrorReplyAction.HoldMessage:
                     RequestError(error);
                     break;
             }

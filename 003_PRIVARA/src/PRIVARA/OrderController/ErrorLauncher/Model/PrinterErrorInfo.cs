@@ -27,13 +27,13 @@ namespace PRIVARA.OrderController.ErrorLauncher.Model
         {
             get
             {
-                // Max throws on an empty sequence, so an empty list is reported as NoError
-                // instead.
+                // Max throws on an empty sequence, so an empty list is reported as the lowest
+                // level, Information, instead.
                 if (List.Count != 0)
                 {
                     return List.Max(o => o.ErrorLevel);
                 }
-                return ErrorLevel.NoError; // 初期値
+                return ErrorLevel.Information; // 初期値
             }
         }
         // エラーリスト

@@ -11,7 +11,7 @@ namespace PRIVARA.OrderController.ErrorLauncher.ViewModel
 {
     /// <summary>
     /// Window state for the error launcher: pins the window open and blocks shrinking while any
-    /// printer has a Critical or Fatal error, and hides it once the list empties.
+    /// printer has an Error or FatalError, and hides it once the list empties.
     /// </summary>
     public class ErrorLauncherViewModel : BindableBase
     {
@@ -55,7 +55,7 @@ namespace PRIVARA.OrderController.ErrorLauncher.ViewModel
 
         private void OnErrorListChanged(object sender, ErrorListChangedEventArgs e)
         {
-            HasError = Model.PrinterInfos.Any(o => o.PrinterErrorLevel == ErrorLevel.Critical || o.PrinterErrorLevel == ErrorLevel.Fatal);
+            HasError = Model.PrinterInfos.Any(o => o.PrinterErrorLevel == ErrorLevel.Error || o.PrinterErrorLevel == ErrorLevel.FatalError);
             // CanExecute depends on HasError, which just changed; the refresh is posted because
             // this handler may run off the captured thread.
             _context.Post(delegate

@@ -1,0 +1,9 @@
+namespace PRIVARA.OrderController.ErrorLauncher.Model
+{
+    // エラーリストの変化
+    public enum ErrorChangeType
+    {
+        Add,
+        Remove,
+    }
+}
