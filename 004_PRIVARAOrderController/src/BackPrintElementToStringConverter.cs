@@ -31,18 +31,18 @@ namespace PRIVARA.OrderController
                 BackPrintElement type = (BackPrintElement)value;
                 switch( type )
                 {
-                case BackPrintElement.OrderNumber:
+                case BackPrintElement.OrderID:
                     result = Properties.Resources.Str_Setup_BackPrint_OrderID;
                     break;
-                case BackPrintElement.FileName:
+                case BackPrintElement.Filename:
                     result = Properties.Resources.Str_Setup_BackPrint_FileName;
                     break;
-                case BackPrintElement.Index:
+                case BackPrintElement.IndexNo:
                     // Index maps to the ContactID resource string, not to a string named after
                     // Index.
                     result = Properties.Resources.Str_Setup_BackPrint_ContactID;
                     break;
-                case BackPrintElement.Corrections:
+                case BackPrintElement.ColorCollection:
                     result = Properties.Resources.Str_Setup_BackPrint_CorrectInfo;
                     break;
                 case BackPrintElement.CustomString:
@@ -51,7 +51,7 @@ namespace PRIVARA.OrderController
                 case BackPrintElement.OrderComment:
                     result = Properties.Resources.Str_Com_Order_Comment;
                     break;
-                case BackPrintElement.ExifInfo:
+                case BackPrintElement.PictureComment:
                     result = Properties.Resources.Str_Setup_BackPrint_ExifInfo;
                     break;
                 case BackPrintElement.PrintCollection:
@@ -59,7 +59,7 @@ namespace PRIVARA.OrderController
                     // CorrectInfo, so the two stay separate entries in the UI.
                     result = Properties.Resources.Str_Setup_BackPrint_CorrectInfo2;
                     break;
-                case BackPrintElement.DpofSetting:
+                case BackPrintElement.DPOFSetting:
                     result = Properties.Resources.Str_Setup_BackPrint_DpofSetting;
                     break;
                 }

@@ -69,16 +69,16 @@ namespace PRIVARA.OrderController
                     string str = string.Empty;
                     switch( b.Type )
                     {
-                    case BackPrintElement.OrderNumber:
+                    case BackPrintElement.OrderID:
                         str = PreviewStringOrderID;
                         break;
-                    case BackPrintElement.FileName:
+                    case BackPrintElement.Filename:
                         str = PreviewStringFilename;
                         break;
-                    case BackPrintElement.Index:
+                    case BackPrintElement.IndexNo:
                         str = PreviewStringIndexNo;
                         break;
-                    case BackPrintElement.Corrections:
+                    case BackPrintElement.ColorCollection:
                         str = PreviewStringColorCollection;
                         break;
                     case BackPrintElement.CustomString:
@@ -89,13 +89,13 @@ namespace PRIVARA.OrderController
                     case BackPrintElement.OrderComment:
                         str = PreviewStringOrderComment;
                         break;
-                    case BackPrintElement.ExifInfo:
+                    case BackPrintElement.PictureComment:
                         str = PreviewStringPictureComment;
                         break;
                     case BackPrintElement.PrintCollection:
                         str = PreviewStringPrintCollection;
                         break;
-                    case BackPrintElement.DpofSetting:
+                    case BackPrintElement.DPOFSetting:
                         str = PreviewStringDPOFSetting;
                         break;
                     }

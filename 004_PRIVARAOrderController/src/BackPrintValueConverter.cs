@@ -49,16 +49,16 @@ namespace PRIVARA.OrderController
                 // unknown ids vanish silently instead of showing up.
                 switch( def )
                 {
-                case BackPrintElement.OrderNumber:
+                case BackPrintElement.OrderID:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_OrderID );
                     break;
-                case BackPrintElement.FileName:
+                case BackPrintElement.Filename:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_FileName );
                     break;
-                case BackPrintElement.Index:
+                case BackPrintElement.IndexNo:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_ContactID );
                     break;
-                case BackPrintElement.Corrections:
+                case BackPrintElement.ColorCollection:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_CorrectInfo );
                     break;
                 case BackPrintElement.CustomString:
@@ -67,13 +67,13 @@ namespace PRIVARA.OrderController
                 case BackPrintElement.OrderComment:
                     list.Add( Properties.Resources.Str_Com_Order_Comment );
                     break;
-                case BackPrintElement.ExifInfo:
+                case BackPrintElement.PictureComment:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_ExifInfo );
                     break;
                 case BackPrintElement.PrintCollection:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_CorrectInfo2 );
                     break;
-                case BackPrintElement.DpofSetting:
+                case BackPrintElement.DPOFSetting:
                     list.Add( Properties.Resources.Str_Setup_BackPrint_DpofSetting );
                     break;
                 default:

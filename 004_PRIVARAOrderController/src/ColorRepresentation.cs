@@ -1,5 +1,4 @@
 using System.Net.NetworkInformation;
-using PRIVARA.Common;
 
 namespace PRIVARA.OrderController
 {

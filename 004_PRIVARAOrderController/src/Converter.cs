@@ -90,22 +90,20 @@ namespace PRIVARA.OrderController
       bool ret = false;
       switch (stat)
       {
-        case DBValue.PrinterStat.Online:
+        case DBValue.PrinterStat.Ready:
           // An online printer is selectable only in the order and orderOnly modes; any other mode
           // leaves it disabled.
           ret = (startUpType == PrinterInterface.StartUpType.order) || (startUpType == PrinterInterface.StartUpType.orderOnly);
           break;
-        case DBValue.PrinterStat.Paging:
+        case DBValue.PrinterStat.Printing:
           ret = false;
           break;
-        case DBValue.PrinterStat.Offline:
+        case DBValue.PrinterStat.OffLine:
           // Offline printers are blocked only in order mode, so print and orderOnly may still pick
           // them.
           ret = (startUpType != PrinterInterface.StartUpType.order);
           break;
-        case DBValue.PrinterStat.PaperShort:
-        case DBValue.PrinterStat.InkEmpty:
-        case DBValue.PrinterStat.Error:
+        case DBValue.PrinterStat.EventOccurs:
           // Paper, ink and error states are allowed only in orderOnly mode, where nothing is
           // printed at once.
           ret = (startUpType == PrinterInterface.StartUpType.orderOnly);
@@ -143,9 +141,9 @@ namespace PRIVARA.OrderController
         DBValue.SpecialPrinterID printerID = (DBValue.SpecialPrinterID)Enum.Parse(typeof(DBValue.SpecialPrinterID), drv["PRINTER_ID"].ToString());
         switch (printerID)
         {
-          case DBValue.SpecialPrinterID.PrinterAutoSelect:
+          case DBValue.SpecialPrinterID.Auto:
             return Properties.Resources.Str_Com_DB_PrinterAuto;
-          case DBValue.SpecialPrinterID.ExportImage:
+          case DBValue.SpecialPrinterID.File:
             return Properties.Resources.Str_Com_ExortImage;
           default:
             return drv["PRINTER_NAME"].ToString();

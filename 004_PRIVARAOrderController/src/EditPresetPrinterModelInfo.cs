@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.DB.Config;
-using PRIVARA.OrderController.DB.DBValue;
+using static PRIVARA.OrderController.DB.DBValue;
 
 namespace PRIVARA.OrderController
 {
@@ -178,7 +178,7 @@ namespace PRIVARA.OrderController
                 {
                     return VirtualPaperWidthList;
                 }
-                var column = (DisplayUnit == UnitType.インチ) ? "PAPER_SIZE_INCH" : "PAPER_SIZE_MM";
+                var column = (DisplayUnit == UnitType.inch) ? "PAPER_SIZE_INCH" : "PAPER_SIZE_MM";
                 // Keeps only widths at or above the current virtual width in the display unit,
                 // e.g. virtual width 152 in millimetres keeps rows whose PAPER_SIZE_MM is 152 or
                 // more.
@@ -205,7 +205,7 @@ namespace PRIVARA.OrderController
         {
             get
             {
-                var column = (DisplayUnit == UnitType.インチ) ? "LEN_INCH" : "LEN_MM";
+                var column = (DisplayUnit == UnitType.inch) ? "LEN_INCH" : "LEN_MM";
                 // Lengths shorter than the selected virtual length are dropped, so the length
                 // choices follow the current selection.
                 var list = Filter(VirtualPaperLengthList, column, SelectedVirtualPaperLength);
@@ -227,7 +227,7 @@ namespace PRIVARA.OrderController
         {
             get
             {
-                var column = (DisplayUnit == UnitType.インチ) ? "LEN_INCH" : "LEN_MM";
+                var column = (DisplayUnit == UnitType.inch) ? "LEN_INCH" : "LEN_MM";
                 // The maximum list offers only lengths at or above the chosen auto-fit minimum, so
                 // a maximum below the minimum cannot be picked.
                 var list = Filter(AutoFitMinPaperLengthList, column, SelectedAutoFitMinPaperLength);

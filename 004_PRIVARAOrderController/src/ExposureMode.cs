@@ -1,4 +1,3 @@
-using PRIVARA.Common;
 
 namespace PRIVARA.OrderController
 {

@@ -1,4 +1,3 @@
-using PRIVARA.Common;
 using System.Windows.Controls;
 
 namespace PRIVARA.OrderController

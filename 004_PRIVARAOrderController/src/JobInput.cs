@@ -160,7 +160,7 @@ namespace PRIVARA.OrderController
             // 用紙サイズ
             switch(App.Current.AppConfig.DisplayUnit)
             {
-                case Config.UnitType.Inch:
+                case Config.UnitType.inch:
                 cmbPaperWidth.ItemsSource = _db.DoSql(JobInputDB.SQL.PaperSizes_INCH) as DataView;
                 break;
                 default:
@@ -286,7 +286,7 @@ namespace PRIVARA.OrderController
             // レジ直け注文
             if(1 != _orderData.PrinterID && 3 == _orderData.OrderStatusID)
             {
-                if(DB.DBValue.PrinterType.Serv == SelectedPrinterType)
+                if(DB.DBValue.PrinterType.PIC == SelectedPrinterType)
                 {
                     _orderData.OrderSubStatusID = 8;
                 }
@@ -737,7 +737,7 @@ namespace PRIVARA.OrderController
                                                   if(1 < printers.Table.Rows.Count)
                                                   {
                                                       // 選択プリンターが一覧に無い場合
-                                                      if(DB.DBValue.PrinterType.Serv == SelectedPrinterType)
+                                                      if(DB.DBValue.PrinterType.PIC == SelectedPrinterType)
                                                       {
                                                           // サービスプリンター
                                                           cmbPrinter.SelectedValue = printers.Table.Rows.Cast<DataRow>().ElementAtOrDefault<DataRow>(1)[column];

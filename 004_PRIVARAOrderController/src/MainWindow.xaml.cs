@@ -22,7 +22,7 @@ namespace PRIVARA.OrderController
     using PRIVARA.OrderController.DB.Config;
     using PRIVARA.OrderController.ErrorHandling;
     using PRIVARA.OrderController.Judgement;
-    using PRIVARA.OrderController.DB.DBValue;
+    using static PRIVARA.OrderController.DB.DBValue;
     using PRIVARA.OrderController.Properties;
     using PRIVARA.OrderController.PrinterInterface;
     using Path = System.IO.Path;
@@ -294,7 +294,7 @@ namespace PRIVARA.OrderController
 
                     // Builds "STATUS NOT IN(a, b)" from the Disconnect and Idle values, so any
                     // printer in another state triggers the confirmation.
-                    string filter = string.Format("STATUS NOT IN({0})", string.Join(", ", (int)PrinterStat.Disconnect, (int)PrinterStat.Idle));
+                    string filter = string.Format("STATUS NOT IN({0})", string.Join(", ", (int)PrinterStat.OffLine, (int)PrinterStat.Ready));
                     if(this._orderListVM.PrinterListDataView.Table.Select(filter).Length > 0)
                     {
                         if (MessageBox.Show(Properties.Resources.Str_Msg_AppClose, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No) != MessageBoxResult.Yes)
@@ -311,7 +311,7 @@ namespace PRIVARA.OrderController
                     // Closing is refused outright, with no option to continue, while any order is
                     // printing, waiting for a printer, processing, spooling or transmitting.
                     filter = string.Format("ORDER_STATUS IN({0})",
-                        string.Join(", ", (int)MainWndOrderStatus.Printing, (int)MainWndOrderStatus.WaitingPrinter, (int)MainWndOrderStatus.Processing, (int)MainWndOrderStatus.Spooling, (int)MainWndOrderStatus.Xmit));
+                        string.Join(", ", (int)MainWndOrderStatus.Printing, (int)MainWndOrderStatus.WaitingPrinter, (int)MainWndOrderStatus.Processing, (int)MainWndOrderStatus.Spooling, (int)MainWndOrderStatus.Spooling));
                     if(this._orderListVM.OrderListDataView.Table.Select(filter).Length > 0)
                     {
                         MessageBox.Show(Properties.Resources.Str_Msg_AppClose2, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -439,7 +439,7 @@ namespace PRIVARA.OrderController
             Mouse.OverrideCursor = Cursors.Wait;
             this.IsEnabled = false;
 
-            _orderListVM.RequestStartStop(App.Current.IsStop ? AppCommunication.Start : AppCommunication.Stop);
+            _orderListVM.RequestStartStop(App.Current.IsStop ? AppCommunication.RequestStart : AppCommunication.RequestStop);
         }
 
         private void OnStartStopEvent(bool isStop)
@@ -558,7 +558,7 @@ namespace PRIVARA.OrderController
                 switch( orderStat )
                 {
                     case MainWndOrderStatus.Hold:
-                        mainStatus = (printerType == PrinterType.JobDial) ? MainWndOrderStatus.Dial : MainWndOrderStatus.Resume;
+                        mainStatus = (printerType == PrinterType.PIC) ? MainWndOrderStatus.Information : MainWndOrderStatus.Resume;
                         break;
 
                     case MainWndOrderStatus.Processing:
@@ -584,7 +584,7 @@ namespace PRIVARA.OrderController
                     // On JobDial printers the operator confirms the paper; Yes resumes the order
                     // and No suspends it. Other printers go back to Processing.
                     case MainWndOrderStatus.Information:
-                        if (printerType == PrinterType.JobDial)
+                        if (printerType == PrinterType.PIC)
                         {
                             var pName = row["PRINTER_NAME"] as string;
                             var width = ((long)row["PRINT_WIDTH"]).ToDispWidth();
@@ -636,7 +636,7 @@ namespace PRIVARA.OrderController
 
                 switch( mediaWritingStatus )
                 {
-                    case MediaWritingStatus.StartWriting:
+                    case MediaWritingStatus.Before:
                         string message = string.Format( Properties.Resources.Str_Msg_CDWrite, selectedRow["ORDER_NAME"], selectedRow["MEDIA_NUM"] ); ;
 
                         if( MessageBox.Show( message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes ) == MessageBoxResult.Yes )
@@ -665,7 +665,7 @@ namespace PRIVARA.OrderController
                             {
                                 Process.Start( mediaWriteFolderPath );
 
-                                _orderListVM.UpdateMediaWritingStatus( MediaWritingStatus.FinishWriting, orderDataGrid.SelectedValue );
+                                _orderListVM.UpdateMediaWritingStatus( MediaWritingStatus.Writing, orderDataGrid.SelectedValue );
                             }
                             else
                             {
@@ -675,7 +675,7 @@ namespace PRIVARA.OrderController
 
                         break;
 
-                    case MediaWritingStatus.FinishWriting:
+                    case MediaWritingStatus.Writing:
                         var mediaDirPath = Path.Combine( App.Current.AppConfig.MediaWriteFolder, orderDataGrid.SelectedValue.ToString() );
 
                         if( MessageBox.Show( Properties.Resources.Str_Msg_CDWrote, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes ) == MessageBoxResult.Yes )
@@ -683,7 +683,7 @@ namespace PRIVARA.OrderController
                             // The status becomes Deleted before the folder is removed; if removal
                             // fails it stays Deleted and the parent folder is opened so the user
                             // can clean up.
-                            _orderListVM.UpdateMediaWritingStatus( MediaWritingStatus.Deleted, orderDataGrid.SelectedValue );
+                            _orderListVM.UpdateMediaWritingStatus( MediaWritingStatus.After, orderDataGrid.SelectedValue );
 
                             try
                             {
@@ -713,8 +713,8 @@ namespace PRIVARA.OrderController
                         }
 
                         break;
-                    case MediaWritingStatus.NotWriting:
-                    case MediaWritingStatus.Deleted:
+                    case MediaWritingStatus.Disabled:
+                    case MediaWritingStatus.After:
                         break;
                 }
             }
@@ -740,7 +740,7 @@ namespace PRIVARA.OrderController
                 var mediaSaveType = (MediaSaveType)Enum.Parse( typeof( MediaSaveType ), selectedRow[ "MEDIA_SAVE_TYPE_ID" ].ToString() );
 
                 // Explorerで開く時の都合上Guid.ToStringを使わず番号で扱う
-                if( MediaSaveType.EAISort == mediaSaveType )
+                if( MediaSaveType.JudgeAndOriginal == mediaSaveType )
                 {
                     if( !_orderListVM.ExportMediaWritingOrder(selectedDataOrderId, ctrlFolderPath) )
                     {
@@ -880,9 +880,9 @@ namespace PRIVARA.OrderController
             {
                 var mediaStatus = (MediaWritingStatus)Enum.Parse(typeof(MediaWritingStatus), r["MEDIA_WRITING_STATUS"].ToString());
                 // Only orders with a media copy started or finished are marked Deleted.
-                if (mediaStatus != MediaWritingStatus.NotWriting)
+                if (mediaStatus != MediaWritingStatus.Disabled)
                 {
-                    _orderListVM.UpdateMediaWritingStatus(MediaWritingStatus.Deleted, r["ORDER_ID"]);
+                    _orderListVM.UpdateMediaWritingStatus(MediaWritingStatus.After, r["ORDER_ID"]);
                 }
             });
         }

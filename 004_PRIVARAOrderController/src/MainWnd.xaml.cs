@@ -3,10 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-using DBAccessor;
 using PRIVARA.OrderController.DB;
-using PRIVARA.OrderController.DB.DBValue;
-using PRIVARA.OrderController.DB.RTupleDef;
+using static PRIVARA.OrderController.DB.DBValue;
 
 namespace PRIVARA.OrderController {
     internal static class MainWndOrderStatusExtensions {
@@ -16,36 +14,36 @@ namespace PRIVARA.OrderController {
             // sub-status leaves the spooler query unfiltered by sub-status.
             switch (in_wndStatus) {
                 case MainWndOrderStatus.None:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Inputing, null);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.None, null);
                 case MainWndOrderStatus.Registration:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Waiting, null);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Registration, null);
                 case MainWndOrderStatus.Hold:
                     return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Hold, null);
                 case MainWndOrderStatus.Processing:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, null);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, null);
                 case MainWndOrderStatus.WaitingPrinter:
                     // Waiting for a printer, spooling, printing and the pause/resume states all
                     // share Operational and differ only in sub-status, so the second item is what
                     // tells them apart.
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.WaitingPrepare);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.WaitingPrinter);
                 case MainWndOrderStatus.Spooling:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.Preparing);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Spooling);
                 case MainWndOrderStatus.Printing:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.Printing);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Printing);
                 case MainWndOrderStatus.Error:
                     // Errors are looked up by status alone, so every sub-status of a failed order
                     // matches.
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Failed, null);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Error, null);
                 case MainWndOrderStatus.Suspend:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.PauseRequest);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Suspend);
                 case MainWndOrderStatus.Suspending:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.Pausing);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Suspending);
                 case MainWndOrderStatus.Suspended:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.Paused);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Suspended);
                 case MainWndOrderStatus.Resume:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.Resuming);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Resume);
                 case MainWndOrderStatus.Information:
-                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Operational, OrderSubStat.Other);
+                    return Tuple.Create<OrderStat?, OrderSubStat?>(OrderStat.Processing, OrderSubStat.Information);
                 default:
                     // An unmapped screen state yields two nulls, leaving both conditions open; a
                     // value added to the enum must be given a case here.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PRIVARA.Judgement;
 using System.ComponentModel;
+using PRIVARA.OrderController.DB.Config;
 
 namespace PRIVARA.OrderController
 {

@@ -11,6 +11,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Media.Effects;
 using PRIVARA.OrderController;
+using PRIVARA.OrderController.DB.Config;
 
 namespace PRIVARA.OrderController
 {

@@ -497,8 +497,8 @@ namespace PRIVARA.OrderController
 				// Only a child whose parent has judgment enabled starts in WaitingJudgment. Every
 				// other reorder starts in WaitingPrint.
 				DBValue.OrderStat stat = (io_reorderData.IsChild && io_reorderData.Parent.IsJudgeEnabled)
-										? DBValue.OrderStat.WaitingJudgment
-										: DBValue.OrderStat.WaitingPrint;
+										? DBValue.OrderStat.Processing
+										: DBValue.OrderStat.Processing;
 				long? parentOrderId = io_reorderData.IsChild ? io_reorderData.Parent.OrderID : (long?)null;
 				// The loop ends only when the insert succeeds. A constraint error is retried every
 				// second with no limit, and any other error throws.

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System;
+using PRIVARA.OrderController.DB.Config;
 
 namespace PRIVARA.OrderController
 {

@@ -126,7 +126,7 @@ namespace PRIVARA.OrderController
 			DateTime today = DateTime.Today;
 
 			// With the Month setting the period is only today, from 00:00:00 to 23:59:59.
-			if (SumPeriodType.Month == App.Current.AppConfig.SumPeriod)
+			if (SumPeriodType.Daily == App.Current.AppConfig.SumPeriod)
 			{
 				out_start = today;
 				out_end = today + new TimeSpan(23, 59, 59);
@@ -144,7 +144,7 @@ namespace PRIVARA.OrderController
 			// the previous month for Mouth_Begin, otherwise in this month of last year.
 			if (today < this_start)
 			{
-				if (SumPeriodType.Mouth_Begin == App.Current.AppConfig.SumPeriod)
+				if (SumPeriodType.ByMonth == App.Current.AppConfig.SumPeriod)
 				{
 					DateTime last_start = this_start.AddMonths(-1);
 					// Clamp again against the earlier month's own length, since it can be shorter
@@ -164,7 +164,7 @@ namespace PRIVARA.OrderController
 			}
 
 			DateTime c;
-			if (SumPeriodType.Mouth_Begin == App.Current.AppConfig.SumPeriod)
+			if (SumPeriodType.ByMonth == App.Current.AppConfig.SumPeriod)
 			{
 				c = out_start.AddMonths(+1);
 			}
@@ -200,7 +200,7 @@ namespace PRIVARA.OrderController
 				}
 			}
 
-			if (TaxMethodType.Exclusive == App.Current.AppConfig.TaxMethod)
+			if (TaxMethodType.Exclusion == App.Current.AppConfig.TaxMethod)
 			{
 				// Tax is applied once to the sum of the three prices and rounded afterwards, so
 				// 1000 at 8% gives 1080.
@@ -268,7 +268,7 @@ namespace PRIVARA.OrderController
 		{
 			// 税の計算方法
 			string taxCoefficient;
-			if (TaxMethodType.Exclusive == App.Current.AppConfig.TaxMethod)
+			if (TaxMethodType.Exclusion == App.Current.AppConfig.TaxMethod)
 			{
 				// The coefficient is sent to the query as text with four decimals, so a rate of 8
 				// gives "1.0800". Inclusive tax passes "1.0" so prices stay unchanged.
@@ -436,13 +436,13 @@ namespace PRIVARA.OrderController
 			// Any unrecognised fraction setting falls back to round-off.
 			switch (App.Current.AppConfig.TaxFraction)
 			{
-				case TaxFractionType.TaxOff:
+				case TaxFractionType.Rounding:
 					rounding = new RoundingDelegate(RoundOff);
 					break;
-				case TaxFractionType.TaxDown:
+				case TaxFractionType.Truncate:
 					rounding = new RoundingDelegate(RoundDown);
 					break;
-				case TaxFractionType.TaxOut:
+				case TaxFractionType.Revaluation:
 					rounding = new RoundingDelegate(RoundOut);
 					break;
 				default:

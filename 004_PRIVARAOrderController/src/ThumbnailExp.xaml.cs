@@ -15,6 +15,7 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using PRIVARA.OrderController;
 using PRIVARA.OrderController.DB;
+using PRIVARA.OrderController.DB.Config;
 
 namespace PRIVARA.OrderController
 {

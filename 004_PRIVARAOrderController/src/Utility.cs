@@ -161,24 +161,24 @@ namespace PRIVARA.OrderController
             // the date-taken ascending order.
             switch (App.Current.AppConfig.ImageSortMethod)
             {
-                case ImageSortMethodType.DirectoryAndCreateTimeAsc:
+                case ImageSortMethodType.FileNameAsc:
                     io_collectionView.SortDescriptions.Add(new SortDescription("Directory", ListSortDirection.Ascending));
                     io_collectionView.SortDescriptions.Add(new SortDescription("Path", ListSortDirection.Ascending));    //　最終的にファイル名でも昇順でソート
 
                     break;
-                case ImageSortMethodType.DirectoryAndCreateTimeDesc:
+                case ImageSortMethodType.FileNameDesc:
                     io_collectionView.SortDescriptions.Add(new SortDescription("Directory", ListSortDirection.Ascending));
                     io_collectionView.SortDescriptions.Add(new SortDescription("Path", ListSortDirection.Descending));    //　最終的にファイル名でも降順でソート
 
                     break;
-                case ImageSortMethodType.DirectoryAndImageTimeAsc:
+                case ImageSortMethodType.PhotoDateAsc:
                 default:
                     io_collectionView.SortDescriptions.Add(new SortDescription("Directory", ListSortDirection.Ascending));
                     io_collectionView.SortDescriptions.Add(new SortDescription("DateImageTaken", ListSortDirection.Ascending));
                     io_collectionView.SortDescriptions.Add(new SortDescription("Path", ListSortDirection.Ascending));      //　最終的にファイル名でも昇順でソート
 
                     break;
-                case ImageSortMethodType.DirectoryAndImageTimeDesc:
+                case ImageSortMethodType.PhotoDateDesc:
                     io_collectionView.SortDescriptions.Add(new SortDescription("Directory", ListSortDirection.Ascending));
                     io_collectionView.SortDescriptions.Add(new SortDescription("DateImageTaken", ListSortDirection.Descending));
                     io_collectionView.SortDescriptions.Add(new SortDescription("Path", ListSortDirection.Descending));     //　最終的にファイル名でも降順でソート

@@ -100,7 +100,7 @@ namespace PRIVARA.OrderController
             // DefaultColorContext is static, so this choice applies to every
             // ImageSourceController, not only this window's.
             ImageSourceController.DefaultColorContext = 
-                (_config.InputProfile == InputProfileType.Adobe) ? ImageSourceController.AdobeColorContext : 
+                (_config.InputProfile == InputProfileType.AdobeRGB) ? ImageSourceController.AdobeColorContext : 
                 null;
 		}
 

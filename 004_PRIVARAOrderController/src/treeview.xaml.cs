@@ -14,6 +14,7 @@ using PRIVARA.OrderController.DB;
 using System.Configuration;
 using System.Management;
 using System.Linq.Expressions;
+using PRIVARA.OrderController.DB.Config;
 
 namespace PRIVARA.OrderController
 {
