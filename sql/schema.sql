@@ -284,6 +284,60 @@ insert into T_APP_UTILITY values(1, 0), (2, 0);
 
 insert into T_APP_CONFIG values('DefaultPresetID', '1'), ('DefaultColorCollectionID', '1'), ('OrderDataFolder', 'OrderData');
 
+-- ===== 004 OrderController: order list, printed orders, presets, sales summary =====
+
+-- What a preset makes besides its prints: FAVORITE marks it for the search in order entry,
+-- PHOTO_PRINT whether it prints the photos, MEDIA_SAVE_TYPE_ID (DBValue.MediaSaveType, 0 none)
+-- whether the photos go to a medium, PRINT_TIME the seconds one print takes (delivery times).
+alter table T_PRESET_INFO add column FAVORITE integer not null default 0;
+alter table T_PRESET_INFO add column PHOTO_PRINT integer not null default 1;
+alter table T_PRESET_INFO add column MEDIA_SAVE_TYPE_ID integer not null default 0;
+alter table T_PRESET_INFO add column PRINT_TIME integer not null default 0;
+
+-- The text printed on the front of an image (FRONT_PRINT_FLG 1), e.g. the DPOF date.
+alter table T_IMAGE add column FRONT_PRINT text;
+
+-- EditBpuFormat edits line 2 as one element: an empty line 2 is element 0 (none).
+update T_BACK_PRINT set VALUE2 = '0' where VALUE2 = '';
+
+-- Correction presets are the named rows 1..100 (editcorrect's limit); new ones start as row 0.
+insert into T_COLOR_CORRECTION(CORRECTION_ID, NAME)
+    with recursive n(i) as (select 2 union all select i + 1 from n where i < 100) select i, 'Preset' from n;
+
+-- Presets are the rows 1..300 (a DPOF print channel names one); new ones start as row 1.
+insert into T_PRESET_INFO(PRESET_ID, PRESET_NAME, PRINTER_MODEL_NAME, PRINT_WIDTH, PRINT_LENGTH)
+    with recursive n(i) as (select 2 union all select i + 1 from n where i < 300) select i, 'Preset ' || i, 'FileSave', 88900, 127000 from n;
+
+-- The open orders of the main window. ORDER_STATUS is MainWndOrderStatus: OrderStat 0..3 as they
+-- are, Processing with a sub status s as 4 + s, Error as 7. DELIVERY_TIME is the seconds the
+-- order's remaining prints take.
+create view V_ORDER_LIST as
+select o.ORDER_ID, o.ORDER_NAME, o.PARENT_ORDER, o.PRESET_ID, s.PRESET_NAME, o.COMMENT, o.PRIORITY, o.RECEPTION_TIME,
+    case when o.ORDER_STATUS_ID = 6 then 7
+         when o.ORDER_STATUS_ID = 3 and o.SUB_STATUS_ID is not null then 4 + o.SUB_STATUS_ID
+         else o.ORDER_STATUS_ID end as ORDER_STATUS,
+    o.PRINTER_ID, p.PRINTER_NAME, coalesce(p.PRINTER_TYPE, 0) as PRINTER_TYPE,
+    s.PRINT_WIDTH, s.PRINT_LENGTH, t.PAPER_TYPE_NAME, s.MEDIA_SAVE_TYPE_ID, o.MEDIA_NUM,
+    coalesce((select max(i.MEDIA_WRITING_STATUS) from T_IMAGE i where i.ORDER_ID = o.ORDER_ID), 0) as MEDIA_WRITING_STATUS,
+    (select count(*) from T_IMAGE i where i.ORDER_ID = o.ORDER_ID and i.PRINT_TYPE = 0) as IMAGE_NUM,
+    (select count(*) from T_IMAGE i where i.ORDER_ID = o.ORDER_ID and i.PRINT_TYPE = 0 and i.IMAGE_STATUS_ID >= 1) as READY,
+    s.PRINT_TIME * (select coalesce(sum(max(i.PRINT_NUM - i.PRINTED_NUM, 0)), 0) from T_IMAGE i where i.ORDER_ID = o.ORDER_ID and i.PRINT_TYPE >= 0) as DELIVERY_TIME,
+    o.PRINT_START_TIME
+from T_ORDER o
+join T_PRESET_INFO s on s.PRESET_ID = o.PRESET_ID
+left join T_PRINTER_INFO p on p.PRINTER_ID = o.PRINTER_ID
+left join T_PAPER_TYPE t on t.PAPER_TYPE_ID = s.PAPER_TYPE_ID
+where o.ORDER_STATUS_ID not in (4, 5);
+
+-- Printed and cancelled orders (the printed-order screen). REPRINT is the screen's own mark.
+create view V_PRINTED_ORDER_LIST as
+select o.ORDER_ID, o.ORDER_NAME, o.PRESET_ID, 0 as REPRINT, o.PRINT_METHOD_FLG, s.PRESET_NAME,
+    s.INDEX_COLUMN, s.INDEX_ROW, s.INDEX_PRINT, s.DIVISION, s.INDEX_DIVISION_PRESET_ID,
+    o.ORDER_STATUS_ID, o.COMMENT, o.RECEPTION_TIME, o.PRINT_END_TIME, o.MEDIA_NUM
+from T_ORDER o
+join T_PRESET_INFO s on s.PRESET_ID = o.PRESET_ID
+where o.ORDER_STATUS_ID in (4, 5);
+
 -- ===== Triggers =====
 
 -- Each watched table: its last change (1 insert, 2 update, 3 delete) and when, in T_LAST_UPDATE_INFO.

@@ -471,7 +471,7 @@ namespace PRIVARA.OrderController
 
             // Joins the target IDs into the statement: { 3 } gives "3" and { 1, 2 } gives "1, 2".
             // With no param, the editor's current name and lists are written.
-            if (this.DB.ExecFormattedSQL(
+            if ((bool)this.DB.ExecFormattedSQL(
                     EditBpuFormatSQL.UpdateBackPrint.ToString(),
                     (param == null) ? new object[] { this.CurrentFormatName, this.CurrentList1.ToDBString(), this.CurrentList2.ToDBString() } : param,
                     new object[] { string.Join(", ",targetIDs) }) == false)

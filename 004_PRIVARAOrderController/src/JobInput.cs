@@ -160,7 +160,7 @@ namespace PRIVARA.OrderController
             // 用紙サイズ
             switch(App.Current.AppConfig.DisplayUnit)
             {
-                case Config.UnitType.inch:
+                case DB.Config.UnitType.inch:
                 cmbPaperWidth.ItemsSource = _db.DoSql(JobInputDB.SQL.PaperSizes_INCH) as DataView;
                 break;
                 default:

@@ -137,7 +137,7 @@ namespace PRIVARA.OrderController
 			int thisMonth = today.Month;
 			// Clamp the configured day to the month's length, so a period day of 31 gives 28 in a
 			// 28-day February.
-			int month_day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear, thisMonth));
+			int month_day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear, thisMonth));
 			DateTime this_start = new DateTime(thisYear, thisMonth, month_day);
 
 			// If today falls before this month's start day, the current period began earlier: in
@@ -149,12 +149,12 @@ namespace PRIVARA.OrderController
 					DateTime last_start = this_start.AddMonths(-1);
 					// Clamp again against the earlier month's own length, since it can be shorter
 					// than this month.
-					int last_day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(last_start.Year, last_start.Month));
+					int last_day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(last_start.Year, last_start.Month));
 					out_start = new DateTime(last_start.Year, last_start.Month, last_day);
 				}
 				else
 				{
-					int last_day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear - 1, thisMonth));
+					int last_day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear - 1, thisMonth));
 					out_start = new DateTime(thisYear - 1, thisMonth, last_day);
 				}
 			}
@@ -175,7 +175,7 @@ namespace PRIVARA.OrderController
 
 			// Clamp against the end month's length, so the end follows the same day rule as the
 			// start.
-			int day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(c.Year, c.Month));
+			int day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(c.Year, c.Month));
 			// The end is one second before the next period's start. For example, start 25 Mar with
 			// Mouth_Begin gives an end of 24 Apr 23:59:59.
 			out_end = new DateTime(c.Year, c.Month, day).AddSeconds(-1);
