@@ -311,7 +311,7 @@ namespace PRIVARA.OrderController
                     // Closing is refused outright, with no option to continue, while any order is
                     // printing, waiting for a printer, processing, spooling or transmitting.
                     filter = string.Format("ORDER_STATUS IN({0})",
-                        string.Join(", ", (int)MainWndOrderStatus.Printing, (int)MainWndOrderStatus.WaitingPrinter, (int)MainWndOrderStatus.Processing, (int)MainWndOrderStatus.Spooling, (int)MainWndOrderStatus.Spooling));
+                        string.Join(", ", (int)MainWndOrderStatus.Printing, (int)MainWndOrderStatus.WaitingPrinter, (int)MainWndOrderStatus.Processing, (int)MainWndOrderStatus.Spooling));
                     if(this._orderListVM.OrderListDataView.Table.Select(filter).Length > 0)
                     {
                         MessageBox.Show(Properties.Resources.Str_Msg_AppClose2, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning);
