@@ -126,7 +126,7 @@ namespace PRIVARA.OrderController
 			DateTime today = DateTime.Today;
 
 			// With the Month setting the period is only today, from 00:00:00 to 23:59:59.
-			if (SumPeriodType.Month == App.Current.AppConfig.SumPeriod)
+			if (SumPeriodType.Daily == App.Current.AppConfig.SumPeriod)
 			{
 				out_start = today;
 				out_end = today + new TimeSpan(23, 59, 59);
@@ -137,24 +137,24 @@ namespace PRIVARA.OrderController
 			int thisMonth = today.Month;
 			// Clamp the configured day to the month's length, so a period day of 31 gives 28 in a
 			// 28-day February.
-			int month_day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear, thisMonth));
+			int month_day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear, thisMonth));
 			DateTime this_start = new DateTime(thisYear, thisMonth, month_day);
 
 			// If today falls before this month's start day, the current period began earlier: in
 			// the previous month for Mouth_Begin, otherwise in this month of last year.
 			if (today < this_start)
 			{
-				if (SumPeriodType.Mouth_Begin == App.Current.AppConfig.SumPeriod)
+				if (SumPeriodType.ByMonth == App.Current.AppConfig.SumPeriod)
 				{
 					DateTime last_start = this_start.AddMonths(-1);
 					// Clamp again against the earlier month's own length, since it can be shorter
 					// than this month.
-					int last_day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(last_start.Year, last_start.Month));
+					int last_day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(last_start.Year, last_start.Month));
 					out_start = new DateTime(last_start.Year, last_start.Month, last_day);
 				}
 				else
 				{
-					int last_day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear - 1, thisMonth));
+					int last_day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(thisYear - 1, thisMonth));
 					out_start = new DateTime(thisYear - 1, thisMonth, last_day);
 				}
 			}
@@ -164,7 +164,7 @@ namespace PRIVARA.OrderController
 			}
 
 			DateTime c;
-			if (SumPeriodType.Mouth_Begin == App.Current.AppConfig.SumPeriod)
+			if (SumPeriodType.ByMonth == App.Current.AppConfig.SumPeriod)
 			{
 				c = out_start.AddMonths(+1);
 			}
@@ -175,7 +175,7 @@ namespace PRIVARA.OrderController
 
 			// Clamp against the end month's length, so the end follows the same day rule as the
 			// start.
-			int day = Math.Min<int>((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(c.Year, c.Month));
+			int day = Math.Min((int)App.Current.AppConfig.SumPeriodDay, DateTime.DaysInMonth(c.Year, c.Month));
 			// The end is one second before the next period's start. For example, start 25 Mar with
 			// Mouth_Begin gives an end of 24 Apr 23:59:59.
 			out_end = new DateTime(c.Year, c.Month, day).AddSeconds(-1);
@@ -200,7 +200,7 @@ namespace PRIVARA.OrderController
 				}
 			}
 
-			if (TaxMethodType.Exclusive == App.Current.AppConfig.TaxMethod)
+			if (TaxMethodType.Exclusion == App.Current.AppConfig.TaxMethod)
 			{
 				// Tax is applied once to the sum of the three prices and rounded afterwards, so
 				// 1000 at 8% gives 1080.
@@ -268,7 +268,7 @@ namespace PRIVARA.OrderController
 		{
 			// 税の計算方法
 			string taxCoefficient;
-			if (TaxMethodType.Exclusive == App.Current.AppConfig.TaxMethod)
+			if (TaxMethodType.Exclusion == App.Current.AppConfig.TaxMethod)
 			{
 				// The coefficient is sent to the query as text with four decimals, so a rate of 8
 				// gives "1.0800". Inclusive tax passes "1.0" so prices stay unchanged.
@@ -436,13 +436,13 @@ namespace PRIVARA.OrderController
 			// Any unrecognised fraction setting falls back to round-off.
 			switch (App.Current.AppConfig.TaxFraction)
 			{
-				case TaxFractionType.TaxOff:
+				case TaxFractionType.Rounding:
 					rounding = new RoundingDelegate(RoundOff);
 					break;
-				case TaxFractionType.TaxDown:
+				case TaxFractionType.Truncate:
 					rounding = new RoundingDelegate(RoundDown);
 					break;
-				case TaxFractionType.TaxOut:
+				case TaxFractionType.Revaluation:
 					rounding = new RoundingDelegate(RoundOut);
 					break;
 				default:
