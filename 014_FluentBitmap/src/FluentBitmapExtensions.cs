@@ -170,10 +170,9 @@ namespace FluentBitmap
             IFluentBitmap<T> self, double angle)
             where T : UtilContainerBuffer
         {
-            // The angle is passed through unchanged, and LinearNoMargin interpolation is always
-            // used.
+            // The angle is passed through unchanged, and bilinear interpolation is always used.
             return new FluentEffectBitmap<T, T>(
-                self, new UtilRotateEffect<T>(angle, InterpolationTypes.LinearNoMargin));
+                self, new UtilRotateEffect<T>(angle, InterpolationTypes.Bilinear));
         }
 
         /// <summary>

@@ -98,14 +98,14 @@ namespace FluentBitmap.BitmapSources
             return dst;
         }
 
-        public static U Convert<T, U>(T src) where T : BitmapBufferBase where U : BitmapBufferBase
+        public static U Convert<T, U>(this T src) where T : BitmapBufferBase where U : BitmapBufferBase
         {
 
             var dst = CreateBuffer<T, U>(src);
             return dst;
         }
 
-        public static T CreateBuffer<T>(BitmapSource origin) where T : BitmapBufferBase
+        public static T CreateBuffer<T>(this BitmapSource origin) where T : BitmapBufferBase
         {
             T buffer = Activator.CreateInstance<T>();
             buffer.Initialize(origin.PixelWidth, origin.PixelHeight, origin.Format);

@@ -31,6 +31,18 @@ namespace FluentBitmap.BitmapBuffers
 		/// <summary>
 		/// fant like
 		/// </summary>
-		FantLike = 5
+		FantLike = 5,
+		/// <summary>
+		/// Nearest の別名
+		/// </summary>
+		NearestNeighbor = Nearest,
+		/// <summary>
+		/// Bicubic の別名
+		/// </summary>
+		Cubic = Bicubic,
+		/// <summary>
+		/// Hypict の別名
+		/// </summary>
+		Spline = Hypict,
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
 using FluentBitmap.Effects;
@@ -38,6 +39,24 @@ namespace FluentBitmap.Effects
 			result.PixelHeight = src.PixelHeight;	//０タッチで出力作成
 			result.Format = src.Format;				//０タッチで出力作成
 			return result;
+		}
+
+		protected override bool EffectCore(T src, T dst, CancellationToken token)
+		{
+			var source = UtilImage.Source(src, dst);
+			try
+			{
+				UtilImage.Fit(dst, source.PixelWidth, source.PixelHeight, source.Format);
+				UtilImage.Smooth(source, dst, token);
+			}
+			finally
+			{
+				if (source != src)
+				{
+					source.Dispose();
+				}
+			}
+			return true;
 		}
 	}
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
@@ -96,6 +98,59 @@ namespace FluentBitmap.Effects
 			result.PixelHeight = this.OutputHeight;
 			result.Format = src.Format;
 			return result;
+		}
+
+		/// <summary>
+		/// Scales and turns src about its centre and puts that centre at the middle of the print
+		/// area (size, placed after any negative left and top margin), moved by offset. What the
+		/// image leaves open, and with IsClipMargin the positive margins, take the background
+		/// colour.
+		/// </summary>
+		protected override bool EffectCore(UtilContainerBuffer src, UtilContainerBuffer dst, CancellationToken token)
+		{
+			var source = (UtilContainerBuffer)UtilImage.Source(src, dst);
+			try
+			{
+				var format = this.GetResultFormat(source);
+				UtilImage.Fit(dst, format.PixelWidth, format.PixelHeight, format.Format);
+
+				double left = Math.Max(-this.margin.Left, 0);
+				double top = Math.Max(-this.margin.Top, 0);
+				UtilImage.Affine(source, dst,
+					new Point(source.PixelWidth / 2.0, source.PixelHeight / 2.0),
+					new Point(left + (this.size.Width / 2) + this.offset.X, top + (this.size.Height / 2) + this.offset.Y),
+					this.scale, this.scale, this.angle, this.bgColor, this.type, token);
+
+				if (this.IsClipMargin)
+				{
+					int w = dst.PixelWidth;
+					int h = dst.PixelHeight;
+					if (this.margin.Left > 0)
+					{
+						UtilImage.Fill(dst, (int)Math.Round(left), 0, (int)Math.Round(this.margin.Left), h, this.bgColor);
+					}
+					if (this.margin.Right > 0)
+					{
+						UtilImage.Fill(dst, (int)Math.Round(left + this.size.Width - this.margin.Right), 0, (int)Math.Round(this.margin.Right), h, this.bgColor);
+					}
+					if (this.margin.Top > 0)
+					{
+						UtilImage.Fill(dst, 0, (int)Math.Round(top), w, (int)Math.Round(this.margin.Top), this.bgColor);
+					}
+					if (this.margin.Bottom > 0)
+					{
+						UtilImage.Fill(dst, 0, (int)Math.Round(top + this.size.Height - this.margin.Bottom), w, (int)Math.Round(this.margin.Bottom), this.bgColor);
+					}
+				}
+			}
+			finally
+			{
+				if (source != src)
+				{
+					source.Dispose();
+				}
+			}
+			return true;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
@@ -80,6 +81,38 @@ namespace FluentBitmap.Effects
 			this.nInnerPaperHeight = (int)paperSize.Height;
 			this.nOffsetX = (int)offset.X;//オフセット
 			this.nOffsetY = (int)offset.Y;
+		}
+
+		/// <summary>
+		/// The affine placement, then, once SetTrimMark has run, a pair of marks at each corner of
+		/// the inner paper: lines along its edges, trim margin away from the corner, trim length
+		/// long and line thickness wide.
+		/// </summary>
+		protected override bool EffectCore(UtilContainerBuffer src, UtilContainerBuffer dst, CancellationToken token)
+		{
+			var result = base.EffectCore(src, dst, token);
+			if (this.IsDrawTrimMark)
+			{
+				var color = Color.FromRgb(this.colPenR, this.colPenG, this.colPenB);
+				int t = this.nLineThickeness;
+				int m = this.nTrimMarkMargin;
+				int len = this.nTrimMarkLength;
+				int[] xs = { this.nOffsetX, this.nOffsetX + this.nInnerPaperWidth };
+				int[] ys = { this.nOffsetY, this.nOffsetY + this.nInnerPaperHeight };
+				for (int i = 0; i < 2; i++)
+				{
+					for (int j = 0; j < 2; j++)
+					{
+						// Outward from the corner: left and up at the first edge, right and down at
+						// the second.
+						int hx = i == 0 ? xs[i] - m - len : xs[i] + m;
+						int vy = j == 0 ? ys[j] - m - len : ys[j] + m;
+						UtilImage.Fill(dst, hx, ys[j] - (t / 2), len, t, color);
+						UtilImage.Fill(dst, xs[i] - (t / 2), vy, t, len, color);
+					}
+				}
+			}
+			return result;
 		}
 	}
 }

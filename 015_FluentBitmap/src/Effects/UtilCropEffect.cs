@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
@@ -46,6 +47,23 @@ namespace FluentBitmap.Effects
 			result.PixelHeight = cropRect.Height;	
 			result.Format = src.Format;
 			return result;
+		}
+
+		protected override bool EffectCore(UtilContainerBuffer src, UtilContainerBuffer dst, CancellationToken token)
+		{
+			var source = UtilImage.Source(src, dst);
+			try
+			{
+				UtilImage.Crop(source, dst, this.cropRect);
+			}
+			finally
+			{
+				if (source != src)
+				{
+					source.Dispose();
+				}
+			}
+			return true;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
@@ -48,6 +49,32 @@ namespace FluentBitmap.Effects
 			result.PixelHeight = resizeHeight;	
 			result.Format = src.Format;
 			return result;
+		}
+
+		/// <summary>
+		/// Scales src to the requested size with cubic interpolation.
+		/// </summary>
+		protected override bool EffectCore(UtilContainerBuffer src, UtilContainerBuffer dst, CancellationToken token)
+		{
+			var source = (UtilContainerBuffer)UtilImage.Source(src, dst);
+			try
+			{
+				var format = this.GetResultFormat(source);
+				UtilImage.Fit(dst, format.PixelWidth, format.PixelHeight, format.Format);
+				UtilImage.Affine(source, dst,
+					new Point(source.PixelWidth / 2.0, source.PixelHeight / 2.0),
+					new Point(format.PixelWidth / 2.0, format.PixelHeight / 2.0),
+					(double)format.PixelWidth / source.PixelWidth, (double)format.PixelHeight / source.PixelHeight,
+					0, Colors.Black, InterpolationTypes.Bicubic, token);
+			}
+			finally
+			{
+				if (source != src)
+				{
+					source.Dispose();
+				}
+			}
+			return true;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
@@ -40,6 +41,23 @@ namespace FluentBitmap.Effects
 					PixelFormats.Pbgra32, 
 					PixelFormats.Bgra32
 				});
+		}
+
+		protected override bool EffectCore(T src, T dst, CancellationToken token)
+		{
+			var source = UtilImage.Source(src, dst);
+			try
+			{
+				UtilImage.Rotate(source, dst, this.angle, this.type, token);
+			}
+			finally
+			{
+				if (source != src)
+				{
+					source.Dispose();
+				}
+			}
+			return true;
 		}
 	}
 }

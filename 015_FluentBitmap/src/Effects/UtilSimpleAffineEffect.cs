@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using FluentBitmap.BitmapBuffers;
@@ -49,6 +50,32 @@ namespace FluentBitmap.Effects
 			result.PixelHeight = outputY;	
 			result.Format = src.Format;
 			return result;
+		}
+
+		/// <summary>
+		/// Scales and turns src about its centre and puts that centre at the middle of the size
+		/// area, which starts at the left and top margin, moved by offset; the rest is black.
+		/// </summary>
+		protected override bool EffectCore(UtilContainerBuffer src, UtilContainerBuffer dst, CancellationToken token)
+		{
+			var source = (UtilContainerBuffer)UtilImage.Source(src, dst);
+			try
+			{
+				var format = this.GetResultFormat(source);
+				UtilImage.Fit(dst, format.PixelWidth, format.PixelHeight, format.Format);
+				UtilImage.Affine(source, dst,
+					new Point(source.PixelWidth / 2.0, source.PixelHeight / 2.0),
+					new Point(this.margin.X + (this.size.Width / 2) + this.offset.X, this.margin.Y + (this.size.Height / 2) + this.offset.Y),
+					this.scale, this.scale, this.angle, Colors.Black, InterpolationTypes.Bilinear, token);
+			}
+			finally
+			{
+				if (source != src)
+				{
+					source.Dispose();
+				}
+			}
+			return true;
 		}
 	}
 }

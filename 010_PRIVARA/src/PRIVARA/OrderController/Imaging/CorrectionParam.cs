@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
+using static CalleRix.Module1;
+
 namespace PRIVARA.OrderController.Imaging
 {
     /// <summary>

@@ -3,6 +3,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Windows.Media;
 
+using CalleRix;
+
 namespace PRIVARA.OrderController.Imaging
 {
     /// <summary>
@@ -44,6 +46,7 @@ namespace PRIVARA.OrderController.Imaging
     public enum ImageCorrectionError
     {
         NoError,
+        Success = NoError,
         IrregalParam = -101,
         Canceled = -102,
         NoMemory = -103,

@@ -15,6 +15,14 @@ namespace PRIVARA.OrderController.Imaging
         public static string nameofPosY = "PosY";
 
         /// <summary>
+        /// A point of its own, not inside a red-eye record; it starts at (0, 0).
+        /// </summary>
+        public unsafe SpecifiedEyePoint()
+            : this((sSpecifiedEyePoint*)CalleRix.Module1.@new((uint)sizeof(sSpecifiedEyePoint)))
+        {
+        }
+
+        /// <summary>
         /// The pointer is stored, not copied, so edits here change the shared native record.
         /// </summary>
         internal unsafe SpecifiedEyePoint(sSpecifiedEyePoint* in_eyePoint)
