@@ -1006,7 +1006,8 @@ namespace PRIVARA.OrderController.Imaging
 
         /// <summary>
         /// Receives this object's own notices. Correct and Scene are the inputs to
-        /// SceneLevelEnabled, so a change to either raises that property too.
+        /// SceneLevelEnabled, so a change to either, or to all (an empty name), raises that
+        /// property too.
         /// </summary>
         private void OnParamChanged(object in_sender, PropertyChangedEventArgs in_e)
         {
@@ -1018,7 +1019,7 @@ namespace PRIVARA.OrderController.Imaging
             }
             else if (in_e.PropertyName == string.Empty)
             {
-                this.raise_PropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
+                this.raise_PropertyChanged(this, new PropertyChangedEventArgs(nameofSceneLevelEnabled));
             }
 
 
