@@ -55,6 +55,17 @@ namespace PRIVARA.OrderController.Judgement
         /// Gets a bool value, whether the JudgementCalibration is standalone or not.
         /// </summary>
         public bool StandAlone { get; private set; }
+
+        /// <summary>
+        /// The settings the paper size converters read: the controller's in this program. Another
+        /// program that uses the converters (OrderController) sets its own settings here.
+        /// </summary>
+        public static DB.Config.ConfigTableAdapter Config
+        {
+            get { return Current != null ? Current.Controller.Config : _otherConfig; }
+            set { _otherConfig = value; }
+        }
+        private static DB.Config.ConfigTableAdapter _otherConfig;
         #endregion
 
         #region internal properties

@@ -3,8 +3,8 @@ using System.Text;
 using System.Diagnostics;
 using System.Globalization;
 using System.Windows.Data;
-using PRIVARA.OrderController.Judgement.Properties;
-using PRIVARA.OrderController.DB.DBValue;
+using PRIVARA.OrderController.SummarySheet.Properties;
+using static PRIVARA.OrderController.DB.DBValue;
 
 namespace PRIVARA.OrderController.Judgement
 {
@@ -33,7 +33,7 @@ namespace PRIVARA.OrderController.Judgement
                         return Resources.Str_Com_DB_Border_Middle;
                     case Border.Large:
                         return Resources.Str_Com_DB_Border_Large;
-                    case Border.FitIn:
+                    case Border.Fitin:
                         return Resources.Str_Com_DB_Border_FitIn;
                     default:
                         throw new Exception(string.Format("Undefined value.(DBValue.Border[{0}]", tResult));

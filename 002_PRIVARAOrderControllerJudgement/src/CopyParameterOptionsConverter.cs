@@ -26,12 +26,12 @@ namespace PRIVARA.OrderController.Judgement
                 switch (val)
                 {
                     case ImageSourceController.CopyParameterOptions.CopyNumber:
-                        return OrderController.Judgement.Properties.Resources.Str_Judge_HoldCopies;
+                        return OrderController.SummarySheet.Properties.Resources.Str_Judge_HoldCopies;
                     case ImageSourceController.CopyParameterOptions.Correction:
-                        return OrderController.Judgement.Properties.Resources.Str_Judge_HoldCorrection;
+                        return OrderController.SummarySheet.Properties.Resources.Str_Judge_HoldCorrection;
                     // The combined flags have their own label, separate from each single flag.
                     case ImageSourceController.CopyParameterOptions.Correction | ImageSourceController.CopyParameterOptions.CopyNumber:
-                        return OrderController.Judgement.Properties.Resources.Str_Judge_HoldCopiesCorrection;
+                        return OrderController.SummarySheet.Properties.Resources.Str_Judge_HoldCopiesCorrection;
                     default:
                         // Any other value, unparsable text or null input is traced. The input is
                         // then returned as given instead of a label.

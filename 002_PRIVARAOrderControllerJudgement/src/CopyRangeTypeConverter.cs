@@ -22,9 +22,9 @@ namespace PRIVARA.OrderController.Judgement
                 switch (val)
                 {
                     case JudgementController.CopyRangeType.CurrentPage:
-                        return OrderController.Judgement.Properties.Resources.Str_Judge_ApplyToPage;
+                        return OrderController.SummarySheet.Properties.Resources.Str_Judge_ApplyToPage;
                     case JudgementController.CopyRangeType.CurrentToLastPage:
-                        return OrderController.Judgement.Properties.Resources.Str_JudgeDialog_HoldAllPage;
+                        return OrderController.SummarySheet.Properties.Resources.Str_JudgeDialog_HoldAllPage;
                     default:
                         // Unlisted values, unparsable text and null are traced. The input is then
                         // returned as given instead of a label.

@@ -28,7 +28,7 @@ namespace PRIVARA.OrderController.Judgement
             // The YMCD part is always present and always first. The four values fill placeholders
             // in yellow, magenta, cyan, density order.
             string _buf = string.Format(
-                    Properties.Resources.Str_JudgeDialog_CorrectInfo_Ymcd
+                    SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Ymcd
                     , _converter.Convert(_this.Ymcd.Yellow, typeof(string), null, CultureInfo.CurrentCulture) as string
                     , _converter.Convert(_this.Ymcd.Magenta, typeof(string), null, CultureInfo.CurrentCulture) as string
                     , _converter.Convert(_this.Ymcd.Cyan, typeof(string), null, CultureInfo.CurrentCulture) as string
@@ -39,28 +39,28 @@ namespace PRIVARA.OrderController.Judgement
             if (_this.Apf.Sharpness != 0)
             {
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Sharpness
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Sharpness
                         , _this.Apf.Sharpness
                     );
             }
             if (_this.Apf.Brightness != 0)
             {
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Brightness
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Brightness
                         , _this.Apf.Brightness
                     );
             }
             if (_this.Apf.Contrast != 0)
             {
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Contrast
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Contrast
                         , _this.Apf.Contrast
                     );
             }
             if (_this.Apf.Saturation != 0)
             {
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Saturation
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Saturation
                         , _this.Apf.Saturation
                     );
             }
@@ -69,39 +69,39 @@ namespace PRIVARA.OrderController.Judgement
             _converter = new Imaging.ApfColorConverter();
             string _val = _converter.Convert(_this.Apf.Color, typeof(string), null, CultureInfo.CurrentCulture) as string;
             _buf += string.Format(
-                    Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Color
+                    SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Color
                     , _val
                 );
 
             if (_this.Apf.NoiseLevel != 0)
             {
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Noise
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Noise
                         , _this.Apf.NoiseLevel
                     );
             }
             if (_this.Apf.FleshLevel != 0)
             {
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Flesh
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Flesh
                         , _this.Apf.FleshLevel
                     );
             }
 
-            // Scene text needs correction switched on and a scene other than Close. Its level is
+            // Scene text needs correction switched on and a scene other than None. Its level is
             // shown only inside this case.
-            if (_this.Apf.Correct && _this.Apf.Scene != Imaging.ApfScene.Close)
+            if (_this.Apf.Correct && _this.Apf.Scene != Imaging.ApfScene.None)
             {
                 _converter = new Imaging.ApfSceneConverter();
                 _val = _converter.Convert(_this.Apf.Scene, typeof(string), null, CultureInfo.CurrentCulture) as string;
                 _buf += string.Format(
-                        Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Scene
+                        SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_Scene
                         , _val
                     );
                 if (_this.Apf.SceneLevel != 0)
                 {
                     _buf += string.Format(
-                            Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_SceneLevel
+                            SummarySheet.Properties.Resources.Str_JudgeDialog_CorrectInfo_Apf_SceneLevel
                             , _this.Apf.SceneLevel
                         );
                 }

@@ -23,18 +23,18 @@ namespace PRIVARA.OrderController.Judgement
                 {
                     // None reuses the shared preset label for an empty choice.
                     case Guidelines.None:
-                        return OrderController.Judgement.Properties.Resources.Str_Com_Preset_NothingName;
+                        return OrderController.SummarySheet.Properties.Resources.Str_Com_Preset_NothingName;
                     case Guidelines.IntervalGrid:
-                        return OrderController.Judgement.Properties.Resources.Str_JudgeDialog_Grid_Scale;
+                        return OrderController.SummarySheet.Properties.Resources.Str_JudgeDialog_Grid_Scale;
                     case Guidelines.EquallyGrid:
-                        return OrderController.Judgement.Properties.Resources.Str_JudgeDialog_Grid_Equally;
+                        return OrderController.SummarySheet.Properties.Resources.Str_JudgeDialog_Grid_Equally;
                     case Guidelines.GoldenRatioGrid:
-                        return OrderController.Judgement.Properties.Resources.Str_JudgeDialog_Grid_GoldenRatioGrid;
+                        return OrderController.SummarySheet.Properties.Resources.Str_JudgeDialog_Grid_GoldenRatioGrid;
                     case Guidelines.GoldenSectionGrid:
-                        return OrderController.Judgement.Properties.Resources.Str_JudgeDialog_Grid_GoldenSection;
+                        return OrderController.SummarySheet.Properties.Resources.Str_JudgeDialog_Grid_GoldenSection;
                     case Guidelines.RulerGrid:
                         // RulerGrid shares the IntervalGrid label, so both show the same text.
-                        return OrderController.Judgement.Properties.Resources.Str_JudgeDialog_Grid_Scale;
+                        return OrderController.SummarySheet.Properties.Resources.Str_JudgeDialog_Grid_Scale;
                     default:
                         // Unlisted values, unparsable text and null are traced. The input is then
                         // returned as given instead of a label.

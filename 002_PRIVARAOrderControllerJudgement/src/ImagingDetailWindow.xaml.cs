@@ -12,7 +12,7 @@ using System.Windows.Media.Imaging;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.Judgement.Adorners;
-using PRIVARA.OrderController.Judgement.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 namespace PRIVARA.OrderController.Judgement
 {
     using InitialUpdate = Action;
@@ -512,7 +512,7 @@ namespace PRIVARA.OrderController.Judgement
             // 窗口关闭前，如果图像编辑参数尚未提交，则提示用户确认
             if (!(DialogResult ?? false) && _imageSourceController.Dirty)
             {
-                var result = MessageBox.Show(Properties.Resources.Str_Msg_SaveCorrection, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+                var result = MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_SaveCorrection, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                 switch (result)
                 {
                     case MessageBoxResult.Yes:
@@ -550,7 +550,7 @@ namespace PRIVARA.OrderController.Judgement
         {
             // Opens the help topic for this dialog from the help file path stored in the
             // resources.
-            System.Windows.Forms.Help.ShowHelp(null, Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");
+            System.Windows.Forms.Help.ShowHelp(null, SummarySheet.Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");
         }
 
         private void OnDivide(object sender, RoutedEventArgs e)
@@ -576,7 +576,7 @@ namespace PRIVARA.OrderController.Judgement
             var num = (int)in_e.Parameter;
 
             // 判断按键类型
-            if (App.Current.Controller.JudgeShortcutKey == DB.Config.JudgeShortcutKeyType.FocusItemCorrect)
+            if (App.Current.Controller.JudgeShortcutKey == DB.Config.JudgeShortcutKeyType.NumPad)
             {
                 // 修正选中进度参数
                 var offset = (int)ImageSourceController.Parameter.Step;
@@ -1042,43 +1042,43 @@ namespace PRIVARA.OrderController.Judgement
 
             // The sliders are matched by the label's localized text. Two labels with the same
             // resource string would both reset the first matching slider.
-            if (textBlock.Text == Properties.Resources.Str_Com_APF_Sharpness)
+            if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Sharpness)
             {
                 slidSharpness.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Brightness)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Brightness)
             {
                 slidBrightness.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Contrast)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Contrast)
             {
                 slidContrast.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Saturation)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Saturation)
             {
                 slidSaturation.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_DenoisingValue)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_DenoisingValue)
             {
                 slidNoiseLevel.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_SkinTreatmentValue)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_SkinTreatmentValue)
             {
                 slidFleshLevel.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_SceneValue)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_SceneValue)
             {
                 slidSceneLevel.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_SmallFace)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_SmallFace)
             {
                 slidSmallface.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Skin)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Skin)
             {
                 slidWhitening.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Slim)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Slim)
             {
                 slidSlim.Value = 0;
             }

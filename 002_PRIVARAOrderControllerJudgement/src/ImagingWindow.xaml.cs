@@ -1,6 +1,6 @@
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.Judgement.Adorners;
-using PRIVARA.OrderController.Judgement.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using PRIVARA.OrderController.Imaging;
 
 using System;
@@ -17,7 +17,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 
 using KeyConfig = PRIVARA.OrderController.DB.Config;
-using ImagingConfig = PRIVARA.OrderController.Imaging.Config;
 
 namespace PRIVARA.OrderController.Judgement
 {
@@ -512,8 +511,8 @@ namespace PRIVARA.OrderController.Judgement
             // closes without saving; Cancel keeps the window open and skips the wait below.
             if (DialogResult != true && _imageSourceController.Dirty)
             {
-                var saveChanged = System.Windows.MessageBox.Show( Properties.Resources.Str_Msg_SaveCorrection,
-                    Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+                var saveChanged = System.Windows.MessageBox.Show( SummarySheet.Properties.Resources.Str_Msg_SaveCorrection,
+                    SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                 switch(saveChanged)
                 {
                     case MessageBoxResult.Yes:
@@ -545,7 +544,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnHelp(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.Help.ShowHelp(null, Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");
+            System.Windows.Forms.Help.ShowHelp(null, SummarySheet.Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");
         }
 
         public ImageSourceController ImageSourceController
@@ -575,7 +574,7 @@ namespace PRIVARA.OrderController.Judgement
             // In YMCD shortcut mode the numpad adjusts colour balance: 7/8/9 lower Y/M/C, 4/5/6
             // raise them, 1/3 lower/raise D. In any other mode the digit is appended to the print
             // count.
-            if (App.Current.Controller.JudgeShortcutKey == KeyConfig.JudgeShortcutKeyType.YMCD)
+            if (App.Current.Controller.JudgeShortcutKey == KeyConfig.JudgeShortcutKeyType.NumPad)
             {
                 // Step is read from the correction parameters on every key press. Holding Control
                 // forces a step of 1 so the operator can fine-tune between grid values; the
@@ -965,61 +964,61 @@ namespace PRIVARA.OrderController.Judgement
             var block = sender as TextBlock;
             // A double-click on a slider label resets that slider to 0. The match is on the
             // localised resource text, so a label must show exactly its resource string.
-            if (block.Text == Properties.Resources.Str_Com_APF_Sharpness)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_Sharpness)
             {
                 slidSharpness.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_Brightness)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_Brightness)
             {
                 slidBrightness.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_Contrast)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_Contrast)
             {
                 slidContrast.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_Saturation)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_Saturation)
             {
                 slidSaturation.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_DenoisingValue)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_DenoisingValue)
             {
                 slidNoiseLevel.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_SkinTreatmentValue)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_SkinTreatmentValue)
             {
                 slidFleshLevel.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_SceneValue)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_SceneValue)
             {
                 slidSceneLevel.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_SmallFace)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_SmallFace)
             {
                 slidSmallface.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_Skin)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_Skin)
             {
                 slidWhitening.Value = 0;
                 return;
             }
 
-            if (block.Text == Properties.Resources.Str_Com_APF_Slim)
+            if (block.Text == SummarySheet.Properties.Resources.Str_Com_APF_Slim)
             {
                 slidSlim.Value = 0;
                 return;

@@ -1,10 +1,8 @@
 using PRIVARA.OrderController.DB;
-using PRIVARA.OrderController.DB.Component;
 using PRIVARA.OrderController.DB.Config;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.Judgement;
 using PRIVARA.OrderController.Judgement.ConverterExtensions;
-using DBAccessor.ConstDeclarationExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -90,8 +88,8 @@ namespace PRIVARA.OrderController.Judgement
         /// </summary>
         public bool LoadDB()
         {
-            OnDBChanged(OrderDBAccessor.TableID.IMAGESOURCE,
-                        OrderDBAccessor.UpdateType.INSERT);
+            OnDBChanged(OrderDBAccessor.TableID.T_IMAGE,
+                        OrderDBAccessor.UpdateType.Regist);
             return _pageCount > 0 ? true : false;
         }
 
@@ -138,7 +136,7 @@ namespace PRIVARA.OrderController.Judgement
                                                 imgNo, orderID) as DataView;
                     if (parentImg == null || parentImg.Count == 0)
                     {
-                        return;
+                        break;
                     }
                     var img = parentImg[0];
                     // Argument order must match the apply_to_child placeholders. imgNo and orderID
@@ -153,7 +151,7 @@ namespace PRIVARA.OrderController.Judgement
                         img["OFFSET_Y"], img["SCALE"], img["ANGLE"], imgNo, orderID);
                     if (result == false)
                     {
-                        throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                        throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                     }
                 }
                 // The child is only marked complete after every image has been written, inside the
@@ -186,14 +184,14 @@ namespace PRIVARA.OrderController.Judgement
             // emptied by Clear or by passing the last page. This keeps the grid from changing
             // under the operator.
             if (_imageInfos.Count > 0) { return; }
-            var table = OrderDBAccessor.TableID.IMAGESOURCE;
+            var table = OrderDBAccessor.TableID.T_IMAGE;
 
-            // Only an IMAGESOURCE insert or a CORRECTIONRESULT commit starts a reload. Every other
-            // table and update type is dropped.
-            if (table != in_table || OrderDBAccessor.UpdateType.INSERT != in_type)
+            // Only an image or a correction registered starts a reload (a new order registers
+            // both, a reprint marks both); every other table and update type is dropped.
+            if (table != in_table || OrderDBAccessor.UpdateType.Regist != in_type)
             {
-                if (OrderDBAccessor.TableID.CORRECTIONRESULT != in_table ||
-                    OrderDBAccessor.UpdateType.COMMIT != in_type)
+                if (OrderDBAccessor.TableID.T_COLOR_CORRECTION != in_table ||
+                    OrderDBAccessor.UpdateType.Regist != in_type)
                 {
                     return;
                 }
@@ -203,7 +201,7 @@ namespace PRIVARA.OrderController.Judgement
             UpdateFrame();
             // An Adobe RGB input profile selects the Adobe colour context. Any other profile
             // leaves the default unset.
-            ImageSourceController.DefaultColorContext = _config.InputProfile == InputProfileType.ADOBERGB1998 ? ImageSourceController.AdobeColorContext : null;
+            ImageSourceController.DefaultColorContext = _config.InputProfile == InputProfileType.AdobeRGB ? ImageSourceController.AdobeColorContext : null;
 
             // Working(true) is always paired with Working(false) by the finally block, even when
             // the query returns no view.
@@ -388,6 +386,17 @@ namespace PRIVARA.OrderController.Judgement
             CurrentPage,
             CurrentToLastPage
         }
+
+        /// <summary>
+        /// What a held setting applies to: nothing, the next page, or every image left unjudged
+        /// (SkipOptionsConverter's labels).
+        /// </summary>
+        public enum SkipJudgeOption
+        {
+            None,
+            ApplyNextPage,
+            SkipAllJudge
+        }
         #endregion
 
         private enum JudgementSQL
@@ -502,7 +511,7 @@ namespace PRIVARA.OrderController.Judgement
                     var rslt = (bool)_db.Execute(JudgementSQL.commit_judgement.ToString(), CreateCommitParam(_imageInfos[firstImageIndex]));
                     if (rslt == false)
                     {
-                        throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                        throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                     }
                     // Dropping the path and controller releases the committed image. The entry
                     // itself stays so GetFirstImageIndex still finds later pages.
@@ -595,7 +604,7 @@ namespace PRIVARA.OrderController.Judgement
                     var rslt = SkipJudgement(_imageInfos[index]);
                     if (rslt == false)
                     {
-                        throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                        throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                     }
                     _imageInfos[index].ImageSourceController = null;
                     index++;
@@ -822,7 +831,7 @@ namespace PRIVARA.OrderController.Judgement
                 }
                 catch (InsufficientMemoryException)
                 {
-                    MessageBox.Show(Properties.Resources.Str_Msg_RetryJudge);
+                    MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_RetryJudge);
                     Clear();
                     return null;
                 }

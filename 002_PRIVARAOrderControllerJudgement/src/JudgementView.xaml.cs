@@ -319,7 +319,7 @@ namespace PRIVARA.OrderController.Judgement
 
             // In CorrectValue mode the numpad nudges colour values. In any other mode it types
             // digits into the print count.
-            if (App.Current.Controller.JudgeShortcutKey == JudgeShortcutKeyType.CorrectValue)
+            if (App.Current.Controller.JudgeShortcutKey == JudgeShortcutKeyType.NumPad)
             {
                 int step = (int)ImageSourceController.Parameter.Step;
 

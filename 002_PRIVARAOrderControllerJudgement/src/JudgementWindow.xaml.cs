@@ -8,14 +8,10 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using DBAccessor;
 using System.Windows.Markup;
-using PRIVARA.OrderController.Comm;
 using System.Resources;
 using System.Windows.Controls.Primitives;
-using PRIVARA.Image;
 using System.Threading.Tasks;
-using PRIVARA.OrderController.Judge.Job;
 
 namespace PRIVARA.OrderController.Judgement
 {
@@ -241,8 +237,8 @@ namespace PRIVARA.OrderController.Judgement
 		{
 			if( Controller.IsCommitAllImages) {
 				MessageBoxResult result = MessageBox.Show(
-					Properties.Resources.Str_Msg_Judge_AllApply,
-					Properties.Resources.Str_Msg_Confirm,
+					SummarySheet.Properties.Resources.Str_Msg_Judge_AllApply,
+					SummarySheet.Properties.Resources.Str_Msg_Confirm,
 					MessageBoxButton.OKCancel,
 					MessageBoxImage.Question
 				);
@@ -474,7 +470,7 @@ namespace PRIVARA.OrderController.Judgement
 
 		private void OnHelp(object sender, RoutedEventArgs e)
 		{
-			System.Windows.Forms.Help.ShowHelp(null, Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_9.htm");
+			System.Windows.Forms.Help.ShowHelp(null, SummarySheet.Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_9.htm");
 		}
 
 	}

@@ -38,15 +38,15 @@ namespace PRIVARA.OrderController.Judgement
                     string convStr;
                     decimal decVal;
 
-                    // Worked numbers: 25400 gives "25.4" with Inch and "1.00" with Mm. The default
-                    // branch behaves like Inch.
+                    // Worked numbers: 25400 gives "25.4" with mm and "1.00" with inch. The default
+                    // branch behaves like mm.
                     switch ((DB.Config.UnitType)parameter)
                     {
-                        case DB.Config.UnitType.Inch: // インチ変換
+                        case DB.Config.UnitType.mm: // mm変換
                             convStr = "F1";
                             decVal = (decimal)val / new decimal(1000);
                             break;
-                        case DB.Config.UnitType.Mm: // mm変換
+                        case DB.Config.UnitType.inch: // インチ変換
                             convStr = "F2";
                             decVal = (decimal)val / new decimal(25400);
                             break;
@@ -64,7 +64,7 @@ namespace PRIVARA.OrderController.Judgement
         }
 
         /// <summary>
-        /// Reverses Convert with the same divisors, so "25.4" with Inch and "1.00" with Mm both
+        /// Reverses Convert with the same divisors, so "25.4" with mm and "1.00" with inch both
         /// give 25400. decimal.Parse uses the current culture, and the cast to long drops any
         /// fraction.
         /// </summary>
@@ -76,10 +76,10 @@ namespace PRIVARA.OrderController.Judgement
             // パラメータに従って単位変換
             switch ((DB.Config.UnitType)parameter)
             {
-                case DB.Config.UnitType.Inch: // インチ変換
+                case DB.Config.UnitType.mm: // mm変換
                     val = decimal.Parse(valStr) * new decimal(1000);
                     break;
-                case DB.Config.UnitType.Mm: // mm変換
+                case DB.Config.UnitType.inch: // インチ変換
                     val = decimal.Parse(valStr) * new decimal(25400);
                     break;
                 default: // Mmをデフォルト値とする

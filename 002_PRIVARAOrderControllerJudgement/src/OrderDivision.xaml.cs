@@ -7,7 +7,7 @@ using System.Threading;
 using System.Windows;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.DB;
-using PRIVARA.OrderController.Judgement.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using System.Windows.Markup;
 
 namespace PRIVARA.OrderController.Judgement
@@ -147,15 +147,15 @@ namespace PRIVARA.OrderController.Judgement
         #endregion
         private void btnHelp_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.Help.ShowHelp(null, Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");        
+            System.Windows.Forms.Help.ShowHelp(null, SummarySheet.Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");        
         }
 
         #region event handlers
         private void btnDivision_Click(object sender, RoutedEventArgs e)
         {
             var res = MessageBox.Show(
-                PRIVARA.OrderController.Judgement.Properties.Resources.Str_Msg_DivisionOrder,
-                PRIVARA.OrderController.Judgement.Properties.Resources.Str_Msg_Confirm,
+                PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_DivisionOrder,
+                PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Confirm,
                 MessageBoxButton.OKCancel, MessageBoxImage.Question);
             if (res == MessageBoxResult.OK)
             {
@@ -275,7 +275,7 @@ namespace PRIVARA.OrderController.Judgement
                                                      CreateCorrectionParam(Controller, correction_id.Value));
                 if (success == false)
                 {
-                    throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                    throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                 }
             }
 
@@ -291,7 +291,7 @@ namespace PRIVARA.OrderController.Judgement
 
                 if (success == false)
                 {
-                    throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                    throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                 }
             }
 
@@ -312,7 +312,7 @@ namespace PRIVARA.OrderController.Judgement
 
                 if (success == false)
                 {
-                    throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                    throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                 }
             }
 

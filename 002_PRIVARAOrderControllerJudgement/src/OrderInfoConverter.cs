@@ -23,7 +23,7 @@ namespace PRIVARA.OrderController.Judgement
             // Argument order must match placeholders {0} to {5} in the resource string. Any input
             // other than OrderInfo yields UnsetValue.
             return string.Format(
-                    Properties.Resources.Str_JudgeDialog_OrderInfo_Content
+                    SummarySheet.Properties.Resources.Str_JudgeDialog_OrderInfo_Content
                     , _this.OrderName
                     , _this.AcceptedTime
                     , _this.PaperSize

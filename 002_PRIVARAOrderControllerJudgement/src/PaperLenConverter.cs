@@ -16,13 +16,13 @@ namespace PRIVARA.OrderController.Judgement
                 return DependencyProperty.UnsetValue;
 
             // ユーザー定義名表示
-            string strDisplayValue = App.Current.Controller.Config.PaperLenDispValue((long)value);
+            string strDisplayValue = App.Config.PaperLenDispValue((long)value);
             // A user-defined name for this length takes precedence over the converted number.
             if (!string.IsNullOrEmpty(strDisplayValue))
                 return strDisplayValue;
 
             // mm/inch換算
-            return base.Convert(value, targetType, App.Current.Controller.Config.DisplayUnit, culture);
+            return base.Convert(value, targetType, App.Config.DisplayUnit, culture);
         }
 
         public override object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

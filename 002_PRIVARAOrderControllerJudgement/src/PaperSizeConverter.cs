@@ -14,7 +14,7 @@ namespace PRIVARA.OrderController.Judgement
             DataRowView row = value as DataRowView;
             if (row != null)
             {
-                ConfigTableAdapter tConfig = App.Current.Controller.Config;
+                ConfigTableAdapter tConfig = App.Config;
                 // Only inch selects the inch column. Every other unit falls back to the mm column.
                 switch (tConfig.DisplayUnit)
                 {

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using PRIVARA.OrderController.DB.DBValue;
+using static PRIVARA.OrderController.DB.DBValue;
 using PRIVARA.OrderController.DB.Config;
 
 namespace PRIVARA.OrderController.Judgement
@@ -18,13 +18,13 @@ namespace PRIVARA.OrderController.Judgement
                 return DependencyProperty.UnsetValue;
 
             // ユーザー定義名表示
-            string strDisplayValue = App.Current.Controller.Config.PaperWidthDispValue((long)value);
+            string strDisplayValue = App.Config.PaperWidthDispValue((long)value);
             // A user-defined name for this width takes precedence over the converted number.
             if (!string.IsNullOrEmpty(strDisplayValue))
                 return strDisplayValue;
 
             // mm/inch換算
-            return base.Convert(value, targetType, App.Current.Controller.Config.DisplayUnit, culture);
+            return base.Convert(value, targetType, App.Config.DisplayUnit, culture);
         }
 
         public override object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

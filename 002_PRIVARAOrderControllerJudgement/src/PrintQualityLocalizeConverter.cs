@@ -3,8 +3,8 @@ using System.Text;
 using System.Diagnostics;
 using System.Globalization;
 using System.Windows.Data;
-using PRIVARA.OrderController.Judgement.Properties;
-using PRIVARA.OrderController.DB.DBValue;
+using PRIVARA.OrderController.SummarySheet.Properties;
+using static PRIVARA.OrderController.DB.DBValue;
 
 namespace PRIVARA.OrderController.Judgement
 {
@@ -25,9 +25,9 @@ namespace PRIVARA.OrderController.Judgement
                 
                 switch (quality)
                 {
-                    case PrintQuality.Normal:
+                    case PrintQuality.Standard:
                         return Resources.Str_Com_Preset_PrintType_Std;
-                    case PrintQuality.Fine:
+                    case PrintQuality.Quality:
                         return Resources.Str_Com_Preset_PrintType_Fine;
                     case PrintQuality.Fast:
                         return Resources.Str_Com_Preset_PrintType_Fast;

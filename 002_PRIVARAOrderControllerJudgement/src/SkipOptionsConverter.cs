@@ -2,8 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
-using PRIVARA.OrderController.Judgement.Properties;
-using JC = JudgementController;
+using PRIVARA.OrderController.SummarySheet.Properties;
+using JC = PRIVARA.OrderController.Judgement.JudgementController;
 
 namespace PRIVARA.OrderController.Judgement
 {

@@ -21,12 +21,12 @@ namespace PRIVARA.OrderController.Judgement
                 var val = (DB.DBValue.TrimmingLayout)Enum.Parse(typeof(DB.DBValue.TrimmingLayout), value.ToString());
                 switch (val)
                 {
-                    case DB.DBValue.TrimmingLayout.Whole:
-                        return OrderController.Judgement.Properties.Resources.Str_EditPreset_TrimWhole;
-                    case DB.DBValue.TrimmingLayout.FullBleed:
-                        return OrderController.Judgement.Properties.Resources.Str_EditPreset_TrimFull;
-                    case DB.DBValue.TrimmingLayout.DesignatedDPI:
-                        return OrderController.Judgement.Properties.Resources.Str_EditPreset_TrimDPI;
+                    case DB.DBValue.TrimmingLayout.WholeImage:
+                        return OrderController.SummarySheet.Properties.Resources.Str_EditPreset_TrimWhole;
+                    case DB.DBValue.TrimmingLayout.Fill:
+                        return OrderController.SummarySheet.Properties.Resources.Str_EditPreset_TrimFull;
+                    case DB.DBValue.TrimmingLayout.ActualSize:
+                        return OrderController.SummarySheet.Properties.Resources.Str_EditPreset_TrimDPI;
                     default:
                         // Unlisted values, unparsable text and null are traced. The input is then
                         // returned as given instead of a label.

@@ -182,6 +182,8 @@ namespace PRIVARA.OrderController.DB
             All         = FileChanged | Poling,
             /// <summary> エラー情報の監視(ポーリング) </summary>
             ERROR       = Poling,
+            /// <summary> 判定待ち画像の監視(ポーリング) </summary>
+            READ_COMMITED = Poling,
         }
 
 

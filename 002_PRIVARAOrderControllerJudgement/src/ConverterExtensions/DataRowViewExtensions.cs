@@ -1,9 +1,9 @@
 using System;
 using System.Data;
 using System.Text;
-using PRIVARA.OrderController.DB.DBValue;
+using static PRIVARA.OrderController.DB.DBValue;
 using PRIVARA.OrderController.DB.Config;
-using PRIVARA.OrderController.Judgement.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using System.Globalization;
 
 namespace PRIVARA.OrderController.Judgement.ConverterExtensions
@@ -98,9 +98,9 @@ namespace PRIVARA.OrderController.Judgement.ConverterExtensions
             PrintQuality tQuality = (PrintQuality)(int)(long)in_row["PRINT_QUALITY_ID"];
             switch (tQuality)
             {
-                case PrintQuality.Normal:
+                case PrintQuality.Standard:
                     return Resources.Str_Com_Preset_PrintType_Std;
-                case PrintQuality.Fine:
+                case PrintQuality.Quality:
                     return Resources.Str_Com_Preset_PrintType_Fine;
                 case PrintQuality.Fast:
                     return Resources.Str_Com_Preset_PrintType_Fast;
