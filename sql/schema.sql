@@ -335,16 +335,11 @@ from T_ORDER o
 join T_PRESET_INFO s on s.PRESET_ID = o.PRESET_ID
 where o.ORDER_STATUS_ID in (4, 5);
 
--- ===== 002 Judgement: paper side and pick mode of a preset, the judgement's page and window =====
+-- ===== 002 Judgement: the judgement's page and correction window =====
 
--- PAPER_SIDE and PICK_MODE: 1 (FRONT) where a preset prints on the paper's front side or picks
--- it from the front; images of such a preset get no front print (002 PrintSettingPaperSide,
--- PrintSettingPickMode). An image waits for judgement with IMAGE_STATUS_ID 0 in an order with
--- PRINT_METHOD_FLG set; judging it makes it ready (1).
-alter table T_PRESET_INFO add column PAPER_SIDE integer not null default 0;
-alter table T_PRESET_INFO add column PICK_MODE integer not null default 0;
-
--- A judgement page shows 3 x 2 images; an image is corrected in the normal window.
+-- An image waits for judgement with IMAGE_STATUS_ID 0 in a held or processing order with
+-- PRINT_METHOD_FLG set; judging it makes it ready (1). A judgement page shows 3 x 2 images; an
+-- image is corrected in the normal window.
 insert into T_APP_CONFIG values('JudgeFrameNum', '3,2'), ('CorrectionType', '1');
 
 -- ===== Triggers =====
