@@ -2,6 +2,7 @@ using System;
 using System.Windows.Data;
 using System.Globalization;
 using System.Windows;
+using PRIVARA.OrderController.Imaging;
 
 namespace PRIVARA.OrderController.Judgement
 {

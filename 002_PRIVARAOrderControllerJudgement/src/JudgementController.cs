@@ -807,7 +807,7 @@ namespace PRIVARA.OrderController.Judgement
                     ImageSourceControllerUtilities.CreatePresetParam(src, info, isHoldApf);
 
                     // Setup parameters
-                    src.Parameter.Step = _config.CorrectionStep;
+                    src.Parameter.Step = (ImageCorrectionStep)_config.CorrectionStep;
                     src.ThresholdDpi = (double)_config.LowResolutionThreshold;
                     src.UseFixedInputDpi = _config.FixInputDpi;
                     src.InputDpi = (double)_config.InputDpi;
