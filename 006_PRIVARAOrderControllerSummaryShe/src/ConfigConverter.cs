@@ -89,11 +89,11 @@ namespace PRIVARA.OrderController.SummarySheet {
 			// from millimetres.
 			var stdSize = list.FirstOrDefault (l => (long)l[@"InnerSize"] == (long)value);
 			switch (Config.Adapter.DisplayUnit) {
-			case UnitType.Inch:
+			case UnitType.inch:
 				// Converts millimetres to whole inches, e.g. 127 / 25.4 = 5.
 				var dispInch = (stdSize != null) ? (long)stdSize[@"DispInch"] : (long)Math.Round (long.Parse (value.ToString ()) / 25.4m, MidpointRounding.AwayFromZero);
 				return Config.Adapter.ToDisplayPaperSize (dispInch);
-			case UnitType.MilliMeter:
+			case UnitType.mm:
 			default:
 				var dispMM = (stdSize != null) ? (long)stdSize[@"DispMM"] : long.Parse (value.ToString ());
 				return Config.Adapter.ToDisplayPaperSize (dispMM);
@@ -109,7 +109,7 @@ namespace PRIVARA.OrderController.SummarySheet {
 		public object Convert (object value, Type targetType, object parameter, CultureInfo culture) {
 			decimal priceValue;
 			if (decimal.TryParse (value.ToString (), out priceValue)) {
-				if (Config.Adapter.TaxMethod == TaxMethodType.IncludeTax)
+				if (Config.Adapter.TaxMethod == TaxMethodType.Exclusion)
 					priceValue *= 1.0m + (decimal)Config.Adapter.TaxRate / 100.0m;
 				// Prices are treated as holding two decimal places, and are scaled to the
 				// culture's currency digits before rounding, e.g. with 0 digits 1234 becomes
@@ -117,13 +117,13 @@ namespace PRIVARA.OrderController.SummarySheet {
 				var decimalDigits = 2 - culture.NumberFormat.CurrencyDecimalDigits;
 				priceValue *= (decimal)Math.Pow (10.0, -1 * decimalDigits);
 				switch (Config.Adapter.TaxFraction) {
-				case TaxFractionType.Round:
+				case TaxFractionType.Rounding:
 					priceValue = Math.Round (priceValue, MidpointRounding.AwayFromZero);
 					break;
 				case TaxFractionType.Truncate:
 					priceValue = Math.Floor (priceValue);
 					break;
-				case TaxFractionType.Ceiling:
+				case TaxFractionType.Revaluation:
 				default:
 					priceValue = Math.Ceiling (priceValue);
 					break;

@@ -174,7 +174,7 @@ namespace PRIVARA.OrderController.SummarySheet {
 			ImageSourceControllerUtilities.CreateCorrectionParam (imgSource, paramTable[0]);
 			ImageSourceControllerUtilities.CreatePresetParam (imgSource, paramTable[0]);
 			imgSource.Path = in_uriSource;
-			imgSource.Parameter.Step = _config.CorrectionStep;
+			imgSource.Parameter.Step = (ImageCorrectionStep)_config.CorrectionStep;
 			imgSource.UseFixedInputDpi = _config.FixInputDpi;
 			imgSource.InputDpi = _config.InputDpi;
 			imgSource.UseThumbnail = _config.IndexUseThumb;
