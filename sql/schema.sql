@@ -335,6 +335,30 @@ from T_ORDER o
 join T_PRESET_INFO s on s.PRESET_ID = o.PRESET_ID
 where o.ORDER_STATUS_ID in (4, 5);
 
+-- ===== 001 Imaging: one image's settings (ImageSourceControllerUtilities.GetParam) =====
+
+-- Where the printer takes the paper and which side it prints (compared with the judgement's
+-- PrintSettingPaperSide / PrintSettingPickMode FRONT: front printing is off for FRONT).
+alter table T_PRESET_INFO add column PAPER_SIDE integer not null default 0;
+alter table T_PRESET_INFO add column PICK_MODE integer not null default 0;
+
+-- An image with its colour correction and its order's preset: what the judgement, the print
+-- engine and the index sheets build an image from.
+create view V_ORDER_CORRECTION as
+select i.*,
+    s.PRINT_WIDTH, s.PRINT_LENGTH, s.PAPER_WIDTH, s.PAPER_LENGTH, s.AUTO_FIT_PRINT,
+    s.AUTO_FIT_PRINT_MIN_LENGTH, s.AUTO_FIT_PRINT_MAX_LENGTH,
+    s.PRINT_MARGIN_LEFT, s.PRINT_MARGIN_TOP, s.PRINT_MARGIN_RIGHT, s.PRINT_MARGIN_BOTTOM,
+    s.PAPER_MARGIN_LEFT, s.PAPER_MARGIN_TOP, s.PAPER_MARGIN_RIGHT, s.PAPER_MARGIN_BOTTOM,
+    s.PRINT_POS_X, s.PRINT_POS_Y, s.PAPER_SIDE, s.PICK_MODE,
+    c.CYAN, c.MAGENTA, c.YELLOW, c.BLACK, c.APF_FLG, c.APF_MODE, c.APF_LEVEL, c.COLOR_MODE,
+    c.NOIZE_LEVEL, c.FLESH_LEVEL, c.SHARPNESS, c.BRIGHTNESS, c.CONTRAST, c.SATURATION,
+    c.SMALL_FACE, c.WHITENING, c.SLIM
+from T_IMAGE i
+join T_ORDER o on o.ORDER_ID = i.ORDER_ID
+join T_PRESET_INFO s on s.PRESET_ID = o.PRESET_ID
+left join T_COLOR_CORRECTION c on c.CORRECTION_ID = i.CORRECTION_ID;
+
 -- ===== Triggers =====
 
 -- Each watched table: its last change (1 insert, 2 update, 3 delete) and when, in T_LAST_UPDATE_INFO.

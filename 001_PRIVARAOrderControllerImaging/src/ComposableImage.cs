@@ -1,6 +1,4 @@
-using PrivaraApp.Util;
 using FluentBitmap;
-using FluentBitmap.Scaling;
 using System;
 using System.Linq;
 using System.Windows;

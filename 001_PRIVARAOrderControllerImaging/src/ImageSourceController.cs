@@ -1,6 +1,5 @@
-using PRIVARA.OrderController.Configuration;
+using BaseLibrary.Common;
 using FluentBitmap.BitmapBuffers;
-using FluentBitmap.Drawing;
 using FluentBitmap.Effects;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using BaseLibrary.Common;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows;

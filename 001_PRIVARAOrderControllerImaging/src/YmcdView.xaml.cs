@@ -1,4 +1,4 @@
-using PRIVARA.OrderController.DAO;
+using BaseLibrary.Common;
 using PRIVARA.OrderController.Imaging.Properties;
 using System;
 using System.ComponentModel;

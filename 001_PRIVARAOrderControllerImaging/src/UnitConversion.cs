@@ -1,5 +1,9 @@
-namespace PRIVARA.OrderController.SummarySheet {
-	static class DoubleExtensions {
+namespace PRIVARA.OrderController.Imaging {
+	/// <summary>
+	/// Sizes are micrometres throughout the suite (152400 is 6 inches); these turn them into inches
+	/// and WPF units.
+	/// </summary>
+	public static class UnitConversion {
 		/// <summary>
 		/// Converts micrometres to WPF units at 96 per inch, e.g. 25400 gives 96.
 		/// </summary>
