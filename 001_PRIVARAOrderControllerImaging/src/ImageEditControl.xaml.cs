@@ -11,8 +11,9 @@ using System.Windows.Media;
 namespace PRIVARA.OrderController.Imaging
 {
     /// <summary>
-    /// The paper of the ImageSourceController in the DataContext, with its image as its trimming
-    /// places it, and the trimming commands of the correction windows.
+    /// The paper of the ImageSourceController in the DataContext (its RenderingSize, which the
+    /// trimming, the print and the ruler measure), with the image as its trimming places it, and
+    /// the trimming commands of the correction windows.
     /// </summary>
     public partial class ImageEditControl : UserControl, INotifyPropertyChanged
     {
@@ -47,16 +48,17 @@ namespace PRIVARA.OrderController.Imaging
         }
 
         /// <summary>
-        /// The paper in WPF units (96 per inch), the size the controller's Drawing is clipped to.
+        /// The paper in WPF units (96 per inch); 0 until the image is loaded (an auto-fit paper
+        /// turns with the image).
         /// </summary>
         public double PaperWidth
         {
-            get { return Controller == null ? 0 : UnitConversion.ToInch(Controller.PaperSize.Width) * 96; }
+            get { return Controller == null || !Controller.HasImage ? 0 : UnitConversion.ToInch(Controller.RenderingSize.Width) * 96; }
         }
 
         public double PaperHeight
         {
-            get { return Controller == null ? 0 : UnitConversion.ToInch(Controller.PaperSize.Height) * 96; }
+            get { return Controller == null || !Controller.HasImage ? 0 : UnitConversion.ToInch(Controller.RenderingSize.Height) * 96; }
         }
 
         /// <summary>
@@ -151,8 +153,50 @@ namespace PRIVARA.OrderController.Imaging
 
         private void OnDataContextChanged(object in_sender, DependencyPropertyChangedEventArgs in_e)
         {
+            var old = in_e.OldValue as ImageSourceController;
+            if (old != null)
+            {
+                old.PropertyChanged -= OnControllerChanged;
+            }
+            if (Controller != null)
+            {
+                Controller.PropertyChanged += OnControllerChanged;
+            }
+            OnControllerChanged(Controller, new PropertyChangedEventArgs(string.Empty));
+        }
+
+        /// <summary>
+        /// Redraws the paper as ToComposableImage composes the print, on the edited image the
+        /// controller shows.
+        /// </summary>
+        private void OnControllerChanged(object in_sender, PropertyChangedEventArgs in_e)
+        {
+            var controller = Controller;
+            var name = in_e.PropertyName;
+            if (!string.IsNullOrEmpty(name) && name != "Drawing" && name != "EditedImage" && name != "RenderingSize" && name != "ViewingRotate")
+            {
+                return;
+            }
             OnPropertyChanged(this.GetPropSym(o => o.PaperWidth));
             OnPropertyChanged(this.GetPropSym(o => o.PaperHeight));
+            _image.Source = null;
+            if (controller == null || !controller.HasImage)
+            {
+                return;
+            }
+            var paper = new Rect(0, 0, PaperWidth, PaperHeight);
+            var drawing = TransformedImage.RenderDrawing(
+                controller.EditedImage,
+                controller.ViewingRotate,
+                Math.Round(UnitConversion.ToInch(controller.RenderingSize.Width) * controller.PrintDpi),
+                Math.Round(UnitConversion.ToInch(controller.RenderingSize.Height) * controller.PrintDpi),
+                controller.Transform.Value,
+                controller.PrintDpi);
+            _image.Source = new DrawingImage(new DrawingGroup
+            {
+                Children = { new GeometryDrawing(Brushes.Transparent, null, new RectangleGeometry(paper)), drawing },
+                ClipGeometry = new RectangleGeometry(paper),
+            });
         }
 
         private void OnPaperMouseLeftButtonDown(object in_sender, MouseButtonEventArgs in_e)
