@@ -2,7 +2,9 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using PRIVARA.OrderController.DB;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using Xunit;
 
 namespace OrderController.Tests
@@ -11,7 +13,7 @@ namespace OrderController.Tests
     /// 006 SummarySheet. OrderSheetCore, its converters (price, tax, rounding) and ContactSheet
     /// are WPF classes (and read 009's ConfigTableAdapter), which do not load under Mono: their jobs
     /// are followed through the statements they run, with the arguments they pass, on a database
-    /// made from the shipped schema.
+    /// made from the shipped schema. The string table (Properties.Resources) holds no WPF type.
     /// </summary>
     public class SummarySheetTests
     {
@@ -142,7 +144,7 @@ namespace OrderController.Tests
                     Assert.Equal(1L, test.Scalar("select IMAGE_STATUS_ID from T_IMAGE where ORDER_ID = @p1 and CONTACT_NO = @p2 and PRINT_TYPE = 1", orderID, page + 1));
                 }
                 Assert.Equal(1234L, test.Scalar("select FILE_SIZE from T_IMAGE where ORDER_ID = @p1 and IMAGE_NO = 28", orderID));
-                Assert.Equal(0, ((DataView)db.Execute("find_order", null)).Count);
+                Assert.Empty((DataView)db.Execute("find_order", null));
             }
         }
 
@@ -168,6 +170,15 @@ namespace OrderController.Tests
                 test.Run("update T_ORDER set ORDER_STATUS_ID = 5 where ORDER_ID = @p1", orderID);
                 Assert.DoesNotContain(orderID, ((DataView)db.Execute("find_order", null)).Cast<DataRowView>().Select(r => (long)r["ORDER_ID"]));
             }
+        }
+
+        [Fact]
+        public void EachNameOfTheStringTableHasItsText()
+        {
+            var names = typeof(Resources).GetProperties(BindingFlags.Public | BindingFlags.Static).Where(p => p.PropertyType == typeof(string)).ToList();
+            Assert.Equal(507, names.Count);
+            Assert.All(names, p => Assert.False(string.IsNullOrWhiteSpace((string)p.GetValue(null)), p.Name));
+            Assert.Equal("Order ID", Resources.Str_Com_Order_OrderID);
         }
     }
 }

@@ -183,7 +183,7 @@ namespace PRIVARA.OrderController.SummarySheet {
 			imgSource.ImageForViewDisabled = true;
 			// With auto-fit, the pixel limit comes from the paper size for this item, otherwise
 			// from the rendering size.
-			if (imgSource.AutoFitPrint != ImageSourceController.AutoFitType.NonAutoFit) {
+			if (imgSource.AutoFitPrint != ImageSourceController.AutoFitType.None) {
 				imgSource.PaperSize = ImageSourceControllerUtilities.GetNewPaperSize (in_orderID, in_imageNo, imgSource.Rotate);
 				imgSource.MaxPixelSize = GetMaxPixelSize (imgSource.PaperSize);
 			} else
@@ -249,7 +249,7 @@ namespace PRIVARA.OrderController.SummarySheet {
 			// When orientation is matched, no extra rotation is applied here.
 			if (_config.IndexMatchOrientation)
 				return 0;
-			if (in_imgSource.AutoFitPrint == ImageSourceController.AutoFitType.NonAutoFit)
+			if (in_imgSource.AutoFitPrint == ImageSourceController.AutoFitType.None)
 				return (in_imgSource.Rotate % 180 == 0) ? 0 : 90;
 
 			var vertical = (in_imgSource.EditedImage.Height > in_imgSource.EditedImage.Width);

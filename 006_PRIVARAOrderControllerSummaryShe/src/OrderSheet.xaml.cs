@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using PRIVARA.OrderController.DB;
+using PRIVARA.OrderController.Imaging;
 
 namespace PRIVARA.OrderController.SummarySheet {
 	public partial class OrderSheet : Window, IDisposable {
