@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using PRIVARA.OrderController.DB;
 using Xunit;
 
@@ -125,6 +127,32 @@ namespace OrderController.Tests
             }
         }
 
+        /// <summary>
+        /// The judgement's controller over a database accessor, as App builds it but without its
+        /// settings (ConfigTableAdapter holds a WPF colour, which Mono cannot load), holding a
+        /// session of the given image counts per page.
+        /// </summary>
+        static object Controller(params int[] in_countParPage)
+        {
+            var type = Type.GetType("PRIVARA.OrderController.Judgement.JudgementController, PRIVARAJudgement", true);
+            var controller = FormatterServices.GetUninitializedObject(type);
+            type.GetField("_db", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(controller, Accessor("Judgement.xml"));
+            type.GetField("_countParPage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(controller, in_countParPage.ToList());
+            return controller;
+        }
+
+        static void ApplyToChildOrder(object in_controller, long in_orderID)
+        {
+            try
+            {
+                in_controller.GetType().GetMethod("ApplyToChildOrder").Invoke(in_controller, new object[] { in_orderID });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
         [Fact]
         public void AJudgedParentPassesItsSettingsToTheIndexImagesOfItsChildOrders()
         {
@@ -133,40 +161,27 @@ namespace OrderController.Tests
                 long parent = NewOrder(test, (long)DBValue.OrderStat.Processing, true);
                 long indexChild = NewOrder(test, (long)DBValue.OrderStat.Processing, true, parent);
                 long divided = NewOrder(test, (long)DBValue.OrderStat.Processing, false, parent);
+                long next = NewOrder(test, (long)DBValue.OrderStat.Processing, true);
                 AddImage(test, parent, 1, 500);
                 AddImage(test, parent, 2, 501);
                 AddImage(test, indexChild, 1, 510, (long)DBValue.ImagePrintType.Disabled);
                 AddImage(test, indexChild, 2, 511, (long)DBValue.ImagePrintType.Disabled);
                 AddImage(test, divided, 1, 520);
-
+                AddImage(test, next, 1, 530);
+                // One page holds the parent's two images and the next order's one.
+                var controller = Controller(3);
                 var db = Accessor("Judgement.xml");
+
                 // Nothing is passed on while the parent still has images to judge.
-                Assert.Null(db.Execute("needs_to_apply_child", parent, parent));
                 Assert.True((bool)db.Execute("commit_judgement", CommitParam(1, parent, 500, 1)));
-                Assert.Null(db.Execute("needs_to_apply_child", parent, parent));
+                ApplyToChildOrder(controller, parent);
+                Assert.Equal(0L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 510"));
+
                 Assert.True((bool)db.Execute("commit_judgement", CommitParam(2, parent, 501, 1)));
-                Assert.Equal(1L, db.Execute("needs_to_apply_child", parent, parent));
-
-                // ApplyToChildOrder's calls: the parent's image settings onto each image number.
-                db.BeginTransaction();
-                for (long imgNo = 1; imgNo <= 2; imgNo++)
-                {
-                    var img = ((DataView)db.Execute("get_parent_params", imgNo, parent))[0];
-                    Assert.True((bool)db.Execute("apply_to_child",
-                        img["CYAN"], img["MAGENTA"], img["YELLOW"], img["BLACK"],
-                        img["APF_FLG"], img["APF_MODE"], img["APF_LEVEL"], img["COLOR_MODE"],
-                        img["NOIZE_LEVEL"], img["FLESH_LEVEL"], img["SHARPNESS"], img["BRIGHTNESS"],
-                        img["CONTRAST"], img["SATURATION"], img["SMALL_FACE"], img["WHITENING"],
-                        img["SLIM"], img["REDEYE_POS"], imgNo, parent,
-                        img["FRONT_PRINT_FLG"], img["ROTATE"], img["OFFSET_X"],
-                        img["OFFSET_Y"], img["SCALE"], img["ANGLE"], imgNo, parent));
-                }
-                Assert.Empty((DataView)db.Execute("get_parent_params", 3L, parent));
-                db.Execute("complete_child", parent);
-                db.Commit();
-
+                ApplyToChildOrder(controller, parent);
                 Assert.Equal(new object[] { 3L, 3L }, new[] { 510, 511 }.Select(c => test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = @p1", c)));
                 Assert.Equal(1.5, test.Scalar("select SCALE from T_IMAGE where ORDER_ID = @p1 and IMAGE_NO = 2", indexChild));
+                Assert.Equal("120,45 300,48", test.Scalar("select REDEYE_POS from T_IMAGE where ORDER_ID = @p1 and IMAGE_NO = 1", indexChild));
                 Assert.Equal(2L, test.Scalar("select count(*) from T_IMAGE where ORDER_ID = @p1 and IMAGE_STATUS_ID = 1", indexChild));
                 // A divided order's own print keeps its settings, and nothing is passed on twice.
                 Assert.Equal(0L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 520"));

@@ -25,12 +25,12 @@ namespace PRIVARA.OrderController.Judgement
                 var val = (ImageSourceController.CopyParameterOptions)Enum.Parse(typeof(ImageSourceController.CopyParameterOptions), value.ToString());
                 switch (val)
                 {
-                    case ImageSourceController.CopyParameterOptions.CopyNumber:
+                    case ImageSourceController.CopyParameterOptions.Count:
                         return OrderController.SummarySheet.Properties.Resources.Str_Judge_HoldCopies;
-                    case ImageSourceController.CopyParameterOptions.Correction:
+                    case ImageSourceController.CopyParameterOptions.Correct:
                         return OrderController.SummarySheet.Properties.Resources.Str_Judge_HoldCorrection;
                     // The combined flags have their own label, separate from each single flag.
-                    case ImageSourceController.CopyParameterOptions.Correction | ImageSourceController.CopyParameterOptions.CopyNumber:
+                    case ImageSourceController.CopyParameterOptions.Correct | ImageSourceController.CopyParameterOptions.Count:
                         return OrderController.SummarySheet.Properties.Resources.Str_Judge_HoldCopiesCorrection;
                     default:
                         // Any other value, unparsable text or null input is traced. The input is

@@ -83,7 +83,7 @@ namespace PRIVARA.OrderController.Judgement
                 new KeyBindingElement()
                 {
                     Gesture = new KeyGesture(Key.F2),
-                    Parameter = YmcdView.YmcdCountIndex.PrintCount,
+                    Parameter = YmcdView.YmcdCountIndex.Count,
                     Handler = OnFocusYmcdCount,
                 },
                 new KeyBindingElement()
@@ -354,7 +354,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnTrimmingCenter(object in_sender, RoutedEventArgs in_e)
         {
-            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.Align);
+            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.PositionReset);
         }
 
         private void OnTrimmingRight(object in_sender, RoutedEventArgs in_e)
@@ -375,7 +375,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnTrimmingFit(object in_sender, RoutedEventArgs in_e)
         {
-            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.Scale);
+            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.FitReset);
         }
 
         private void OnTrimmingInflate(object in_sender, RoutedEventArgs in_e)
@@ -400,7 +400,7 @@ namespace PRIVARA.OrderController.Judgement
             _imageSourceController.Rotate -= 90;                        // 逆时针旋转90度
             // With auto-fit on, the paper size depends on orientation, so it is recalculated
             // before the transform is reset.
-            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.Off)
+            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.None)
             {
                 ResetPaperSize();   // 开启了自动缩放有效时，重新计算支持之后图像实际喷印尺寸
             }
@@ -424,7 +424,7 @@ namespace PRIVARA.OrderController.Judgement
                 _imageSourceController.Rotate = 0;                      // 恢复0度旋转
             }
 
-            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.Off)
+            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.None)
             {
                 ResetPaperSize();   // 开启了自动缩放有效时，重新计算支持之后图像实际喷印尺寸
             }
@@ -434,7 +434,7 @@ namespace PRIVARA.OrderController.Judgement
         private void OnRotateRight(object in_sender, RoutedEventArgs in_e)
         {
             _imageSourceController.Rotate += 90;                        // 顺时针旋转90度
-            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.Off)
+            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.None)
             {
                 ResetPaperSize();   // 开启了自动缩放有效时，重新计算支持之后图像实际喷印尺寸
             }
@@ -688,7 +688,7 @@ namespace PRIVARA.OrderController.Judgement
             var ymcd = (YmcdView.YmcdCountIndex)in_e.Parameter;
             // The colour keys always move the selection. Only the print-count key is ignored when
             // the count is not shown.
-            if (!ShowCount && ymcd == YmcdView.YmcdCountIndex.PrintCount)
+            if (!ShowCount && ymcd == YmcdView.YmcdCountIndex.Count)
             {
                 // 屏蔽不是复合视图的情形
                 return;
@@ -698,7 +698,7 @@ namespace PRIVARA.OrderController.Judgement
             _ymcd.Selected = ymcd;
 
             // 如果选择的项与原先选择的项是同一项且是计数项，则将计数值累加10
-            if (_ymcd.Selected == oldSelected && oldSelected == YmcdView.YmcdCountIndex.PrintCount)
+            if (_ymcd.Selected == oldSelected && oldSelected == YmcdView.YmcdCountIndex.Count)
             {
                 if (_imageSourceController.Count == 0)
                 {
@@ -753,7 +753,7 @@ namespace PRIVARA.OrderController.Judgement
         {
             // F9/F10 step the selected item by 1, either the print count or the selected colour
             // value.
-            if (YmcdView.YmcdCountIndex.PrintCount == _ymcd.Selected)
+            if (YmcdView.YmcdCountIndex.Count == _ymcd.Selected)
             {
                 _imageSourceController.Count += ((bool)in_e.Parameter ? 1 : -1);
             }
@@ -768,7 +768,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnYmcdZero(object in_sender, ExecutedRoutedEventArgs in_e)
         {
-             if (YmcdView.YmcdCountIndex.PrintCount == _ymcd.Selected)
+             if (YmcdView.YmcdCountIndex.Count == _ymcd.Selected)
              {
                  // On the print count, F4 resets it to 1 rather than 0.
                  _imageSourceController.Count = 1;

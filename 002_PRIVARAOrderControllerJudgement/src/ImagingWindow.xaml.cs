@@ -62,25 +62,25 @@ namespace PRIVARA.OrderController.Judgement
                 new KeyBindingElement
                 {
                     Gesture = new KeyGesture(Key.F5),
-                    Parameter = YmcdView.YmcdCountIndex.Y,
+                    Parameter = YmcdView.YmcdCountIndex.Yellow,
                     Handler = OnFocusYmcdCount
                 },
                 new KeyBindingElement
                 {
                     Gesture = new KeyGesture(Key.F6),
-                    Parameter = YmcdView.YmcdCountIndex.M,
+                    Parameter = YmcdView.YmcdCountIndex.Magenta,
                     Handler = OnFocusYmcdCount
                 },
                 new KeyBindingElement
                 {
                     Gesture = new KeyGesture(Key.F7),
-                    Parameter = YmcdView.YmcdCountIndex.C,
+                    Parameter = YmcdView.YmcdCountIndex.Cyan,
                     Handler = OnFocusYmcdCount
                 },
                 new KeyBindingElement
                 {
                     Gesture = new KeyGesture(Key.F8),
-                    Parameter = YmcdView.YmcdCountIndex.D,
+                    Parameter = YmcdView.YmcdCountIndex.Density,
                     Handler = OnFocusYmcdCount
                 },
                 new KeyBindingElement
@@ -288,7 +288,7 @@ namespace PRIVARA.OrderController.Judgement
         {
             _ymcd.SetBinding(YmcdView.ShowCountProperty, new Binding(this.GetPropSym(o => o.ShowCount)) { Source = this });
             _ymcd.Selectable = true;
-            _ymcd.Selected = YmcdView.YmcdCountIndex.D;
+            _ymcd.Selected = YmcdView.YmcdCountIndex.Density;
 
             var adornmentLayer = _originalImageView.GetAdornerLayer();
             var redeyeAdorner = new PlotAdorner(_originalImageView.GetImageElement());
@@ -585,35 +585,35 @@ namespace PRIVARA.OrderController.Judgement
                 switch (key)
                 {
                     case 1:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.D;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Density;
                         multiplier = -1;
                         break;
                     case 3:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.D;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Density;
                         multiplier = +1;
                         break;
                     case 4:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.Y;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Yellow;
                         multiplier = +1;
                         break;
                     case 5:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.M;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Magenta;
                         multiplier = +1;
                         break;
                     case 6:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.C;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Cyan;
                         multiplier = +1;
                         break;
                     case 7:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.Y;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Yellow;
                         multiplier = -1;
                         break;
                     case 8:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.M;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Magenta;
                         multiplier = -1;
                         break;
                     case 9:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.C;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Cyan;
                         multiplier = -1;
                         break;
                     default:

@@ -38,8 +38,8 @@ namespace PRIVARA.OrderController.Judgement
             WindowSizes[9] = new Size(1000, 960);
             HoldOptions = new []
             {
-                ImageSourceController.CopyParameterOptions.Ymcd,
-                ImageSourceController.CopyParameterOptions.Apf,
+                ImageSourceController.CopyParameterOptions.Count,
+                ImageSourceController.CopyParameterOptions.Correct,
                 ImageSourceController.CopyParameterOptions.All
             };
             CopyRangeTypes = new[]
@@ -328,7 +328,7 @@ namespace PRIVARA.OrderController.Judgement
 
         public ImageSourceController.CopyParameterOptions[] HoldOptions { get; private set; }
 
-        private ImageSourceController.CopyParameterOptions _holdOption = ImageSourceController.CopyParameterOptions.Apf;
+        private ImageSourceController.CopyParameterOptions _holdOption = ImageSourceController.CopyParameterOptions.Correct;
         public ImageSourceController.CopyParameterOptions HoldOption
         {
             get
@@ -588,7 +588,7 @@ namespace PRIVARA.OrderController.Judgement
                 holdImageControler = new ImageSourceController();
                 holdImageControler.CopyParameters(_holding_image,
                                     HoldOption|
-                                    ImageSourceController.CopyParameterOptions.Transform);
+                                    ImageSourceController.CopyParameterOptions.Trimming);
             }
 
             try
@@ -619,7 +619,7 @@ namespace PRIVARA.OrderController.Judgement
         }
 
         /// <summary>
-        /// Without a held controller, nothing is copied. Ymcd writes only src.Count. Apf writes the
+        /// Without a held controller, nothing is copied. Count writes only src.Count. Correct writes the
         /// colour and APF values plus CorrectionID but no count. Any other option writes all of
         /// these plus the count. Each array's order must match the placeholders of its SQL.
         /// </summary>
@@ -638,7 +638,7 @@ namespace PRIVARA.OrderController.Judgement
             object[] param = null;
             switch (HoldOption)
             {
-                case ImageSourceController.CopyParameterOptions.Ymcd:
+                case ImageSourceController.CopyParameterOptions.Count:
                     param = new object[]
                     {
                         src.Count,
@@ -647,7 +647,7 @@ namespace PRIVARA.OrderController.Judgement
                     };
                     return (bool) _db.Execute(JudgementSQL.skip_judgement_count.ToString(), param);
 
-                case ImageSourceController.CopyParameterOptions.Apf:
+                case ImageSourceController.CopyParameterOptions.Correct:
                     param = new object[]
                     {
                         ymcd.Cyan,
@@ -801,9 +801,9 @@ namespace PRIVARA.OrderController.Judgement
                         // them. CreatePresetParam is then told whether APF came from the held
                         // image.
                         src.CopyParameters(_holding_image,
-                            HoldOption | ImageSourceController.CopyParameterOptions.Transform);
+                            HoldOption | ImageSourceController.CopyParameterOptions.Trimming);
                     }
-                    var isHoldApf = isHold && (HoldOption & ImageSourceController.CopyParameterOptions.Apf) != 0;
+                    var isHoldApf = isHold && (HoldOption & ImageSourceController.CopyParameterOptions.Correct) != 0;
                     ImageSourceControllerUtilities.CreatePresetParam(src, info, isHoldApf);
 
                     // Setup parameters

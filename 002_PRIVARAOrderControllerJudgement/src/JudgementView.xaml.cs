@@ -68,7 +68,7 @@ namespace PRIVARA.OrderController.Judgement
                 new KeyBindingElement(){ Gesture = new KeyGesture(Key.F5),       Parameter = YmcdView.YmcdCountIndex.Yellow,  Handler = OnFocusYmcdCount },
                 new KeyBindingElement(){ Gesture = new KeyGesture(Key.F6),       Parameter = YmcdView.YmcdCountIndex.Magenta, Handler = OnFocusYmcdCount },
                 new KeyBindingElement(){ Gesture = new KeyGesture(Key.F7),       Parameter = YmcdView.YmcdCountIndex.Cyan,    Handler = OnFocusYmcdCount },
-                new KeyBindingElement(){ Gesture = new KeyGesture(Key.F8),       Parameter = YmcdView.YmcdCountIndex.Black,   Handler = OnFocusYmcdCount },
+                new KeyBindingElement(){ Gesture = new KeyGesture(Key.F8),       Parameter = YmcdView.YmcdCountIndex.Density,   Handler = OnFocusYmcdCount },
                 new KeyBindingElement(){ Gesture = new KeyGesture(Key.F2),       Parameter = YmcdView.YmcdCountIndex.Count,   Handler = OnFocusYmcdCount },
 
                 new KeyBindingElement(){ Gesture = new KeyGesture(Key.F9),       Parameter = false,                           Handler = OnIncrement },
@@ -140,9 +140,9 @@ namespace PRIVARA.OrderController.Judgement
                     // 真っ黒判定のみ行う。
                     if (_imageSourceController != null)
                     {
-                        // Any newly assigned controller is set to validate in Every mode. The
-                        // dialog clone uses Once instead.
-                        _imageSourceController.VaridationMode = ImageSourceController.VaridationType.Every;
+                        // Any newly assigned controller is set to validate in Default mode, as
+                        // the dialog clone is.
+                        _imageSourceController.VaridationMode = ImageSourceController.VaridationType.Default;
                         UpdateIsMouseEditable(_imageSourceController);
                         _imageSourceController.PropertyChanged += OnControllerChanged;
                     }
@@ -210,7 +210,7 @@ namespace PRIVARA.OrderController.Judgement
                     {
                         // Selecting the view puts the YMCD cursor on Black. Deselecting clears the
                         // cursor.
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.Black;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Density;
                     }
                     else
                     {
@@ -335,11 +335,11 @@ namespace PRIVARA.OrderController.Judgement
                 switch (num)
                 {
                     case 1:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.Black;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Density;
                         sign = -1;
                         break;
                     case 3:
-                        _ymcd.Selected = YmcdView.YmcdCountIndex.Black;
+                        _ymcd.Selected = YmcdView.YmcdCountIndex.Density;
                         sign = +1;
                         break;
                     case 4:
@@ -701,9 +701,9 @@ namespace PRIVARA.OrderController.Judgement
                 // returns true, and then only in the parameter groups listed below. Cancelling
                 // leaves it as it was.
                 var clone = in_imageSourceController.Clone() as ImageSourceController;
-                // The full-size clone validates once. It uses the 128-bit float format on Windows
+                // The full-size clone validates as the tiles do. It uses the 128-bit float format on Windows
                 // major version 6 or later and Bgr24 otherwise.
-                clone.VaridationMode = ImageSourceController.VaridationType.Once;
+                clone.VaridationMode = ImageSourceController.VaridationType.Default;
                 clone.ViewFormat = Environment.OSVersion.Version.Major >= 6 ? PixelFormats.Rgba128Float : PixelFormats.Bgr24;
                 clone.UseThumbnail = false;
                 clone.UseIntermediateImage = false;
@@ -717,13 +717,13 @@ namespace PRIVARA.OrderController.Judgement
                 if (w.ShowDialog() ?? false)
                 {
                     in_imageSourceController.CopyParameters(clone
-                                                            , ImageSourceController.CopyParameterOptions.Ymcd
-                                                            | ImageSourceController.CopyParameterOptions.Clipping
-                                                            | ImageSourceController.CopyParameterOptions.Marging
-                                                            | ImageSourceController.CopyParameterOptions.Transform
-                                                            | ImageSourceController.CopyParameterOptions.Mosaic
-                                                            | ImageSourceController.CopyParameterOptions.Diffusion
-                                                            | ImageSourceController.CopyParameterOptions.Spot);
+                                                            , ImageSourceController.CopyParameterOptions.Count
+                                                            | ImageSourceController.CopyParameterOptions.Trimming
+                                                            | ImageSourceController.CopyParameterOptions.Trimming
+                                                            | ImageSourceController.CopyParameterOptions.Trimming
+                                                            | ImageSourceController.CopyParameterOptions.Correct
+                                                            | ImageSourceController.CopyParameterOptions.Correct
+                                                            | ImageSourceController.CopyParameterOptions.Redeye);
                     // After the copy the controller is marked as not dirty. Mouse editing is then
                     // re-evaluated, because the copied transform or margins can change the result.
                     in_imageSourceController.Dirty = false;
