@@ -70,20 +70,20 @@ namespace PRIVARA.OrderController.PrinterInterface {
         private void OnOrderUpdate(OrderDBAccessor.TableID table, OrderDBAccessor.UpdateType type) {
             var processing = ProcessingType.Unknown;
             switch (table) {
-                case OrderDBAccessor.TableID.CorrectionQueue: {
-                    if (type == OrderDBAccessor.UpdateType.UpdateOneRecord || type == OrderDBAccessor.UpdateType.UpdateMultipleRecords) {
+                case OrderDBAccessor.TableID.T_IMAGE: {
+                    if (type == OrderDBAccessor.UpdateType.Regist || type == OrderDBAccessor.UpdateType.Update) {
                         processing = ProcessingType.Image;
                     }
                 }
                 break;
-                case OrderDBAccessor.TableID.AppUtility: {
-                    if (type == OrderDBAccessor.UpdateType.UpdateOneRecord || type == OrderDBAccessor.UpdateType.UpdateMultipleRecords) {
+                case OrderDBAccessor.TableID.T_APP_UTILITY: {
+                    if (type == OrderDBAccessor.UpdateType.Regist || type == OrderDBAccessor.UpdateType.Update) {
                         processing = ProcessingType.AppUtility;
                     }
                 }
                 break;
-                case OrderDBAccessor.TableID.Orders: {
-                    if (type == OrderDBAccessor.UpdateType.UpdateMultipleRecords) {
+                case OrderDBAccessor.TableID.T_ORDER: {
+                    if (type == OrderDBAccessor.UpdateType.Regist || type == OrderDBAccessor.UpdateType.Update) {
                         processing = ProcessingType.Order;
                     }
                 }
@@ -160,8 +160,8 @@ namespace PRIVARA.OrderController.PrinterInterface {
             if (null != UpdatePrinterStateProc) {
                 // The printer refresh runs only when its trigger is set, and only for connected
                 // printers.
-                if (_DB.IsAppUtilTriggered(DBValue.AppTrigger.UpdatePrinterState)) {
-                    var printerIds = _DB.GetPrinterIDs(isConnected: true);
+                if (_DB.IsAppUtilTriggered(DBValue.AppTrigger.RequestUpdatePrinterState)) {
+                    var printerIds = _DB.GetPrinterIDs(in_isOrdinaryOnly: true);
                     foreach (var id in printerIds) {
                         UpdatePrinterStateProc(id);
                     }
@@ -188,14 +188,14 @@ namespace PRIVARA.OrderController.PrinterInterface {
                 // start-up with that code.
                 ret = PrinterAccessor.Initialize(OrderProcessor.Progress, OrderProcessor.StateChange, MaintenanceProcessor.ErrorNotify, infos);
                 if (0 != ret) {
-                    Log.OutputLog(LogLevel.Error, "SDK Initialize Failure. result={0}", ret);
+                    Log.OutputLog(LogLevel.Error, "SDK Initialize Failure. result={0}", new object[] { ret });
                     return ret;
                 }
 
                 _DB.OrderUpdate = OnOrderUpdate;
                 ret = _DB.StartWatching();
                 if (0 != ret) {
-                    Log.OutputLog(LogLevel.Error, "DB StartWatching Failure. result={0}", ret);
+                    Log.OutputLog(LogLevel.Error, "DB StartWatching Failure. result={0}", new object[] { ret });
                     return ret;
                 }
 
@@ -229,7 +229,7 @@ namespace PRIVARA.OrderController.PrinterInterface {
                 _DB.StopWatching();
                 int ret = PrinterAccessor.Finalize();
                 if (0 != ret) {
-                    Log.OutputLog(LogLevel.Error, "SDK Finalize Failure. result={0}", ret);
+                    Log.OutputLog(LogLevel.Error, "SDK Finalize Failure. result={0}", new object[] { ret });
                 }
 
                 // An SDK finalize failure is logged but still reported as success to the caller.

@@ -182,6 +182,8 @@ namespace PRIVARA.OrderController.DB
             All         = FileChanged | Poling,
             /// <summary> エラー情報の監視(ポーリング) </summary>
             ERROR       = Poling,
+            /// <summary> 印刷開始注文の監視(ポーリング) </summary>
+            PrintStartOrder = Poling,
         }
 
 

@@ -553,7 +553,7 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
             {
                 // A count of -1 (the Scalar fallback) is not greater than 0, so a query failure
                 // makes the order be skipped.
-                if (in_DB.GetImageCount4Processing(id, in_printerID, EOD.ImageStat.Reserved) > 0) return id;
+                if (in_DB.GetImageCount4Processing(id, in_printerID, EOD.ImageStat.Ready) > 0) return id;
             }
             // ない場合はInvalid
             return EOPI.Properties.Settings.Default.InvalidID;
@@ -614,28 +614,26 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
         {
             // ステータスが印刷開始可能な場合にtrue
             var s1 = false;
-            // Only Received, Assign_Good and Printing pass this check; every other status,
-            // including values outside the enum, gives false.
+            // Only Processing passes this check; every other status, including values outside
+            // the enum, gives false.
             switch ((EOD.OrderStat) in_status)
             {
-                case EOD.OrderStat.Received:
-                case EOD.OrderStat.Assign_Good:
-                case EOD.OrderStat.Printing:
+                case EOD.OrderStat.Processing:
                     s1 = true;
                     break;
             }
 
             // サブステータスが印刷禁止以外でtrue
             var s2 = false;
-            // A null sub-status falls through to default and counts as printable; only the five
-            // listed blocking sub-statuses stop printing.
+            // A null sub-status falls through to default and counts as printable; only the four
+            // listed blocking sub-statuses (an error, a suspend asked for, under way or done) stop
+            // printing.
             switch ((EOD.OrderSubStat?)in_subStatus)
             {
-                case EOD.OrderSubStat.Over_Printing:
-                case EOD.OrderSubStat.Invalid_Paper:
-                case EOD.OrderSubStat.Invalid_Ink:
-                case EOD.OrderSubStat.Printer_Error:
-                case EOD.OrderSubStat.No_Scanner:
+                case EOD.OrderSubStat.Error:
+                case EOD.OrderSubStat.Suspend:
+                case EOD.OrderSubStat.Suspending:
+                case EOD.OrderSubStat.Suspended:
                     s2 = false;
                     break;
 
@@ -749,7 +747,7 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
                 };
 
                 // 印刷対象の画像が無くなった場合は中断
-                if (i.ImageStatus != (long) EOD.ImageStat.Reserved) break;
+                if (i.ImageStatus != (long) EOD.ImageStat.Ready) break;
 
                 // Rows are added only until the first row whose status is not Reserved; this
                 // relies on the query listing Reserved images first.
@@ -898,7 +896,7 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
         /// <param name="in_keyTaskID">対象のタスクID</param>
         /// <param name="in_keyPageID">対象のページID</param>
         /// <returns>取得できたオーダーIDとイメージNo</returns>
-        public static object GetImageInfo(this DBAccessAdapter in_DB, long in_keyPrinterID, long in_keyTaskID, long in_keyPageID)
+        public static dynamic GetImageInfo(this DBAccessAdapter in_DB, long in_keyPrinterID, long in_keyTaskID, long in_keyPageID)
         {
             // Both IDs start as InvalidID and stay that way when nothing matches.
             long orderID = EOPI.Properties.Settings.Default.InvalidID;
@@ -1025,7 +1023,7 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
         {
             // The trigger value and None are each passed more than once, alternating, to match the
             // statement's placeholders.
-            var initFlag = (long) EOD.AppTrigger.None;
+            var initFlag = (long) EOD.AppTrigger.Undefined;
             var targetFlag = (long)in_flag;
             // The result falls back to 0 when there is no value.
             var r = in_DB.Scalar<long>(PrinterInterfaceSQL.IsAppUtilTriggered.ToString(), new object[] { targetFlag, initFlag, targetFlag, initFlag, targetFlag }, 0L);
@@ -1043,8 +1041,8 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
         {
             // The AppCommand value is a bit field, and only the Stop bit is tested, so other
             // command bits are ignored.
-            var r = in_DB.Scalar<long>(PrinterInterfaceSQL.GetAppUtilityValue.ToString(), new object[] { EOD.AppUtilityID.AppCommand }, 0L);
-            return ((((long)r) & ((long)EOD.AppCommand.Stop)) != 0);
+            var r = in_DB.Scalar<long>(PrinterInterfaceSQL.GetAppUtilityValue.ToString(), new object[] { EOD.AppUtilityID.AppCommunication }, 0L);
+            return ((((long)r) & ((long)EOD.AppCommunication.RequestStop)) != 0);
         }
 
         /// <summary>

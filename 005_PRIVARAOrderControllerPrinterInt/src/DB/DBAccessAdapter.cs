@@ -151,7 +151,7 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
         /// <param name="in_sqlID">It is ID of SQL to define SQL (ID in XML file).</param>
         /// <param name="in_params">It is parameter list used for parameterized query.</param>
         /// <returns>It returns array of DataRow. But empty array in not exist.</returns>
-        public DataRow[] Query(string in_sqlID, Object[] in_params = null)
+        public DataRow[] Query(string in_sqlID, params Object[] in_params)
         {
             DataView dv = null;
             lock(Common.DatabaseSyncObject)

@@ -72,7 +72,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Maintenance
             _errorHandler.Cleanup();
 
             //状態更新通知を更新要求とする。
-            _errorHandler.UpdateNotifyType = ErrorHandler.EventType.UpdateRequired;
+            _errorHandler.UpdateNotifyType = ErrorHandler.EventType.Update;
             //状態更新通知を設定する。
             _errorHandler.UpdateNotify += OnErrorReply;
         }
@@ -217,8 +217,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Maintenance
                     ErrorID = in_info.ErrorID,
                     ErrorSubID = in_info.ErrorSubID,
                     Occurred = in_info.Occurred,
-                    ErrorLevel = in_info.ErrorLevel,
-                    Status = ErrorState.Normal,
+                    ErrorLevel = (ErrorLevel)in_info.ErrorLevel,
+                    Status = ErrorState.Occurred,
                     PrinterName = in_printerName,
                     ErrorCode = in_info.ErrorCode,
                     ErrorSubCode = in_info.ErrorSubCode,
@@ -258,11 +258,11 @@ namespace PRIVARA.OrderController.PrinterInterface.Maintenance
         void OnErrorReply(ErrorHandler.EventType in_type)
         {
             //回答可能なエラーが存在する場合
-            if (in_type == ErrorHandler.EventType.UpdateRequired)
+            if (in_type == ErrorHandler.EventType.Update)
             {
                 // Only errors that are waiting for a reply (Reported) or for an acceptance
                 // (Requested) are forwarded to the printers.
-                var errors = _errorHandler.Get(new[] { ErrorState.Reported, ErrorState.Requested });
+                var errors = _errorHandler.Get(new[] { ErrorState.Replied, ErrorState.Requested });
                 // ButtonReply.Value is read for each error, so each error here is expected to
                 // carry an operator reply.
                 foreach (var error in errors)

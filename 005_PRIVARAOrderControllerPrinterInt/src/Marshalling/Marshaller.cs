@@ -4,7 +4,7 @@ using System.Diagnostics.Contracts;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.PrinterInterface.DB;
 using PRIVARA.OrderController.PrinterInterface.Printers;
-using PRIVARA.OrderController.PrinterInterface.Utilities.Converters;
+using static PRIVARA.OrderController.PrinterInterface.Utilities.Converters;
 using PRIVARA.OrderController.PrinterInterface.Properties;
 
 namespace PRIVARA.OrderController.PrinterInterface.Marshalling
@@ -31,7 +31,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Marshalling
 
 		public virtual PrintParameter GetPrintParameter( DBOrderPrintSetting in_dbOrderPrintSetting, DBImageInfo in_dbImage )
 		{
-			_param.Path		= in_dbImage.ImagePath.RelativeToAbsolutePath( _config.OrderDataFolder );
+			_param.Path		= Units.RelativeToAbsolutePath( in_dbImage.ImagePath, _config.OrderDataFolder );
 			_param.Copies	= (int)in_dbImage.PrintNum;
 			_param.DPI		= (int)Settings.Default.InputResolution;
 

@@ -6,7 +6,8 @@ using System.Text;
 using PRIVARA.OrderController.PrinterInterface.Marshalling;
 using PRIVARA.OrderController.PrinterInterface.Printers;
 using PRIVARA.OrderController.PrinterInterface.Utilities;
-using PRIVARA.OrderController.PrinterInterface.Utilities.Converters;
+using PRIVARA.OrderController.PrinterInterface.DB;
+using static PRIVARA.OrderController.PrinterInterface.Utilities.Converters;
 
 using DBAccessAdapter = PRIVARA.OrderController.PrinterInterface.DB.DBAccessAdapter;
 using ConfigTableAdapter = PRIVARA.OrderController.DB.Config.ConfigTableAdapter;
@@ -82,7 +83,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders {
                         ret.Add(GetSubString(orderID, (int)BackPrintLength.OrderID));
                     }
                     break;
-                    case BackPrintElement.FileName: {
+                    case BackPrintElement.Filename: {
                         // The file name gets whatever is left of 40 characters after the other
                         // elements on the same line and one comma each. Example: a 10-character
                         // order ID, contact "3/12" and correction info leave 40-11-6-13 = 10
@@ -94,9 +95,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders {
                             switch (e) {
                                 case BackPrintElement.OrderID: { printCollectionLength -= space + 1; }
                                 break;
-                                case BackPrintElement.ContactNo: { printCollectionLength -= in_dbImage.ContactNo.ToString().Length + in_dbImage.TotalOrderImageNum.ToString().Length + 2; }
+                                case BackPrintElement.IndexNo: { printCollectionLength -= in_dbImage.ContactNo.ToString().Length + in_dbImage.TotalOrderImageNum.ToString().Length + 2; }
                                 break;
-                                case BackPrintElement.CorrectionInfo: { printCollectionLength -= fileName + 1; }
+                                case BackPrintElement.ColorCollection: { printCollectionLength -= fileName + 1; }
                                 break;
                                 default: break;
                             }
@@ -108,12 +109,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders {
                         ret.Add(GetSubString(fileShortPath, printCollectionLength));
                     }
                     break;
-                    case BackPrintElement.ContactNo: {
+                    case BackPrintElement.IndexNo: {
                         var tmp = string.Format("{0}/{1}", in_dbImage.ContactNo.ToString(), in_dbImage.TotalOrderImageNum.ToString());
                         ret.Add(tmp);
                     }
                     break;
-                    case BackPrintElement.CorrectionInfo: {
+                    case BackPrintElement.ColorCollection: {
                         var tmp = string.Format("{0}{1}{2}{3}",
                             GetHexNum(in_bpInfo.CorrectInfo.Yellow),
                             GetHexNum(in_bpInfo.CorrectInfo.Magenta),
@@ -136,7 +137,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders {
                         ret.Add(in_bpInfo.PictureComment);
                     }
                     break;
-                    case BackPrintElement.CollectionData: {
+                    case BackPrintElement.PrintCollection: {
                         // Each signed value is written with an explicit + or -, rotation as three
                         // digits and the ApfMode value in hex; the result is cut to 40 characters.
                         var tmp = string.Format("A{0:D3}S{1:+0;-0}B{2:+0;-0}C{3:+0;-0}T{4:+0;-0}P{5}N{6}A{7:X}L{8:+0;-0}"

@@ -2,7 +2,7 @@
 using PRIVARA.OrderController.DB.Config;
 using PRIVARA.OrderController.Logging;
 using PRIVARA.OrderController.PrinterInterface.Properties;
-using PRIVARA.OrderController.PrinterInterface.Utilities.Converters;
+using static PRIVARA.OrderController.PrinterInterface.Utilities.Converters;
 #endregion
 #region C#'s using
 using System;

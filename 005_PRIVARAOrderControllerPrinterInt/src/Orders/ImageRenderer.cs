@@ -47,7 +47,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
             _DB = new DBAccessAdapter(Properties.Settings.Default.XMLFile_Judgement);
             
             _Config.Load();
-            ImageSourceController.DefaultColorContext = _Config.InputProfile == InputProfileType.Unique ?
+            ImageSourceController.DefaultColorContext = _Config.InputProfile == InputProfileType.AdobeRGB ?
                 ImageSourceController.AdobeColorContext : null;
 
             Log.OutputLog(LogLevel.DebugPoint, "DefaultColorProfile:[{0}]",
@@ -299,7 +299,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                     out_scale = smaller;
                 }
             }
-            var sourceFmt = original.ToFormatConvertedBitmap(PixelFormats.Bgr24);
+            var sourceFmt = original.ToFormatConvertedBitmap(PixelFormats.Bgr24, null, 0);
 
             // If every conversion fails, the unconverted image from before this loop is returned.
             foreach (var item in colorSource)
@@ -458,7 +458,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
 
             // When the printer rotates the page, the paper width and height are swapped, along
             // with the position axes.
-            if (in_rotation == PrinterInterface.Printers.PrintParameter.RotateAngle.ZERO)
+            if (in_rotation == PrinterInterface.Printers.PrintParameter.RotateAngle.None)
             {
                 paperMargin.Width += paperSize.Width;
                 paperMargin.Height += paperSize.Height;

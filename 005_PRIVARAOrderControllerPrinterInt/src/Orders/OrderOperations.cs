@@ -45,7 +45,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
 			else
 			{
 				// When the problem occurs during the notification of the completion of printing. (associated with an error)
-				_DB.UpdateOrderSubStatus( in_orderID, PRIVARA.OrderController.DB.DBValue.OrderSubStat.PrintError );
+				_DB.UpdateOrderSubStatus( in_orderID, PRIVARA.OrderController.DB.DBValue.OrderSubStat.Error );
 			}
 			Log.OutputLog
 			(	LogLevel.DEBUG
@@ -122,7 +122,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
 			// The sub status must be chosen after the task operations, from the snapshot taken by
 			// Refresh.
 			PRIVARA.OrderController.DB.DBValue.OrderSubStat orderSubStatus = PrintRequestStarted ?
-							PRIVARA.OrderController.DB.DBValue.OrderSubStat.PrintSuspended : PRIVARA.OrderController.DB.DBValue.OrderSubStat.PrintSuspending;
+							PRIVARA.OrderController.DB.DBValue.OrderSubStat.Suspended : PRIVARA.OrderController.DB.DBValue.OrderSubStat.Suspending;
 			_DB.UpdateOrderSubStatus( _orderID, orderSubStatus );
 		}
 

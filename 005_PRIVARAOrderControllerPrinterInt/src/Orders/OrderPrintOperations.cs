@@ -4,20 +4,19 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using PRIVARA.OrderController.DB.DBValue;
+using static PRIVARA.OrderController.DB.DBValue;
 using PRIVARA.OrderController.ErrorHandling;
 using PRIVARA.OrderController.Logging;
-using PRIVARA.OrderController.ModelBase;
 using PRIVARA.OrderController.PrinterInterface.DB;
 using PRIVARA.OrderController.PrinterInterface.Printers;
-using PRIVARA.OrderController.PrinterInterface.Printers.Printer;
+using static PRIVARA.OrderController.PrinterInterface.Printers.Printer;
 using PRIVARA.OrderController.PrinterInterface.Utilities;
 
 namespace PRIVARA.OrderController.PrinterInterface.Orders
 {
   /// <summary>
   /// Runs one order on one printer: picks a printer, starts a printer task, prints each image and
-  /// ends the task once no image is still in Ordered state.
+  /// ends the task once no image is still in Ready state.
   /// </summary>
   internal class OrderPrintOperations : OrderOperations
   {
@@ -38,13 +37,13 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
       switch (newPrinterID)
       {
         case -100: // 有効なプリンタが見つからない
-          _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.ERROR);
+          _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.Error);
           break;
         case -1: // プリンタは見つかったが、現在利用できない
-          // The status goes back to UNPROCESSED only when no task has been started yet, so an
+          // The status goes back to WaitingPrinter only when no task has been started yet, so an
           // order already running keeps its sub-status.
           if (_order.TaskID == Properties.Settings.Default.InvalidID )
-            _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.UNPROCESSED);        
+            _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.WaitingPrinter);        
           break;
       }
     }
@@ -55,10 +54,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         return;
       
       long taskID;
-      // The order is marked PROCESSING even when BeginTask fails; only the sub-status (IN_PROCESS
-      // or ERROR) reflects the result.
+      // The order is marked Processing even when BeginTask fails; only the sub-status (Spooling
+      // or Error) reflects the result.
       var result = PrinterAccessor.BeginTask(_printerID, out taskID);
-      if (result == (int) Common.ErrorCode.Success)
+      if (result == (int) Error.NoError)
       {
         _order.TaskID = taskID;
         _DB.SetProcessingOrderInfo(_printerID, _order.OrderID, taskID);
@@ -70,15 +69,15 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
           Log.OutputLog(LogLevel.Error, "** Memorize OrderPrintSetting({0})", _order.OrderID);
         }
       }
-      var subStatus = (result == (int) Common.ErrorCode.Success) ? OrderSubStat.IN_PROCESS : OrderSubStat.ERROR; 
-      _DB.UpdateOrderStatus(_order.OrderID, OrderStat.PROCESSING, subStatus);
+      var subStatus = (result == (int) Error.NoError) ? OrderSubStat.Spooling : OrderSubStat.Error; 
+      _DB.UpdateOrderStatus(_order.OrderID, OrderStat.Processing, subStatus);
       Log.OutputLog(LogLevel.Error, "** BeginOrder[{0}-{1}-{2}] <{3}-{4}> result={5}", _printerID,taskID,0, _order.OrderID,0, result);
     }
 
     /// <summary>
     /// The checks run in this order, and the first one that fails stops the start. A full printer
     /// queue only waits and leaves the status alone. An unavailable printer or a missing folder
-    /// resets the order to UNPROCESSED. An empty setting marks it ERROR.
+    /// resets the order to WaitingPrinter. An empty setting marks it Error.
     /// </summary>
     private bool IsOrderStartable()
     {
@@ -93,7 +92,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
       }
       if (PrinterAccessor.IsUnavailable(_printerID))
       {
-        _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.UNPROCESSED);
+        _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.WaitingPrinter);
         Log.OutputLog(LogLevel.Information, "* Order({0})[{1}] Printer is unavailable.", _order.OrderID, _printerID);
         return false;
       }
@@ -105,7 +104,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         config.Load();
         if (!Directory.Exists(config.FileSaveFolder))
         {
-          _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.UNPROCESSED);
+          _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.WaitingPrinter);
           Log.OutputLog(LogLevel.Information, "* Order({0})[{1}] Folder not found. \"{2}\"", _order.OrderID, _printerID, config.FileSaveFolder);
           return false;
         }
@@ -114,7 +113,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
       // An all-default setting counts as unset and the order cannot start.
       if (orderSetting.Equals(default(OrderPrintSetting)))
       {
-        _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.ERROR);
+        _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.Error);
         Log.OutputLog(LogLevel.Information, "* Order({0})[{1}] Invalid setting.", _order.OrderID, _printerID);
         return false;
       }
@@ -123,9 +122,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
 
     public void EndOrder()
     {
-      // The order ends only after every image has left the Ordered state; until then each call
+      // The order ends only after every image has left the Ready state; until then each call
       // returns without doing anything.
-      if (_DB.GetImageCount4Processing(_order.OrderID, _printerID, ImageStat.Ordered) != 0)
+      if (_DB.GetImageCount4Processing(_order.OrderID, _printerID, ImageStat.Ready) != 0)
         return;
       if (OrderSheetEnabled)
       {
@@ -145,21 +144,21 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
 
     /// <summary>
     /// The sheet is printed only when the setting asks for it, the printer info can be read, the
-    /// printer is not PIC, and the order is PROCESSING with IN_PROCESS or COMPLETE.
+    /// printer is not PIC, and the order is Processing with Spooling or Printing.
     /// </summary>
     private bool OrderSheetEnabled
     {
       get
       {
-        PrinterInfo printerInfo = new PrinterInfo();
+        Printer.PrinterInfo printerInfo = new Printer.PrinterInfo();
         var getPrinterInfoResult = PrinterAccessor.GetPrinterInfo(_printerID, out printerInfo);
         Tuple<OrderStat, OrderSubStat?> orderStatus = _DB.GetOrderStatus(_order.OrderID);
         bool enabled = true;
         enabled &= _order.OrderPrintSetting.OrderSheetEnabled;
-        enabled &= (getPrinterInfoResult == (int) Common.ErrorCode.Success);
+        enabled &= (getPrinterInfoResult == (int) Error.NoError);
         enabled &= (printerInfo.Type != Printers.Printer.Type.PIC);
-        enabled &= (orderStatus.Item1 == OrderStat.PROCESSING)
-                && (orderStatus.Item2 == OrderSubStat.IN_PROCESS || orderStatus.Item2 == OrderSubStat.COMPLETE);
+        enabled &= (orderStatus.Item1 == OrderStat.Processing)
+                && (orderStatus.Item2 == OrderSubStat.Spooling || orderStatus.Item2 == OrderSubStat.Printing);
         return enabled;
       }
     }
@@ -185,14 +184,14 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         image.Render(_order.OrderID,_order.OrderPrintSetting);
         long printID;
         var result = PrinterAccessor.Print(image.PrinterID, _order.TaskID, image.PrintParam, out printID);
-        if (result == (int) Common.ErrorCode.Success)
+        if (result == (int) Error.NoError)
         {
           _DB.UpdateToPrinting(_order.OrderID, image.ImageNo, _order.TaskID, printID);
         }
         else
         {
-          // A failed print marks the whole order ERROR and drops the remaining images.
-          _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.ERROR);
+          // A failed print marks the whole order Error and drops the remaining images.
+          _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.Error);
           return;
         }
         Log.OutputLog(LogLevel.Error, "*** PrintOrder[{0}-{1}-{2}] <{3}-{4}> result={5}", image.PrinterID, _order.TaskID, printID, _order.OrderID, image.ImageNo, result);
@@ -229,7 +228,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
     {
       PaperInfo[] paperInfo;
       var result = PrinterAccessor.GetPaperInfo(in_printerID, out paperInfo);
-      if (result != (int) Common.ErrorCode.Success)
+      if (result != (int) Error.NoError)
       {
         return PrintParameter.RotateAngle.None;
       }
@@ -309,7 +308,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
     /// </summary>
     private static ImageRenderer.EncodeType GetEncodeType(long in_printerID)
     {
-      PrinterInfo info;
+      Printer.PrinterInfo info;
       PrinterAccessor.GetPrinterInfo(in_printerID, out info);
       if (info.Features.HasFlag(Features.BitmapPrintAutoExpand))
         return ImageRenderer.EncodeType.BitmapAutoExpand;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using PRIVARA.OrderController.PrinterInterface.DB;
 using PRIVARA.OrderController.PrinterInterface.Printers;
 using PRIVARA.OrderController.PrinterInterface.Properties;
-using PRIVARA.OrderController.DB.DBValue;
+using static PRIVARA.OrderController.DB.DBValue;
 using PRIVARA.OrderController.Logging;
 
 namespace PRIVARA.OrderController.PrinterInterface.Orders
@@ -29,12 +29,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                 switch (in_Progress)
                 {
                     case PRIVARA.OrderController.PrinterInterface.Printers.Printer.Progress.SentPage:
-                        // Only a page sent while the order is OnPrinting moves it to Printed.
+                        // Only a page sent while the order is Spooling moves it to Printing.
                         // Other sub statuses are left as they are.
                         var suborder = _DB.GetOrderStatus(orderid).Item2;
-                        if ((suborder == OrderSubStat.OnPrinting) && suborder.HasValue)
+                        if ((suborder == OrderSubStat.Spooling) && suborder.HasValue)
                         {
-                            _DB.UpdateOrderSubStatus(orderid, OrderSubStat.Printed);
+                            _DB.UpdateOrderSubStatus(orderid, OrderSubStat.Printing);
                         }
                         break;
                     case PRIVARA.OrderController.PrinterInterface.Printers.Printer.Progress.PrintedRepeatPage:
@@ -43,13 +43,13 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                         _DB.CountUpPrintedNum(orderid, imageid);
                         break;
                     case PRIVARA.OrderController.PrinterInterface.Printers.Printer.Progress.PrintedPage:
-                        _DB.UpdateImageStatus(orderid, imageid, ImageStat.PrintSucceed);
+                        _DB.UpdateImageStatus(orderid, imageid, ImageStat.Printed);
                         break;
-                    // AbortPage marks the order OutOfPaper, and that turns the order Failed
-                    // instead of Completed when its task ends.
+                    // AbortPage marks the order Error, and that turns the order Error instead
+                    // of Printed when its task ends.
                     case PRIVARA.OrderController.PrinterInterface.Printers.Printer.Progress.AbortPage:
-                        _DB.UpdateImageStatus(orderid, imageid, ImageStat.PrintFail);
-                        _DB.UpdateOrderSubStatus(orderid, OrderSubStat.OutOfPaper);
+                        _DB.UpdateImageStatus(orderid, imageid, ImageStat.Error);
+                        _DB.UpdateOrderSubStatus(orderid, OrderSubStat.Error);
                         break;
                     case PRIVARA.OrderController.PrinterInterface.Printers.Printer.Progress.PrintedTask:
                     case PRIVARA.OrderController.PrinterInterface.Printers.Printer.Progress.CanceledTask:
@@ -61,14 +61,14 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                         {
                             var stat = _DB.GetOrderStatus(orderid);
                             // The sub status is read before CompleteImages runs, so an earlier
-                            // OutOfPaper still decides between Failed and Completed.
-                            if (stat.Item2 == OrderSubStat.OutOfPaper)
+                            // Error still decides between Error and Printed.
+                            if (stat.Item2 == OrderSubStat.Error)
                             {
-                                _DB.UpdateOrderStatus(orderid, OrderStat.Failed);
+                                _DB.UpdateOrderStatus(orderid, OrderStat.Error);
                             }
                             else
                             {
-                                _DB.UpdateOrderStatus(orderid, OrderStat.Completed);
+                                _DB.UpdateOrderStatus(orderid, OrderStat.Printed);
                             }
                             GC.Collect();
                             _DB.CompleteImages(orderid);
@@ -134,7 +134,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         {
             HandledOrderInfo[] orders = _DB.GetHandledOrders();
             var cancel_orders = orders.Where(i => i.OrderStatus == (long)OrderStat.Canceled);
-            var suspend_orders = orders.Where(i => i.OrderStatus == (long)OrderStat.Processing && i.OrderSubStatus == (long)OrderSubStat.Suspending);
+            var suspend_orders = orders.Where(i => i.OrderStatus == (long)OrderStat.Processing && i.OrderSubStatus == (long)OrderSubStat.Suspend);
 
             // Cancels take priority. When any cancel is pending, suspends wait for a later call.
             if (cancel_orders.Count() != 0)
@@ -258,14 +258,13 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         }
         private bool OrderCreatable(long in_processingOrderID)
         {
-            // WaitingPayment, Completed and Failed orders count as creatable without asking the
-            // DB. Every other status is decided by IsOrderProcessable.
+            // Printed and Error (finished) orders count as creatable without asking the DB.
+            // Every other status is decided by IsOrderProcessable.
             var status = _DB.GetOrderStatus(in_processingOrderID);
             switch (status.Item1)
             {
-                case OrderStat.WaitingPayment:
-                case OrderStat.Completed:
-                case OrderStat.Failed:
+                case OrderStat.Printed:
+                case OrderStat.Error:
                     return true;
                 default:
                     return _DB.IsOrderProcessable(in_processingOrderID);

@@ -5,7 +5,7 @@ using System.Windows;
 using PRIVARA.OrderController.Logging;
 using PRIVARA.OrderController.PrinterInterface.DB;
 using PRIVARA.OrderController.PrinterInterface.Printers;
-using PRIVARA.OrderController.PrinterInterface.Printers.Printer;
+using static PRIVARA.OrderController.PrinterInterface.Printers.Printer;
 using PRIVARA.OrderController.PrinterInterface.Utilities;
 using PRIVARA.OrderController.SummarySheet;
 
@@ -55,7 +55,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         ImageDateTime = DateTime.Now, 
         ImageWidth = in_setting.PaperWidth, 
         ImageHeight = in_setting.PaperLength, 
-        ImageStatus = (long) PRIVARA.OrderController.DB.DBValue.ImageStat.Ordered,
+        ImageStatus = (long) PRIVARA.OrderController.DB.DBValue.ImageStat.Ready,
         PrintNum = 1, 
         FrontPrintEnabled = false, 
         FrontPrintFormat = string.Empty, 
@@ -119,9 +119,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
     }
     private void AddExtraLength(ref long io_length)
     {
-      PrinterInfo printerInfo= new PrinterInfo();
+      Printer.PrinterInfo printerInfo= new Printer.PrinterInfo();
       var result = PrinterAccessor.GetPrinterInfo(_printerID, out printerInfo);
-      if (result == (int) Common.ErrorCode.Success)
+      if (result == (int) Error.NoError)
       {
         // Adds 10000 to the length, capped at the printer's maximum. For example, 152000 with a
         // maximum of 160000 becomes 160000. If the printer info cannot be read, the length stays
@@ -134,10 +134,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
     {
       get
       {
-        PrinterInfo printerInfo = new PrinterInfo();
+        Printer.PrinterInfo printerInfo = new Printer.PrinterInfo();
         var result = PrinterAccessor.GetPrinterInfo(_printerID, out printerInfo);
         // If the printer info cannot be read, bitmap printing is assumed.
-        return (result != (int) Common.ErrorCode.Success) || printerInfo.Features.HasFlag(Features.BitmapPrint);
+        return (result != (int) Error.NoError) || printerInfo.Features.HasFlag(Features.BitmapPrint);
       } 
     }
 

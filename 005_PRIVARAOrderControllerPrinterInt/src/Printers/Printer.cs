@@ -1,5 +1,3 @@
-using PRIVARA.OrderController.PrinterInterface.Printers.SLD700;
-using PRIVARA.OrderController.PrinterInterface.Printers.FileSave;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -377,26 +375,26 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
             // below, so it starts as the default value.
             out_SystemInfo = default(PrinterSystemInfo);
             var r = GetPrinterStatus(in_printerID, out out_SystemInfo.Status);
-            if (r == PrinterAPI.S_OK)
+            if (r == (int)Error.NoError)
             {
                 r = GetPrinterInfo(in_printerID, out out_SystemInfo.Printer);
             }
-            if (r == PrinterAPI.S_OK)
+            if (r == (int)Error.NoError)
             {
                 r = GetPaperInfo(in_printerID, out out_SystemInfo.Paper);
             }
-            if (r == PrinterAPI.S_OK)
+            if (r == (int)Error.NoError)
             {
                 r = GetPrintInfo(in_printerID, out out_SystemInfo.Print);
             }
-            if (r == PrinterAPI.S_OK)
+            if (r == (int)Error.NoError)
             {
                 r = GetSupportedInfo(in_printerID, out out_SystemInfo.Supported);
             }
             // On any failure the partly filled result is reset, so a caller never sees fields from
             // earlier successful calls mixed with empty ones; the failing return code is passed
             // through unchanged.
-            if (r != PrinterAPI.S_OK)
+            if (r != (int)Error.NoError)
             {
                 out_SystemInfo = default(PrinterSystemInfo);
             }

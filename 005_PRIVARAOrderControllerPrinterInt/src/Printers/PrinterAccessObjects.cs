@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using PRIVARA.OrderController.Commands;
 using PRIVARA.OrderController.Logging;
 using PRIVARA.OrderController.PrinterInterface.Properties;
 using PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter;

@@ -61,7 +61,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                     Log.OutputLog(LogLevel.ERROR, e);
                     // Exceptions never escape; callers only ever see a status code, and
                     // InternalError means the library threw.
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -82,7 +82,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -110,7 +110,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
 
                         // Only libraries that returned OK add their models; the others still add
                         // their status code below.
-                        if (retValue == (int)Status.OK)
+                        if (retValue == (int)Error.NoError)
                         {
                             // Union drops models already reported by an earlier library, using the
                             // ConnectionInfo equality.
@@ -122,12 +122,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
 
                     // Reduces the distinct codes to one result; with no libraries the set is empty
                     // and OK is the fallback.
-                    return retValues.GetValueOrFirst((int)Status.OK);
+                    return retValues.GetValueOrFirst((int)Error.NoError);
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -151,7 +151,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                         Printer.PrinterInfo[] libInfo = null;
                         int retValue = lib.GetConnectedPrinters(out libInfo, in_connectionPermissionModels);
 
-                        if (retValue == (int)Status.OK)
+                        if (retValue == (int)Error.NoError)
                         {
                             out_PrinterInfo = out_PrinterInfo.Union(libInfo).ToArray();
                         }
@@ -180,12 +180,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                         _Printers.Unregister(removeID);
                     }
 
-                    return retValues.GetValueOrFirst((int)Status.OK);
+                    return retValues.GetValueOrFirst((int)Error.NoError);
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -206,12 +206,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                     Printer lib = _Printers.GetPrinter(in_printerID);
                     // An ID that was never registered, or was dropped, gives InvalidParameter
                     // instead of throwing.
-                    return lib?.GetPrinterSystemInfo(in_printerID, out out_SystemInfo) ?? (int)Status.InvalidParameter;
+                    return lib?.GetPrinterSystemInfo(in_printerID, out out_SystemInfo) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -230,12 +230,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetPrinterStatus(in_printerID, out out_status) ?? (int)Status.InvalidParameter;
+                    return lib?.GetPrinterStatus(in_printerID, out out_status) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -256,12 +256,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetPrinterInfo(in_printerID, out out_PrinterInfo) ?? (int)Status.InvalidParameter;
+                    return lib?.GetPrinterInfo(in_printerID, out out_PrinterInfo) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -284,12 +284,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetPaperInfo(in_printerID, out out_PaperInfo) ?? (int)Status.InvalidParameter;
+                    return lib?.GetPaperInfo(in_printerID, out out_PaperInfo) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -308,12 +308,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetPrintInfo(in_printerID, out out_PrintInfo) ?? (int)Status.InvalidParameter;
+                    return lib?.GetPrintInfo(in_printerID, out out_PrintInfo) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -332,12 +332,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetSupportedInfo(in_printerID, out out_SupportedInfo) ?? (int)Status.InvalidParameter;
+                    return lib?.GetSupportedInfo(in_printerID, out out_SupportedInfo) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -356,12 +356,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetSupplyInfo(in_printerID, out out_SupplyInfo) ?? (int)Status.InvalidParameter;
+                    return lib?.GetSupplyInfo(in_printerID, out out_SupplyInfo) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -380,12 +380,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.GetProfilePath(in_printerID, in_Param, out out_profilePath) ?? (int)Status.InvalidParameter;
+                    return lib?.GetProfilePath(in_printerID, in_Param, out out_profilePath) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -408,7 +408,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                     if (lib != null)
                     {
                         int status = lib.ClosePrinter(in_printerID);
-                        if (status == (int)Status.OK)
+                        if (status == (int)Error.NoError)
                         {
                             _Printers.Unregister(in_printerID);
                             return status;
@@ -417,12 +417,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                         return status;
                     }
 
-                    return (int)Status.InvalidParameter;
+                    return (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -444,12 +444,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
 
-                    return lib?.BeginTask(in_printerID, out out_taskID) ?? (int)Status.InvalidParameter;
+                    return lib?.BeginTask(in_printerID, out out_taskID) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -467,12 +467,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.EndTask(in_printerID, in_taskID) ?? (int)Status.InvalidParameter;
+                    return lib?.EndTask(in_printerID, in_taskID) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -490,12 +490,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.PrintCancel(in_printerID, in_taskID) ?? (int)Status.InvalidParameter;
+                    return lib?.PrintCancel(in_printerID, in_taskID) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -513,12 +513,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.PrintSuspend(in_printerID, in_taskID) ?? (int)Status.InvalidParameter;
+                    return lib?.PrintSuspend(in_printerID, in_taskID) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -540,12 +540,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.Print(in_printerID, in_taskID, in_Param, out out_pageID) ?? (int)Status.InvalidParameter;
+                    return lib?.Print(in_printerID, in_taskID, in_Param, out out_pageID) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -611,12 +611,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.ErrorReply(in_printerID, in_info) ?? (int)Status.InvalidParameter;
+                    return lib?.ErrorReply(in_printerID, in_info) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }
@@ -643,12 +643,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
                 try
                 {
                     Printer lib = _Printers.GetPrinter(in_printerID);
-                    return lib?.Operate(in_printerID, in_operation, in_args, out out_retValues) ?? (int)Status.InvalidParameter;
+                    return lib?.Operate(in_printerID, in_operation, in_args, out out_retValues) ?? (int)Error.UnknownPrinter;
                 }
                 catch (Exception e)
                 {
                     Log.OutputLog(LogLevel.ERROR, e);
-                    return (int)Status.InternalError;
+                    return (int)Error.ExceptionOccurred;
                 }
             }
         }

@@ -14,11 +14,11 @@ using System.Management;
 using System.Printing;
 using System.Runtime.InteropServices;
 using System.Windows;
-using Error = PRIVARA.OrderController.SLD700.Error;
-using PicError = PRIVARA.OrderController.PIC.Error;
 
 namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
 {
+    using Error = PRIVARA.OrderController.SLD700.Error;
+    using PicError = PRIVARA.OrderController.PIC.Error;
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling.", Justification = "reviewed")]
     internal class ClipperB : Printer
     {
@@ -791,12 +791,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
             if (printerKeys.IsSdkOpened)
             {
                 InfoSTM sdkStateInfo = new InfoSTM();
-                sdkStateInfo.eSTM = STM._NO;
+                sdkStateInfo.StmState = STM._NO;
 
                 try
                 {
                     // 情報画面呼び出し時右矢印の処理がNGなので暫定対応で右矢印の処理を止めておく
-                    sdkStateInfo.eSTM = STM._NO;
+                    sdkStateInfo.StmState = STM._NO;
                     // The SDK state message flag is restored in the finally block even when the
                     // window call throws.
                     _sdk.SetPrinterInformation(printerKeys.Handle, InfoID.STM, sdkStateInfo);
@@ -813,7 +813,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
                 }
                 finally
                 {
-                    sdkStateInfo.eSTM = STM._YES;
+                    sdkStateInfo.StmState = STM._YES;
                     _sdk.SetPrinterInformation(printerKeys.Handle, InfoID.STM, sdkStateInfo);
                 }
             }

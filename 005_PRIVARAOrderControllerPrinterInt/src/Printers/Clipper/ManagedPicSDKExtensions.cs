@@ -7,6 +7,7 @@ using PRIVARA.OrderController.PrinterInterface.Utilities.PIC;
 
 namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
 {
+    using Error = PRIVARA.OrderController.PIC.Error;
 	internal static class ManagedPicSDKExtensions
 	{
 		/// <summary>
@@ -25,9 +26,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
 				if (range != null)
 				{
 					// Paper LongSize;
-					if (range.PageData.Any(p => p.lValue == (int)Page.PaperSizeInch))
+					if (range.PageData.Any(p => p.lValue == Page.PaperSizeInch))
 					{
-						var longPageData = range.PageData.FirstOrDefault(p => p.lValue == (int)Page.PaperSizeInch).uOption.stData;
+						var longPageData = range.PageData.FirstOrDefault(p => p.lValue == Page.PaperSizeInch).uOption.stData;
 
 						return Tuple.Create((long)longPageData.lOption1.ToAppMMForPIC(), (long)longPageData.lOption3.ToAppMMForPIC());
 					}

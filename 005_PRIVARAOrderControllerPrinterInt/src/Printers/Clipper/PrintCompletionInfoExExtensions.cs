@@ -39,7 +39,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
         /// True when the numerator equals the denominator. For example, 3 of 3 copies done finishes
         /// the page, while 2 of 3 is a repeat copy.
         /// </summary>
-        private static bool GetPageProgress (PrintProgress in_progress)
+        private static bool GetPageProgress (Int32Rational in_progress)
         {
             return in_progress.nNumerator == in_progress.nDenominator;
         }

@@ -41,26 +41,26 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
         {
             _progress = in_Progress;
             _stateChange = in_StateChange;
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int Finalize ()
         {
             _progress = null;
             _stateChange = null;
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetConnectedPrinters (out PrinterInfo[] out_PrinterInfo, IEnumerable<string> in_connectionPermissionModels)
         {
             out_PrinterInfo = new PrinterInfo [0];
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetPrinterStatus (long in_printerID, out Status out_status)
         {
             out_status = Status.Ready;
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetPrinterInfo(long in_printerID, out PrinterInfo out_PrinterInfo)
@@ -75,19 +75,19 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
                                   // "倍率"として扱う仕様にあわせてデフォルト値最大
                                   LengthRange = Tuple.Create(long.MinValue, long.MaxValue)
                               };
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetPaperInfo (long in_printerID, out PaperInfo[] out_PaperInfo)
         {
             out_PaperInfo = new PaperInfo [0];
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetPrintInfo(long in_printerID, out PrintInfo out_PrintInfo)
         {
             out_PrintInfo = new PrintInfo();
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetSupportedInfo (long in_printerID, out SupportedInfo[] out_SupportedInfo)
@@ -103,13 +103,13 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
                              })
                 .ToArray();
 
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int GetSupplyInfo (long in_printerID, out SupplyInfo out_SupplyInfo)
         {
             out_SupplyInfo = new SupplyInfo();
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         /// <summary>
@@ -123,12 +123,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
                 .FirstOrDefault(p => p.Item1 == param.Surface)
                 .Item2;
 
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int ClosePrinter (long in_printerID)
         {
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         #endregion
@@ -143,26 +143,26 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
         {
             _spooler.BeginSpool();
             out_taskID = _spooler.SpoolingJobID;
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int EndTask (long in_printerID, long in_taskID)
         {
             _spooler.EndSpool();
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int PrintCancel (long in_printerID, long in_taskID)
         {
             _spooler.Cancel(in_taskID);
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int PrintSuspend (long in_printerID, long in_taskID)
         {
             // Suspend is a cancel whose images end Suspended instead of Canceled.
             _spooler.Cancel(in_taskID, in_requestsSuspend:true);
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         public override int Print (long in_printerID, long in_taskID, PrintParameter in_Param, out long out_pageID)
@@ -179,7 +179,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
             _fileSaver.Register(in_taskID, out_pageID, converter, dstPath);
             _container.Add(in_printerID, in_taskID, out_pageID, fileParam.Copies, fileParam.Path);
 
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         private string GetSavePath (FileSaveParameter in_param, long in_pageID)
@@ -249,7 +249,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
 
         public override int ErrorReply (long in_printerID, ErrorReplyInfo in_info)
         {
-            return (int)RetCode.NORMAL;
+            return (int)Error.NoError;
         }
 
         #endregion
@@ -257,7 +257,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
         public override int Operate (long in_printerID, OperationType in_operation, IEnumerable<object> in_args, out IEnumerable<object> out_retValues)
         {
             out_retValues = null;
-            return (int)RetCode.ERR_OPERATION_NO_SUPPORT;
+            return (int)Error.NotSupportedOperation;
         }
 
 

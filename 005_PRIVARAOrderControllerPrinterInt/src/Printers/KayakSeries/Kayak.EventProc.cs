@@ -147,7 +147,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 // The printer name lookup may open the printer through GetSDK; if it fails, the
                 // error is reported with an empty name.
                 var result = GetPrinterInfo(in_unSerial, out appPrinterInfo);
-                if (result == SDKDef.Success)
+                if (result == (int)Error.NoError)
                 {
                     printerName = appPrinterInfo.Name;
                 }

@@ -42,7 +42,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                                     -_def.Spillover.Bottom.ToMM((int)_def.Resolution))
                         }
                     };
-                    return SDKDef.Success;
+                    return (int)Error.NoError;
                 default:
                     // Unsupported operations return -1000 and leave out_retValues null.
                     return -1000;
@@ -62,7 +62,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 // for it to exit; Close in the finally block only releases the Process handle and
                 // does not stop the tool.
                 application.WaitForInputIdle();
-                return SDKDef.Success;
+                return (int)Error.NoError;
             }
             catch (Exception ex)
             {

@@ -83,7 +83,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
         {
             int result = 0;
             result = _SDK.LoadLibrary(_def.SdkPath);
-            if (result != SDKDef.Success)
+            if (result != (int)Error.NoError)
             {
                 Log.OutputLog(LogLevel.Warn, "SDK load failure. result={0} [{1}]", result, _def.SdkPath);
                 return result;
@@ -93,14 +93,14 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             for (int i = 0; i < 10; i++)
             {
                 result = _SDK.Initialize();
-                if (result == SDKDef.Success)
+                if (result == (int)Error.NoError)
                 {
                     break;
                 }
-                Log.OutputLog(LogLevel.Warn, "SDK init failure. result={0}", result);
+                Log.OutputLog(LogLevel.Warn, "SDK init failure. result={0}", new object[] { result });
                 Thread.Sleep(1000);
             }
-            if (result != SDKDef.Success)
+            if (result != (int)Error.NoError)
             {
                 return result;
             }
@@ -153,7 +153,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             out_PrinterInfo = new PrinterInfo[] { };
             Header.Struct.SEMLPrinterInfo[] printerList;
             var result = _SDK.GetPrinterList(out printerList);
-            if (result == SDKDef.Success && printerList != null)
+            if (result == (int)Error.NoError && printerList != null)
             {
                 // A null permission list means every model is allowed; an empty list allows none.
                 var filteredPrinterInfo = printerList.Where(i => (in_connectionPermissionModels == null || in_connectionPermissionModels.Contains(i.strModelName)))
@@ -182,7 +182,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             out_status = Status.Unknown;
             object[] retValue = null;
             var result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterState, out retValue);
-            if (result == SDKDef.Success && 0 < retValue.Length)
+            if (result == (int)Error.NoError && 0 < retValue.Length)
             {
                 out_status = KayakConverters.SysStatusToAppStatus((uint)retValue[0]);
             }
@@ -198,7 +198,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             out_PrinterInfo = new PrinterInfo();
             object[] retValue = null;
             var result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterInfo, out retValue);
-            if (result == SDKDef.Success && 0 < retValue.Length)
+            if (result == (int)Error.NoError && 0 < retValue.Length)
             {
                 out_PrinterInfo = KayakConverters.SysPrinterInfoToAppPrinterInfo(retValue[0], _def);
             }
@@ -220,10 +220,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             var countOfPaperSources = System.Enum.GetValues(typeof(Header.Enum.PRIVARAPaperSourceNo)).Length - 1;
             var isPaperEnabled = Enumerable.Repeat(true, countOfPaperSources).ToArray();
             result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterOption, out retValue);
-            if (result == SDKDef.Success && 0 < retValue.Length)
+            if (result == (int)Error.NoError && 0 < retValue.Length)
             {
                 var printerOption = (Header.Struct.SEMLPrinterOptionInfo)retValue[0];
-                var isFrontRollPaperEnabled = printerOption.eFrontRollType != Header.Enum.PRIVARAFrontRoll.PRIVARAFrontRoll_None;
+                var isFrontRollPaperEnabled = (Header.Enum.PRIVARAFrontRollType)printerOption.eFrontRollType != Header.Enum.PRIVARAFrontRollType.PRIVARAFrontRoll_NonActive;
                 // Index 0 is the front roll; it is disabled when the printer has no front roll
                 // option, and its paper is then left out of the result.
                 isPaperEnabled[0] = isFrontRollPaperEnabled;
@@ -231,7 +231,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             // The option query result is overwritten here, so only the paper source query decides
             // the return code.
             result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PaperSource, out retValue);
-            if (result == SDKDef.Success && 0 < retValue.Length)
+            if (result == (int)Error.NoError && 0 < retValue.Length)
             {
                 var enabledPaper = Array.FindAll(retValue, o =>
                 {
@@ -253,7 +253,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             int result = 0;
             int nDoing, nRemaining, nCompleted, nAccepted;
             result = GetSDK(in_printerID).GetPrintCountInformation((uint)in_printerID, out nDoing, out nRemaining, out nCompleted, out nAccepted);
-            if (result == SDKDef.Success)
+            if (result == (int)Error.NoError)
             {
                 // Jobs accepted but not being printed are counted as belonging to other clients.
                 // For example, with 5 accepted and 2 doing, 3 belong to others; 4 remaining gives
@@ -268,7 +268,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 // and its result code is returned.
                 object[] retValue = null;
                 result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrintProgress, out retValue);
-                if (result == SDKDef.Success && 0 < retValue.Length)
+                if (result == (int)Error.NoError && 0 < retValue.Length)
                 {
                     out_PrintInfo = KayakConverters.SysPrintInfoToAppPrintInfo(retValue[0]);
                 }
@@ -285,7 +285,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             out_SupportedInfo = new SupportedInfo[] { };
             object[] retValue = null;
             var result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_LEDMediaProperty, out retValue);
-            if (result == SDKDef.Success && 0 < retValue.Length)
+            if (result == (int)Error.NoError && 0 < retValue.Length)
             {
                 out_SupportedInfo = KayakConverters.SysMediaPropertyToAppSupportedInfo(retValue[0], _def.Papers);
             }
@@ -302,13 +302,13 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             int result = 0;
             object[] retValue = null;
             result = GetSDK(in_printerID).GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterOperation, out retValue);
-            if (result != SDKDef.Success || retValue.Length == 0)
+            if (result != (int)Error.NoError || retValue.Length == 0)
             {
                 return result;
             }
             PaperInfo[] paper;
             result = GetPaperInfo(in_printerID, out paper);
-            if (result != SDKDef.Success)
+            if (result != (int)Error.NoError)
             {
                 return result;
             }
@@ -330,7 +330,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             int result = 0;
             SupportedInfo[] supportedInfo;
             result = GetSupportedInfo(in_printerID, out supportedInfo);
-            if (result != SDKDef.Success)
+            if (result != (int)Error.NoError)
             {
                 out_profilePath = string.Empty;
                 return result;
@@ -354,10 +354,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             // Opening is done once per printer ID; later calls return success without reopening.
             if (_OpenedPrinters.Contains(in_printerID))
             {
-                return SDKDef.Success;
+                return (int)Error.NoError;
             }
             int result = _SDK.OpenPrinter((uint)in_printerID, _ProgressCallback, _StateChangeCallback, _EventCallback);
-            if (result == SDKDef.Success)
+            if (result == (int)Error.NoError)
             {
                 // The vendor error module is shut down whenever a printer is opened and started
                 // again only once no printers remain open.
@@ -388,7 +388,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
         /// <returns></returns>
         public override int ClosePrinter(long in_printerID)
         {
-            int result = SDKDef.Success;
+            int result = (int)Error.NoError;
             // Code -2003 makes the close retry every second with no limit; any other result ends
             // the loop.
             while (true)
@@ -400,7 +400,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 }
                 Thread.Sleep(1000);
             }
-            if (result == SDKDef.Success)
+            if (result == (int)Error.NoError)
             {
                 _OpenedPrinters.TryRemove(in_printerID);
             }
@@ -456,7 +456,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             // Suspend uses the same SDK cancel as PrintCancel; recording the task lets the
             // progress callback report suspended instead of canceled.
             var result = GetSDK(in_printerID).PrintCancel((uint)in_printerID, (uint)in_taskID);
-            if (result == SDKDef.Success)
+            if (result == (int)Error.NoError)
             {
                 _SuspendTasks.TryAdd(Tuple.Create<long, long>(in_printerID, in_taskID));
             }
@@ -500,7 +500,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 127,
                 out unPageId);
             out_pageID = unPageId;
-            if (result == SDKDef.Success)
+            if (result == (int)Error.NoError)
             {
                 // Only accepted pages are tracked, with their copy count and file, so progress
                 // callbacks can count copies and delete the file.
@@ -559,7 +559,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             var result = GetPrintInfo(in_printerID, out printInfo);
             // Busy means the printer holds more jobs than ReceivedCountLimit; a failed query
             // counts as not busy.
-            if (result == SDKDef.Success && _def.ReceivedCountLimit < printInfo.ReceivedCount)
+            if (result == (int)Error.NoError && _def.ReceivedCountLimit < printInfo.ReceivedCount)
             {
                 Log.OutputLog(LogLevel.Info, "Server count is over limit.[{0}] ReceivedCount={1}", in_printerID, printInfo.ReceivedCount);
                 return true;

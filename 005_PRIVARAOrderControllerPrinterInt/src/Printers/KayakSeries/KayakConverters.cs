@@ -1,5 +1,5 @@
 #region Project's using
-using PRIVARA.OrderController.PrinterInterface.Printer;
+using static PRIVARA.OrderController.PrinterInterface.Printers.Printer;
 using PRIVARA.OrderController.PrinterInterface.Properties;
 #endregion
 #region C#'s using
@@ -176,8 +176,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 				 {
 					 AppSurface = SysSurfaceToAppSurface(p1.ePaperKind, in_Papers),
 					 SysSurface = p1.ePaperKind,
-					 Qualities = (((p1.eSupprotInfo & 0x0000000000000001) == 0 ? 0 : PrintQualities.Std)
-					 			| ((p1.eSupprotInfo & 0x0000000000000002) != 0 ? PrintQualities.Fine : 0)),
+					 Qualities = (((p1.eSupprotInfo & 0x0000000000000001) == 0 ? 0 : PrintQualities.Normal)
+					 			| ((p1.eSupprotInfo & 0x0000000000000002) != 0 ? PrintQualities.High : 0)),
 					 BackPrint = (p1.eSupprotInfo & 0x0000000100000000) != 0,
 					 SurfaceName = in_Papers.FirstOrDefault(p => p.SysSurface == p1.ePaperKind).SurfaceName,
 				 }).GroupBy(p2 => p2.AppSurface, p3 => p3).Select(p4 => p4.FirstOrDefault()).OrderBy(p5 => p5.AppSurface);

@@ -1,14 +1,10 @@
-using Header.Enum;
-using PRIVARA.OrderController.PrinterInterface.Utilities.Image;
-using DS2.PrinterUtility.Logger;
-using MediaXmlReader;
-using Printer;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum;
+using static PRIVARA.OrderController.PrinterInterface.Printers.Printer;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Controls;
 using System.Windows;
-using PRIVARA.OrderController.PrinterInterface.Utilities.FileSystem;
 
 namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 {

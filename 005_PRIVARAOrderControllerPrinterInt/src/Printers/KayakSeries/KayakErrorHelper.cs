@@ -1,7 +1,7 @@
 using System;
-using Header.Enum;
-using Header.Struct;
-using Printer;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Struct;
+using static PRIVARA.OrderController.PrinterInterface.Printers.Printer;
 using PRIVARA.OrderController.PrinterInterface.Utilities.Location;
 using System.Threading;
 

@@ -1,6 +1,6 @@
 using PRIVARA.OrderController.Logging;
-using PRIVARA.OrderController.PrinterInterface.Header.Enum;
-using PRIVARA.OrderController.PrinterInterface.Header.Struct;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Struct;
 using PRIVARA.OrderController.PrinterInterface.Utilities;
 using System;
 using System.Collections.Concurrent;

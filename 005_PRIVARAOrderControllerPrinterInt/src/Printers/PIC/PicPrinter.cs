@@ -1,5 +1,4 @@
 using PRIVARA.OrderController.PIC;
-using PRIVARA.OrderController.Printer.Imaging;
 using PRIVARA.OrderController.PrinterInterface.Printers.PIC;
 using PRIVARA.OrderController.PrinterInterface.Printers.PIC.Job;
 using PRIVARA.OrderController.PrinterInterface.Printers.PIC.SDK;
@@ -112,7 +111,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 
 			// The &= operator does not short-circuit, so the name check and the model check run
 			// even when the SDK lookup fails.
-			isAvailable &= manager.GetNamedPrinterSpecifies(in_printerName, out specifies) == Error.EPSN_SUCCESS;
+			isAvailable &= manager.GetNamedPrinterSpecifies(in_printerName, out specifies) == PRIVARA.OrderController.PIC.Error.EPSN_SUCCESS;
 			// Any printer whose name contains one of the excluded model strings is rejected, even
 			// if the SDK reports the supported type.
 			isAvailable &= !PicPrinterDef.EXCEPTIONAL_MODELS.Any(b => in_printerName.Contains(b));
@@ -427,7 +426,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 
 			out_taskID = this._printers[in_printerID].JobManager.NewTask();
 
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		/// <summary>
@@ -445,7 +444,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 
 			this._printers[in_printerID].JobManager.CloseTask();
 
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		/// <summary>
@@ -472,7 +471,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			// its next copy.
 			this._canceledTasks.TryAdd(Tuple.Create(in_printerID, in_taskID));
 
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		/// <summary>
@@ -487,7 +486,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			// instead of Canceled.
 			var result = this.PrintCancel(in_printerID, in_taskID);
 
-			if (result == NO_ERROR)
+			if (result == (int)Error.NoError)
 			{
 				this._suspendTasks.TryAdd(Tuple.Create(in_printerID, in_taskID));
 			}
@@ -548,7 +547,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 				this._fileContainer.Add(in_printerID, in_taskID, pageID, param.Copies, param.Path);
 			});
 
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		/// <summary>
@@ -586,7 +585,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			// Four or more pages of our own jobs still queued count as busy, even when the queue
 			// status is idle. For example, 2 jobs of 2 pages each give a count of 4, so the
 			// printer is busy.
-			if (nRet == NO_ERROR && 4 <= printInfo.ReceivedCount)
+			if (nRet == (int)Error.NoError && 4 <= printInfo.ReceivedCount)
 			{
 				Trace.WriteLine(string.Format("Print request is over limit.[{0}] Count={1}", in_printerID, printInfo.ReceivedCount));
 				return true;
@@ -603,7 +602,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 		/// <returns>未使用のため、エラー処理を行わず終了する</returns>
 		public override int ErrorReply(long in_printerID, ErrorReplyInfo in_info)
 		{
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		#endregion パブリックメソッド
@@ -779,7 +778,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 					return -1000;
 			}
 
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		/// <summary>
@@ -804,7 +803,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 				if (task.Result.HasValue)
 				{
 					out_preset = new object[] { this.GetCurrentPresetData(in_printerConfig) };
-					return NO_ERROR;
+					return (int)Error.NoError;
 				}
 				else
 				{
@@ -828,7 +827,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			this.SetDataInf(in_printerConfig, in_dataInf, in_dataInfEx);
 			out_preset = new object[] { this.GetCurrentPresetData(in_printerConfig) };
 
-			return NO_ERROR;
+			return (int)Error.NoError;
 		}
 
 		/// <summary>

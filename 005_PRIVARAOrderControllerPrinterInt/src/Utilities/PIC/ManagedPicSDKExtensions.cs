@@ -6,6 +6,7 @@ using PRIVARA.OrderController.PIC;
 
 namespace PRIVARA.OrderController.PrinterInterface.Utilities.PIC
 {
+    using Error = PRIVARA.OrderController.PIC.Error;
     /// <summary>
     /// Wrappers over the printer SDK that turn its error codes into null, empty or default results,
     /// or pass the code back, so callers need not check each call.

@@ -7,6 +7,7 @@ using PRIVARA.OrderController.PIC;
 
 namespace PRIVARA.OrderController.PrinterInterface.Utilities.PIC
 {
+    using Error = PRIVARA.OrderController.PIC.Error;
     /// <summary>
     /// Extensions over the printer specification and its extra SDK functions.
     /// </summary>

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using PRIVARA.OrderController.PrinterInterface.Properties;
 using PRIVARA.OrderController.PrinterInterface.Utilities;
-using DBA = DBAccessor;
 
 namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakB
 {

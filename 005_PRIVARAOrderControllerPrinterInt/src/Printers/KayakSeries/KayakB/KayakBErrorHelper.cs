@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
-using Header.Enum;
-using Header.Struct;
-using Printer;
-using DS2.PrinterUtility.Logger;
-using MediaXmlReader;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum;
+using static PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Struct;
+using static PRIVARA.OrderController.PrinterInterface.Printers.Printer;
 using System.IO;
 using System.Diagnostics;
 
@@ -34,7 +32,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakB
 
         public KayakBErrorHelper()
         {
-            MediaXmlReader.MediaXmlReader msgTable = new MediaXmlReader.MediaXmlReader();
+            MediaXmlReader msgTable = new MediaXmlReader();
             msgTable.Load(KayakBDef.CommonStrings);
             // Keyed by surface number so a %PAPERTYPE% argument can index it directly; a number
             // missing here throws when a message is built.
@@ -264,7 +262,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakB
                 // The button ID doubles as the key in the BUTTON section, which supplies the
                 // label; ID 90 deletes, any other resumes.
                 int button = int.Parse(value);
-                var action = button == 90 ? ErrorReplyAction.Delete : ErrorReplyAction.Resume;
+                var action = button == 90 ? ErrorReplyAction.Normal : ErrorReplyAction.HoldMessage;
                 lstBtn.Add(Tuple.Create(name, action, button));
             }
             return lstBtn;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC.SDK
 {
+    using Error = PRIVARA.OrderController.PIC.Error;
     /// <summary>
     /// Reads the current printer settings, keeping only the extended items that differ from the
     /// basic DataInf.

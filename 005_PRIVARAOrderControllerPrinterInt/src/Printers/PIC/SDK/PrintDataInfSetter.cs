@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC.SDK
 {
+    using Error = PRIVARA.OrderController.PIC.Error;
     /// <summary>
     /// Writes a settings snapshot back to the printer, the basic data first and then the extended
     /// items.
