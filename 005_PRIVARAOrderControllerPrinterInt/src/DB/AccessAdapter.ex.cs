@@ -457,10 +457,10 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
                 // 外部I/FからPrinter情報を取得して設定する
                 foreach (var info in in_dbPrinterInfos)
                 {
-                    // Only ID, name, model name and status are written; OrderID, TaskID and
-                    // PrinterType from the input are not stored.
+                    // ID, name, model name, status and type are written; OrderID and TaskID from
+                    // the input are not stored.
                     r = in_DB.NonQuery(PrinterInterfaceSQL.AddPrinterInfo.ToString(), new object[] { info.PrinterID, info.PrinterName,
-                        info.PrinterModelName, info.PrinterStatus });
+                        info.PrinterModelName, info.PrinterStatus, info.PrinterType });
                     // The first nonzero insert result stops the loop and is returned, and finally
                     // then rolls back every insert made so far.
                     if (0 != r) break;

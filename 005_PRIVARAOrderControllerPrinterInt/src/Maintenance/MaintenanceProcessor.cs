@@ -151,7 +151,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Maintenance
                                                                    PrinterID = printers[n].ID,
                                                                    PrinterName = printers[n].Name,
                                                                    PrinterModelName = printers[n].ModelName,
-                                                                   PrinterStatus = (int)status
+                                                                   PrinterStatus = (int)status,
+                                                                   PrinterType = (int)printers[n].Type
                                                                };
                         }
                     }

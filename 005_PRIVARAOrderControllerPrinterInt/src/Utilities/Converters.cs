@@ -96,7 +96,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
                     GCHandle gch = GCHandle.Alloc(in_bytes, GCHandleType.Pinned);
                     // in_index counts whole structs, not bytes; index 2 of an 8-byte struct starts
                     // at byte 16.
-                    IntPtr addr = new IntPtr(gch.AddrOfPinnedObject().ToInt32() + in_index * Marshal.SizeOf(in_structType));
+                    IntPtr addr = new IntPtr(gch.AddrOfPinnedObject().ToInt64() + in_index * Marshal.SizeOf(in_structType));
                     retObj = Marshal.PtrToStructure(addr, in_structType);
                     gch.Free();
                 }

@@ -7,7 +7,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
     /// Dllを読み込むクラス。
     /// Dllがなくてもエラーが出ないように処理する
     /// </summary>
-    internal class UnmanagedDll : SafeHandle
+    internal partial class UnmanagedDll : SafeHandle
     {
         /// <summary>
         /// ライブラリーのハンドルを返します。
@@ -65,7 +65,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
         {
             // Returns zero on failure. SetLastError lets Marshal.GetLastWin32Error report the
             // reason.
-            var dll = LoadLibrary(in_library);
+            var dll = IsLoaderAvailable ? LoadLibrary(in_library) : LoadStandIn(in_library);
 
             // Stored in SafeHandle, which calls ReleaseHandle only when IsInvalid is false, so a
             // failed load is never freed.
@@ -80,7 +80,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
         {
             // After this runs, delegates from GetFunction point into a possibly unloaded module
             // and must not be called.
-            return FreeLibrary(handle);
+            return IsLoaderAvailable ? FreeLibrary(handle) : true;
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
 
             // With an invalid handle or an unexported name this yields zero, and the method
             // returns null.
-            var fnPtr = GetProcAddress(handle, in_entryPoint);
+            var fnPtr = IsLoaderAvailable ? GetProcAddress(handle, in_entryPoint) : GetStandInFunction(in_entryPoint, typeof(TDelegate));
 
             if (fnPtr != IntPtr.Zero)
             {
