@@ -5,7 +5,7 @@
 // the EMLAPI_* methods below instead. The library holds one connected printer with two rolls and
 // six inks, hands out task and page IDs, accepts pages and, like the device, reports each printed
 // copy, the end of a task and cancellations on a worker after the call has returned. An event
-// raised on the printer stays until the operator's reply is given to EMLAPI_EventReaction.
+// the printer holds stays until the operator's reply is given to EMLAPI_EventReaction.
 // Results are the library's codes (0 = success).
 using System;
 using System.Collections.Generic;
@@ -282,29 +282,6 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             }
             Report(() => callback?.Invoke(in_unSerial, 0, answered));
             return SUCCESS;
-        }
-
-        /// <summary>
-        /// Raises an event on the printer (paper out, cover open...), as the operator's device would.
-        /// </summary>
-        internal static void RaiseEvent(int in_eventID, int[] in_messageParams)
-        {
-            KayakSDK.EventCallback callback;
-            SEMLEventInfo info;
-            lock (_sync)
-            {
-                info = new SEMLEventInfo
-                {
-                    eID = in_eventID,
-                    nFatalErrorCode = new byte[Header.Define.FATAL_ERROR_BYTE_NUM],
-                    stHappenDate = DateTime.Now.Ticks,
-                    nMessageParam = in_messageParams.Concat(new int[Header.Define.EVENT_MESSAGE_PARAM_MAX]).Take(Header.Define.EVENT_MESSAGE_PARAM_MAX).ToArray(),
-                };
-                _device.Events.Add(info);
-                callback = _device.Event;
-                SetState(STATE_EVENT);
-            }
-            Report(() => callback?.Invoke(_device.Serial, 1, info));
         }
 
         private static SEMLPrinterInfo PrinterInfo()
