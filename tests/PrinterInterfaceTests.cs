@@ -1,4 +1,3 @@
-#if PRINTERINTERFACE_BUILDS
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -256,4 +255,3 @@ namespace OrderController.Tests
         }
     }
 }
-#endif
