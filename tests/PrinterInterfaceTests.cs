@@ -234,6 +234,37 @@ namespace OrderController.Tests
         }
 
         [Fact]
+        public void TheKayakLibraryIsBoundAndItsPrinterPrintsATask()
+        {
+            // PrinterAccessor's Kayak (KayakDef) holds WPF margins, so its SDK wrapper is driven
+            // as Kayak drives it; the library the registry names is missing here, so its stand-in
+            // is bound.
+            var sdk = new PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakSDK();
+            var reports = new ConcurrentQueue<string>();
+            Assert.Equal(0, sdk.LoadLibrary(Path.Combine(_test.Folder, "missing.dll")));
+            Assert.Equal(0, sdk.Initialize());
+            PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Struct.SEMLPrinterInfo[] printers;
+            Assert.Equal(0, sdk.GetPrinterList(out printers));
+            var serial = printers.Single().nPrinterID;
+            object[] state;
+            Assert.NotEqual(0, sdk.GetPrinterInfo(serial, PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterState, out state));
+            Assert.Equal(0, sdk.OpenPrinter(serial, (p, t, g, k, x) => reports.Enqueue(t + ":" + g + ":" + k), (p, n, o, x) => { }, (p, on, e) => { }));
+            Assert.True(sdk.EventHandleable(serial));
+            Assert.Equal(0, sdk.GetPrinterInfo(serial, PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterState, out state));
+            Assert.Equal(Printer.Status.Ready, PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakConverters.SysStatusToAppStatus((uint)state[0]));
+
+            uint task, page;
+            Assert.Equal(0, sdk.BeginTask(serial, out task));
+            Assert.Equal(0, sdk.Print(serial, task, 0, "1_1.rdr", 0, 2, 0, 1, 1, 360, new System.Windows.Size(1500, 2100), new System.Windows.Size(1016, 1524), new System.Windows.Size(1440, 2160), new System.Windows.Rect(0, 0, 1440, 2160), true, 2, 0, "1", "", 0, 127, out page));
+            Assert.NotEqual(0, sdk.Print(serial, task + 1, 0, "1_2.rdr", 0, 1, 0, 1, 1, 360, new System.Windows.Size(1500, 2100), new System.Windows.Size(1016, 1524), new System.Windows.Size(1440, 2160), new System.Windows.Rect(0, 0, 1440, 2160), true, 2, 0, "1", "", 0, 127, out page));
+            Assert.Equal(0, sdk.EndTask(serial, task, true));
+            WaitFor(() => reports.Count == 3);
+            Assert.Equal(new[] { task + ":1:1", task + ":1:1", task + ":0:3" }, reports.ToArray());
+            Assert.Equal(0, sdk.ClosePrinter(serial));
+            Assert.Equal(0, sdk.Terminate());
+        }
+
+        [Fact]
         public void ARenderedFileIsKeptUntilAllItsCopiesArePrinted()
         {
             var file = Path.Combine(_test.Folder, "1_1.rdr");

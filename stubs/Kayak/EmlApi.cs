@@ -1,8 +1,8 @@
 // Stand-in for the printer library the Kayak printers install (the DLL named by the registry
 // value "Library", whose EMLAPI_* entry points KayakSDK binds through UnmanagedDll) and for the
 // printer behind it; neither can be had here, nor can the Windows loader (kernel32
-// LoadLibrary/GetProcAddress) that binds them. Where that loader is missing, UnmanagedDll binds
-// the EMLAPI_* methods below instead. The library holds one connected printer with two rolls and
+// LoadLibrary/GetProcAddress) that binds them. Where the named library cannot be loaded (or
+// there is no Windows loader), UnmanagedDll binds the EMLAPI_* methods below instead. The library holds one connected printer with two rolls and
 // six inks, hands out task and page IDs, accepts pages and, like the device, reports each printed
 // copy, the end of a task and cancellations on a worker after the call has returned. An event
 // the printer holds stays until the operator's reply is given to EMLAPI_EventReaction.
@@ -30,9 +30,13 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
             get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
         }
 
-        /// <summary>A handle for the stand-in library: any library name loads it.</summary>
-        private static IntPtr LoadStandIn(string in_library)
+        /// <summary>Set when the stand-in library took the place of the one named.</summary>
+        private bool _isStandIn;
+
+        /// <summary>A handle for the stand-in library, which takes the place of any library name.</summary>
+        private IntPtr LoadStandIn(string in_library)
         {
+            _isStandIn = true;
             return new IntPtr(1);
         }
 

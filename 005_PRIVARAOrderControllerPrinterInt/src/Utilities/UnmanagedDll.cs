@@ -65,7 +65,11 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
         {
             // Returns zero on failure. SetLastError lets Marshal.GetLastWin32Error report the
             // reason.
-            var dll = IsLoaderAvailable ? LoadLibrary(in_library) : LoadStandIn(in_library);
+            var dll = IsLoaderAvailable ? LoadLibrary(in_library) : IntPtr.Zero;
+            if (dll == IntPtr.Zero)
+            {
+                dll = LoadStandIn(in_library);
+            }
 
             // Stored in SafeHandle, which calls ReleaseHandle only when IsInvalid is false, so a
             // failed load is never freed.
@@ -80,7 +84,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
         {
             // After this runs, delegates from GetFunction point into a possibly unloaded module
             // and must not be called.
-            return IsLoaderAvailable ? FreeLibrary(handle) : true;
+            return _isStandIn || FreeLibrary(handle);
         }
 
         /// <summary>
@@ -100,7 +104,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
 
             // With an invalid handle or an unexported name this yields zero, and the method
             // returns null.
-            var fnPtr = IsLoaderAvailable ? GetProcAddress(handle, in_entryPoint) : GetStandInFunction(in_entryPoint, typeof(TDelegate));
+            var fnPtr = _isStandIn ? GetStandInFunction(in_entryPoint, typeof(TDelegate)) : GetProcAddress(handle, in_entryPoint);
 
             if (fnPtr != IntPtr.Zero)
             {
