@@ -184,6 +184,8 @@ namespace PRIVARA.OrderController.DB
             ERROR       = Poling,
             /// <summary> 判定待ち画像の監視(ポーリング) </summary>
             READ_COMMITED = Poling,
+            /// <summary> 印刷開始注文の監視(ポーリング) </summary>
+            PrintStartOrder = Poling,
         }
 
 
