@@ -11,10 +11,11 @@ using Xunit;
 namespace OrderController.Tests
 {
     /// <summary>
-    /// 002 Judgement. Its controller and windows live in the WPF program; the rules they rest on
-    /// are followed through the SQL definitions they run (sql/Judgement.xml and
-    /// sql/Judgement.OrderDivision.xml), with the arguments in the order the code passes them, on
-    /// a database made from the shipped schema.
+    /// 002 Judgement, on a database made from the shipped schema. The copy to child orders runs on
+    /// the controller itself; the page commit, the skip and the division build their arguments
+    /// from image controllers and windows (WPF types Mono cannot load), so they are followed
+    /// through the SQL definitions they run (sql/Judgement.xml, sql/Judgement.OrderDivision.xml)
+    /// with the arguments in the order the code passes them.
     /// </summary>
     public class JudgementTests
     {
