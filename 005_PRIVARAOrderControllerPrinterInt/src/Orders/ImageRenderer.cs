@@ -51,8 +51,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                 ImageSourceController.AdobeColorContext : null;
 
             Log.OutputLog(LogLevel.DebugPoint, "DefaultColorProfile:[{0}]",
-                ImageSourceController.DefaultColorContext != null ?
-                Path.GetFileName(ImageSourceController.DefaultColorContext.ProfileUri.LocalPath) : string.Empty);
+                new object[] { ImageSourceController.DefaultColorContext != null ?
+                Path.GetFileName(ImageSourceController.DefaultColorContext.ProfileUri.LocalPath) : string.Empty });
         }
 
         public UtilContainerBuffer RenderedImage { get; private set; }
@@ -586,7 +586,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                             printerConvertBitmap.Dispose();
 
                             Log.OutputLog(LogLevel.Information, "PrintColorProfile:[{0}]",
-                                outputColorUri != null ? Path.GetFileName(outputColorUri.LocalPath) : string.Empty);
+                                new object[] { outputColorUri != null ? Path.GetFileName(outputColorUri.LocalPath) : string.Empty });
                             break;
                     }
                 }

@@ -65,7 +65,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
         {
             if(string.IsNullOrEmpty(in_subKey))
             {
-                Log.OutputLog(LogLevel.ERROR, "Param is Empty. subkey={0}", in_subKey);
+                Log.OutputLog(LogLevel.ERROR, "Param is Empty. subkey={0}", new object[] { in_subKey });
                 // Null rather than an empty list signals bad input, a missing key or an error; an
                 // existing key with no values gives an empty list.
                 return null;

@@ -523,7 +523,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             if (!_def.IsSdkVersionMatched)
             {
                 var versionInfo = FileVersionInfo.GetVersionInfo(_def.SdkPath);
-                Log.OutputLog(LogLevel.Info, "SDK Version is mismatched. -> ver{0}", versionInfo.FileVersion);
+                Log.OutputLog(LogLevel.Info, "SDK Version is mismatched. -> ver{0}", new object[] { versionInfo.FileVersion });
                 return true;
             }
             // Printers that cannot deliver events are treated as unusable, since errors would go

@@ -34,7 +34,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 			if (File.Exists(in_xml) == false)
 			{
 				// A missing file leaves the map empty and is only logged. No exception is thrown.
-				Log.OutputLog(LogLevel.Error, "File not found. \"{0}\"", in_xml);
+				Log.OutputLog(LogLevel.Error, "File not found. \"{0}\"", new object[] { in_xml });
 				return;
 			}
 
