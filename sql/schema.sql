@@ -359,6 +359,13 @@ join T_ORDER o on o.ORDER_ID = i.ORDER_ID
 join T_PRESET_INFO s on s.PRESET_ID = o.PRESET_ID
 left join T_COLOR_CORRECTION c on c.CORRECTION_ID = i.CORRECTION_ID;
 
+-- ===== 002 Judgement: the judgement's page and correction window =====
+
+-- An image waits for judgement with IMAGE_STATUS_ID 0 in a held or processing order with
+-- PRINT_METHOD_FLG set; judging it makes it ready (1). A judgement page shows 3 x 2 images; an
+-- image is corrected in the normal window.
+insert into T_APP_CONFIG values('JudgeFrameNum', '3,2'), ('CorrectionType', '1');
+
 -- ===== Triggers =====
 
 -- Each watched table: its last change (1 insert, 2 update, 3 delete) and when, in T_LAST_UPDATE_INFO.

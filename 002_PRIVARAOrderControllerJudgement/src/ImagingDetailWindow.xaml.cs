@@ -12,7 +12,7 @@ using System.Windows.Media.Imaging;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.Judgement.Adorners;
-using PRIVARA.OrderController.Judgement.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 namespace PRIVARA.OrderController.Judgement
 {
     using InitialUpdate = Action;
@@ -83,7 +83,7 @@ namespace PRIVARA.OrderController.Judgement
                 new KeyBindingElement()
                 {
                     Gesture = new KeyGesture(Key.F2),
-                    Parameter = YmcdView.YmcdCountIndex.PrintCount,
+                    Parameter = YmcdView.YmcdCountIndex.Count,
                     Handler = OnFocusYmcdCount,
                 },
                 new KeyBindingElement()
@@ -354,7 +354,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnTrimmingCenter(object in_sender, RoutedEventArgs in_e)
         {
-            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.Align);
+            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.PositionReset);
         }
 
         private void OnTrimmingRight(object in_sender, RoutedEventArgs in_e)
@@ -375,7 +375,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnTrimmingFit(object in_sender, RoutedEventArgs in_e)
         {
-            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.Scale);
+            _editedImageView.InitTransform(ImageEditControl.ResetParameterOptions.FitReset);
         }
 
         private void OnTrimmingInflate(object in_sender, RoutedEventArgs in_e)
@@ -400,7 +400,7 @@ namespace PRIVARA.OrderController.Judgement
             _imageSourceController.Rotate -= 90;                        // 逆时针旋转90度
             // With auto-fit on, the paper size depends on orientation, so it is recalculated
             // before the transform is reset.
-            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.Off)
+            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.None)
             {
                 ResetPaperSize();   // 开启了自动缩放有效时，重新计算支持之后图像实际喷印尺寸
             }
@@ -424,7 +424,7 @@ namespace PRIVARA.OrderController.Judgement
                 _imageSourceController.Rotate = 0;                      // 恢复0度旋转
             }
 
-            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.Off)
+            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.None)
             {
                 ResetPaperSize();   // 开启了自动缩放有效时，重新计算支持之后图像实际喷印尺寸
             }
@@ -434,7 +434,7 @@ namespace PRIVARA.OrderController.Judgement
         private void OnRotateRight(object in_sender, RoutedEventArgs in_e)
         {
             _imageSourceController.Rotate += 90;                        // 顺时针旋转90度
-            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.Off)
+            if (_imageSourceController.AutoFitPrint != ImageSourceController.AutoFitType.None)
             {
                 ResetPaperSize();   // 开启了自动缩放有效时，重新计算支持之后图像实际喷印尺寸
             }
@@ -512,7 +512,7 @@ namespace PRIVARA.OrderController.Judgement
             // 窗口关闭前，如果图像编辑参数尚未提交，则提示用户确认
             if (!(DialogResult ?? false) && _imageSourceController.Dirty)
             {
-                var result = MessageBox.Show(Properties.Resources.Str_Msg_SaveCorrection, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+                var result = MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_SaveCorrection, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                 switch (result)
                 {
                     case MessageBoxResult.Yes:
@@ -550,7 +550,7 @@ namespace PRIVARA.OrderController.Judgement
         {
             // Opens the help topic for this dialog from the help file path stored in the
             // resources.
-            System.Windows.Forms.Help.ShowHelp(null, Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");
+            System.Windows.Forms.Help.ShowHelp(null, SummarySheet.Properties.Resources.Str_Com_HelpPath, System.Windows.Forms.HelpNavigator.Topic, "/html/doc_4_10.htm");
         }
 
         private void OnDivide(object sender, RoutedEventArgs e)
@@ -576,7 +576,7 @@ namespace PRIVARA.OrderController.Judgement
             var num = (int)in_e.Parameter;
 
             // 判断按键类型
-            if (App.Current.Controller.JudgeShortcutKey == DB.Config.JudgeShortcutKeyType.FocusItemCorrect)
+            if (App.Current.Controller.JudgeShortcutKey == DB.Config.JudgeShortcutKeyType.NumPad)
             {
                 // 修正选中进度参数
                 var offset = (int)ImageSourceController.Parameter.Step;
@@ -688,7 +688,7 @@ namespace PRIVARA.OrderController.Judgement
             var ymcd = (YmcdView.YmcdCountIndex)in_e.Parameter;
             // The colour keys always move the selection. Only the print-count key is ignored when
             // the count is not shown.
-            if (!ShowCount && ymcd == YmcdView.YmcdCountIndex.PrintCount)
+            if (!ShowCount && ymcd == YmcdView.YmcdCountIndex.Count)
             {
                 // 屏蔽不是复合视图的情形
                 return;
@@ -698,7 +698,7 @@ namespace PRIVARA.OrderController.Judgement
             _ymcd.Selected = ymcd;
 
             // 如果选择的项与原先选择的项是同一项且是计数项，则将计数值累加10
-            if (_ymcd.Selected == oldSelected && oldSelected == YmcdView.YmcdCountIndex.PrintCount)
+            if (_ymcd.Selected == oldSelected && oldSelected == YmcdView.YmcdCountIndex.Count)
             {
                 if (_imageSourceController.Count == 0)
                 {
@@ -753,7 +753,7 @@ namespace PRIVARA.OrderController.Judgement
         {
             // F9/F10 step the selected item by 1, either the print count or the selected colour
             // value.
-            if (YmcdView.YmcdCountIndex.PrintCount == _ymcd.Selected)
+            if (YmcdView.YmcdCountIndex.Count == _ymcd.Selected)
             {
                 _imageSourceController.Count += ((bool)in_e.Parameter ? 1 : -1);
             }
@@ -768,7 +768,7 @@ namespace PRIVARA.OrderController.Judgement
 
         private void OnYmcdZero(object in_sender, ExecutedRoutedEventArgs in_e)
         {
-             if (YmcdView.YmcdCountIndex.PrintCount == _ymcd.Selected)
+             if (YmcdView.YmcdCountIndex.Count == _ymcd.Selected)
              {
                  // On the print count, F4 resets it to 1 rather than 0.
                  _imageSourceController.Count = 1;
@@ -1042,43 +1042,43 @@ namespace PRIVARA.OrderController.Judgement
 
             // The sliders are matched by the label's localized text. Two labels with the same
             // resource string would both reset the first matching slider.
-            if (textBlock.Text == Properties.Resources.Str_Com_APF_Sharpness)
+            if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Sharpness)
             {
                 slidSharpness.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Brightness)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Brightness)
             {
                 slidBrightness.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Contrast)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Contrast)
             {
                 slidContrast.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Saturation)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Saturation)
             {
                 slidSaturation.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_DenoisingValue)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_DenoisingValue)
             {
                 slidNoiseLevel.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_SkinTreatmentValue)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_SkinTreatmentValue)
             {
                 slidFleshLevel.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_SceneValue)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_SceneValue)
             {
                 slidSceneLevel.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_SmallFace)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_SmallFace)
             {
                 slidSmallface.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Skin)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Skin)
             {
                 slidWhitening.Value = 0;
             }
-            else if (textBlock.Text == Properties.Resources.Str_Com_APF_Slim)
+            else if (textBlock.Text == SummarySheet.Properties.Resources.Str_Com_APF_Slim)
             {
                 slidSlim.Value = 0;
             }

@@ -1,10 +1,8 @@
 using PRIVARA.OrderController.DB;
-using PRIVARA.OrderController.DB.Component;
 using PRIVARA.OrderController.DB.Config;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.Judgement;
 using PRIVARA.OrderController.Judgement.ConverterExtensions;
-using DBAccessor.ConstDeclarationExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -40,8 +38,8 @@ namespace PRIVARA.OrderController.Judgement
             WindowSizes[9] = new Size(1000, 960);
             HoldOptions = new []
             {
-                ImageSourceController.CopyParameterOptions.Ymcd,
-                ImageSourceController.CopyParameterOptions.Apf,
+                ImageSourceController.CopyParameterOptions.Count,
+                ImageSourceController.CopyParameterOptions.Correct,
                 ImageSourceController.CopyParameterOptions.All
             };
             CopyRangeTypes = new[]
@@ -90,8 +88,8 @@ namespace PRIVARA.OrderController.Judgement
         /// </summary>
         public bool LoadDB()
         {
-            OnDBChanged(OrderDBAccessor.TableID.IMAGESOURCE,
-                        OrderDBAccessor.UpdateType.INSERT);
+            OnDBChanged(OrderDBAccessor.TableID.T_IMAGE,
+                        OrderDBAccessor.UpdateType.Regist);
             return _pageCount > 0 ? true : false;
         }
 
@@ -138,7 +136,7 @@ namespace PRIVARA.OrderController.Judgement
                                                 imgNo, orderID) as DataView;
                     if (parentImg == null || parentImg.Count == 0)
                     {
-                        return;
+                        break;
                     }
                     var img = parentImg[0];
                     // Argument order must match the apply_to_child placeholders. imgNo and orderID
@@ -153,7 +151,7 @@ namespace PRIVARA.OrderController.Judgement
                         img["OFFSET_Y"], img["SCALE"], img["ANGLE"], imgNo, orderID);
                     if (result == false)
                     {
-                        throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                        throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                     }
                 }
                 // The child is only marked complete after every image has been written, inside the
@@ -186,14 +184,14 @@ namespace PRIVARA.OrderController.Judgement
             // emptied by Clear or by passing the last page. This keeps the grid from changing
             // under the operator.
             if (_imageInfos.Count > 0) { return; }
-            var table = OrderDBAccessor.TableID.IMAGESOURCE;
+            var table = OrderDBAccessor.TableID.T_IMAGE;
 
-            // Only an IMAGESOURCE insert or a CORRECTIONRESULT commit starts a reload. Every other
-            // table and update type is dropped.
-            if (table != in_table || OrderDBAccessor.UpdateType.INSERT != in_type)
+            // Only an image or a correction registered starts a reload (a new order registers
+            // both, a reprint marks both); every other table and update type is dropped.
+            if (table != in_table || OrderDBAccessor.UpdateType.Regist != in_type)
             {
-                if (OrderDBAccessor.TableID.CORRECTIONRESULT != in_table ||
-                    OrderDBAccessor.UpdateType.COMMIT != in_type)
+                if (OrderDBAccessor.TableID.T_COLOR_CORRECTION != in_table ||
+                    OrderDBAccessor.UpdateType.Regist != in_type)
                 {
                     return;
                 }
@@ -203,7 +201,7 @@ namespace PRIVARA.OrderController.Judgement
             UpdateFrame();
             // An Adobe RGB input profile selects the Adobe colour context. Any other profile
             // leaves the default unset.
-            ImageSourceController.DefaultColorContext = _config.InputProfile == InputProfileType.ADOBERGB1998 ? ImageSourceController.AdobeColorContext : null;
+            ImageSourceController.DefaultColorContext = _config.InputProfile == InputProfileType.AdobeRGB ? ImageSourceController.AdobeColorContext : null;
 
             // Working(true) is always paired with Working(false) by the finally block, even when
             // the query returns no view.
@@ -330,7 +328,7 @@ namespace PRIVARA.OrderController.Judgement
 
         public ImageSourceController.CopyParameterOptions[] HoldOptions { get; private set; }
 
-        private ImageSourceController.CopyParameterOptions _holdOption = ImageSourceController.CopyParameterOptions.Apf;
+        private ImageSourceController.CopyParameterOptions _holdOption = ImageSourceController.CopyParameterOptions.Correct;
         public ImageSourceController.CopyParameterOptions HoldOption
         {
             get
@@ -387,6 +385,17 @@ namespace PRIVARA.OrderController.Judgement
         {
             CurrentPage,
             CurrentToLastPage
+        }
+
+        /// <summary>
+        /// What a held setting applies to: nothing, the next page, or every image left unjudged
+        /// (SkipOptionsConverter's labels).
+        /// </summary>
+        public enum SkipJudgeOption
+        {
+            None,
+            ApplyNextPage,
+            SkipAllJudge
         }
         #endregion
 
@@ -502,7 +511,7 @@ namespace PRIVARA.OrderController.Judgement
                     var rslt = (bool)_db.Execute(JudgementSQL.commit_judgement.ToString(), CreateCommitParam(_imageInfos[firstImageIndex]));
                     if (rslt == false)
                     {
-                        throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                        throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                     }
                     // Dropping the path and controller releases the committed image. The entry
                     // itself stays so GetFirstImageIndex still finds later pages.
@@ -579,7 +588,7 @@ namespace PRIVARA.OrderController.Judgement
                 holdImageControler = new ImageSourceController();
                 holdImageControler.CopyParameters(_holding_image,
                                     HoldOption|
-                                    ImageSourceController.CopyParameterOptions.Transform);
+                                    ImageSourceController.CopyParameterOptions.Trimming);
             }
 
             try
@@ -595,7 +604,7 @@ namespace PRIVARA.OrderController.Judgement
                     var rslt = SkipJudgement(_imageInfos[index]);
                     if (rslt == false)
                     {
-                        throw new ApplicationException(Properties.Resources.Str_Msg_FailedUpdateDB);
+                        throw new ApplicationException(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB);
                     }
                     _imageInfos[index].ImageSourceController = null;
                     index++;
@@ -610,7 +619,7 @@ namespace PRIVARA.OrderController.Judgement
         }
 
         /// <summary>
-        /// Without a held controller, nothing is copied. Ymcd writes only src.Count. Apf writes the
+        /// Without a held controller, nothing is copied. Count writes only src.Count. Correct writes the
         /// colour and APF values plus CorrectionID but no count. Any other option writes all of
         /// these plus the count. Each array's order must match the placeholders of its SQL.
         /// </summary>
@@ -629,7 +638,7 @@ namespace PRIVARA.OrderController.Judgement
             object[] param = null;
             switch (HoldOption)
             {
-                case ImageSourceController.CopyParameterOptions.Ymcd:
+                case ImageSourceController.CopyParameterOptions.Count:
                     param = new object[]
                     {
                         src.Count,
@@ -638,7 +647,7 @@ namespace PRIVARA.OrderController.Judgement
                     };
                     return (bool) _db.Execute(JudgementSQL.skip_judgement_count.ToString(), param);
 
-                case ImageSourceController.CopyParameterOptions.Apf:
+                case ImageSourceController.CopyParameterOptions.Correct:
                     param = new object[]
                     {
                         ymcd.Cyan,
@@ -792,13 +801,13 @@ namespace PRIVARA.OrderController.Judgement
                         // them. CreatePresetParam is then told whether APF came from the held
                         // image.
                         src.CopyParameters(_holding_image,
-                            HoldOption | ImageSourceController.CopyParameterOptions.Transform);
+                            HoldOption | ImageSourceController.CopyParameterOptions.Trimming);
                     }
-                    var isHoldApf = isHold && (HoldOption & ImageSourceController.CopyParameterOptions.Apf) != 0;
+                    var isHoldApf = isHold && (HoldOption & ImageSourceController.CopyParameterOptions.Correct) != 0;
                     ImageSourceControllerUtilities.CreatePresetParam(src, info, isHoldApf);
 
                     // Setup parameters
-                    src.Parameter.Step = _config.CorrectionStep;
+                    src.Parameter.Step = (ImageCorrectionStep)_config.CorrectionStep;
                     src.ThresholdDpi = (double)_config.LowResolutionThreshold;
                     src.UseFixedInputDpi = _config.FixInputDpi;
                     src.InputDpi = (double)_config.InputDpi;
@@ -822,7 +831,7 @@ namespace PRIVARA.OrderController.Judgement
                 }
                 catch (InsufficientMemoryException)
                 {
-                    MessageBox.Show(Properties.Resources.Str_Msg_RetryJudge);
+                    MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_RetryJudge);
                     Clear();
                     return null;
                 }
