@@ -27,12 +27,12 @@ namespace PRIVARA.OrderController
             if (!Directory.Exists(textPath.Text))
             {
                 string defaultMessage = String.Format("{0}\n[{1}]",
-                    Properties.Resources.Str_Msg_NotFoundPath,
+                    SummarySheet.Properties.Resources.Str_Msg_NotFoundPath,
                     textPath.Text);
                 // ＮＧであっても、選択自体は許す。
                 if (MessageBoxResult.Yes !=
                     MessageBox.Show(defaultMessage, 
-                        Properties.Resources.Str_Msg_Confirm, 
+                        SummarySheet.Properties.Resources.Str_Msg_Confirm, 
                         MessageBoxButton.YesNo, 
                         MessageBoxImage.Question, 
                         MessageBoxResult.No))

@@ -26,8 +26,11 @@ namespace PRIVARA.OrderController
             get { return (App)Application.Current; }
         }
 
-        /// <summary> The settings (T_APP_CONFIG); Setup replaces them when its changes are kept. </summary>
-        public ConfigTableAdapter AppConfig { get; set; }
+        /// <summary>
+        /// The settings (T_APP_CONFIG); Setup replaces them when its changes are kept. They are kept
+        /// where the judgement's paper-size converters, which these screens share, read them.
+        /// </summary>
+        public ConfigTableAdapter AppConfig { get { return Judgement.App.Config; } set { Judgement.App.Config = value; } }
 
         public string SQLFolder
         {

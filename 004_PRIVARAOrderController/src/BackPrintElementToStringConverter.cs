@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Text;
 using System.Windows.Data;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.DB.Config;
 namespace PRIVARA.OrderController
@@ -32,35 +33,35 @@ namespace PRIVARA.OrderController
                 switch( type )
                 {
                 case BackPrintElement.OrderID:
-                    result = Properties.Resources.Str_Setup_BackPrint_OrderID;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_OrderID;
                     break;
                 case BackPrintElement.Filename:
-                    result = Properties.Resources.Str_Setup_BackPrint_FileName;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_FileName;
                     break;
                 case BackPrintElement.IndexNo:
                     // Index maps to the ContactID resource string, not to a string named after
                     // Index.
-                    result = Properties.Resources.Str_Setup_BackPrint_ContactID;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_ContactID;
                     break;
                 case BackPrintElement.ColorCollection:
-                    result = Properties.Resources.Str_Setup_BackPrint_CorrectInfo;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_CorrectInfo;
                     break;
                 case BackPrintElement.CustomString:
-                    result = Properties.Resources.Str_Setup_BackPrint_Custom;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_Custom;
                     break;
                 case BackPrintElement.OrderComment:
-                    result = Properties.Resources.Str_Com_Order_Comment;
+                    result = SummarySheet.Properties.Resources.Str_Com_Order_Comment;
                     break;
                 case BackPrintElement.PictureComment:
-                    result = Properties.Resources.Str_Setup_BackPrint_ExifInfo;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_ExifInfo;
                     break;
                 case BackPrintElement.PrintCollection:
                     // PrintCollection uses the CorrectInfo2 resource, while Corrections uses
                     // CorrectInfo, so the two stay separate entries in the UI.
-                    result = Properties.Resources.Str_Setup_BackPrint_CorrectInfo2;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_CorrectInfo2;
                     break;
                 case BackPrintElement.DPOFSetting:
-                    result = Properties.Resources.Str_Setup_BackPrint_DpofSetting;
+                    result = SummarySheet.Properties.Resources.Str_Setup_BackPrint_DpofSetting;
                     break;
                 }
             }

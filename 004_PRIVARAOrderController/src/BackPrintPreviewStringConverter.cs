@@ -7,6 +7,7 @@ using System.Windows.Data;
 using System.Globalization;
 using PRIVARA.OrderController;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using PRIVARA.OrderController.DB.Config;
 namespace PRIVARA.OrderController
 {

@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Data;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.DB.Config;
 namespace PRIVARA.OrderController
@@ -50,31 +51,31 @@ namespace PRIVARA.OrderController
                 switch( def )
                 {
                 case BackPrintElement.OrderID:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_OrderID );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_OrderID );
                     break;
                 case BackPrintElement.Filename:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_FileName );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_FileName );
                     break;
                 case BackPrintElement.IndexNo:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_ContactID );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_ContactID );
                     break;
                 case BackPrintElement.ColorCollection:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_CorrectInfo );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_CorrectInfo );
                     break;
                 case BackPrintElement.CustomString:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_Custom );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_Custom );
                     break;
                 case BackPrintElement.OrderComment:
-                    list.Add( Properties.Resources.Str_Com_Order_Comment );
+                    list.Add( SummarySheet.Properties.Resources.Str_Com_Order_Comment );
                     break;
                 case BackPrintElement.PictureComment:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_ExifInfo );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_ExifInfo );
                     break;
                 case BackPrintElement.PrintCollection:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_CorrectInfo2 );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_CorrectInfo2 );
                     break;
                 case BackPrintElement.DPOFSetting:
-                    list.Add( Properties.Resources.Str_Setup_BackPrint_DpofSetting );
+                    list.Add( SummarySheet.Properties.Resources.Str_Setup_BackPrint_DpofSetting );
                     break;
                 default:
                     break;

@@ -17,12 +17,12 @@ namespace PRIVARA.OrderController
   {
     static string[] _BackPrintName = new string[] {
       string.Empty,
-      Properties.Resources.Str_Com_Preset_NothingName,
-      Properties.Resources.Str_Com_Preset_BackPrint_Type1,
-      Properties.Resources.Str_Com_Preset_BackPrint_Type2,
-      Properties.Resources.Str_Com_Preset_BackPrint_Type3,
-      Properties.Resources.Str_Com_Preset_BackPrint_Type4,
-      Properties.Resources.Str_Com_Preset_BackPrint_Type5,
+      SummarySheet.Properties.Resources.Str_Com_Preset_NothingName,
+      SummarySheet.Properties.Resources.Str_Com_Preset_BackPrint_Type1,
+      SummarySheet.Properties.Resources.Str_Com_Preset_BackPrint_Type2,
+      SummarySheet.Properties.Resources.Str_Com_Preset_BackPrint_Type3,
+      SummarySheet.Properties.Resources.Str_Com_Preset_BackPrint_Type4,
+      SummarySheet.Properties.Resources.Str_Com_Preset_BackPrint_Type5,
     };
 
     #region IValueConverter メンバ
@@ -64,6 +64,9 @@ namespace PRIVARA.OrderController
   [ValueConversion(typeof(long), typeof(bool))]
   public class PrinterStatusEnableConverter : IValueConverter
   {
+    /// <summary> The modes a binding parameter names; they stay here and never go to the printer interface. </summary>
+    public enum StartUpType { order, print, orderOnly }
+
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
       DataRowView drv = value as DataRowView;
@@ -73,15 +76,15 @@ namespace PRIVARA.OrderController
       DBValue.PrinterType type = (DBValue.PrinterType)(long)drv["PRINTER_TYPE"];
       // The binding parameter must name a StartUpType member exactly; a missing or unknown name
       // throws here.
-      PrinterInterface.StartUpType startUpType = (PrinterInterface.StartUpType)Enum.Parse(typeof(PrinterInterface.StartUpType), parameter.ToString());
+      StartUpType startUpType = (StartUpType)Enum.Parse(typeof(StartUpType), parameter.ToString());
 
       // Non-normal printers are refused up front in order and print modes, before status is looked
       // at.
-      if (type != DBValue.PrinterType.Normal)
+      if (type == DBValue.PrinterType.PIC)
       {
         // 通常プリンタ以外の場合は作動できない
-        if (   (startUpType == PrinterInterface.StartUpType.order)
-            || (startUpType == PrinterInterface.StartUpType.print))
+        if (   (startUpType == StartUpType.order)
+            || (startUpType == StartUpType.print))
         {
           return false;
         }
@@ -93,7 +96,7 @@ namespace PRIVARA.OrderController
         case DBValue.PrinterStat.Ready:
           // An online printer is selectable only in the order and orderOnly modes; any other mode
           // leaves it disabled.
-          ret = (startUpType == PrinterInterface.StartUpType.order) || (startUpType == PrinterInterface.StartUpType.orderOnly);
+          ret = (startUpType == StartUpType.order) || (startUpType == StartUpType.orderOnly);
           break;
         case DBValue.PrinterStat.Printing:
           ret = false;
@@ -101,12 +104,12 @@ namespace PRIVARA.OrderController
         case DBValue.PrinterStat.OffLine:
           // Offline printers are blocked only in order mode, so print and orderOnly may still pick
           // them.
-          ret = (startUpType != PrinterInterface.StartUpType.order);
+          ret = (startUpType != StartUpType.order);
           break;
         case DBValue.PrinterStat.EventOccurs:
           // Paper, ink and error states are allowed only in orderOnly mode, where nothing is
           // printed at once.
-          ret = (startUpType == PrinterInterface.StartUpType.orderOnly);
+          ret = (startUpType == StartUpType.orderOnly);
           break;
       }
 
@@ -142,9 +145,9 @@ namespace PRIVARA.OrderController
         switch (printerID)
         {
           case DBValue.SpecialPrinterID.Auto:
-            return Properties.Resources.Str_Com_DB_PrinterAuto;
+            return SummarySheet.Properties.Resources.Str_Com_DB_PrinterAuto;
           case DBValue.SpecialPrinterID.File:
-            return Properties.Resources.Str_Com_ExortImage;
+            return SummarySheet.Properties.Resources.Str_Com_ExortImage;
           default:
             return drv["PRINTER_NAME"].ToString();
         }

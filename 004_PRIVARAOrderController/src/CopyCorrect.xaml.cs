@@ -18,8 +18,8 @@ namespace PRIVARA.OrderController
         private void OnBtnCopy(object in_sender, RoutedEventArgs in_e)
         {
             // The default button is No, so pressing Enter cancels the copy.
-            var result = MessageBox.Show(Properties.Resources.Str_Msg_CopyCorrection,
-                Properties.Resources.Str_Msg_Confirm,
+            var result = MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_CopyCorrection,
+                SummarySheet.Properties.Resources.Str_Msg_Confirm,
                 MessageBoxButton.YesNo,
                 MessageBoxImage.Question,
                 MessageBoxResult.No);

@@ -45,17 +45,17 @@ namespace PRIVARA.OrderController
                 // The IDs are joined with the UI culture's list separator and a space, for example
                 // "3, 7".
                 var nullPresetsIDString = string.Join(listSep, nullPresetsID);
-                var message = string.Format(Properties.Resources.Str_Msg_CannotUpdatePreset, nullPresetsIDString);
+                var message = string.Format(SummarySheet.Properties.Resources.Str_Msg_CannotUpdatePreset, nullPresetsIDString);
                 MessageBox.Show(message,
-                    Properties.Resources.Str_Msg_Confirm,
+                    SummarySheet.Properties.Resources.Str_Msg_Confirm,
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
                 return;
             }
 
             // コピー処理を続行
-            var result = MessageBox.Show(Properties.Resources.Str_Msg_CopyPreset,
-                Properties.Resources.Str_Msg_Confirm,
+            var result = MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_CopyPreset,
+                SummarySheet.Properties.Resources.Str_Msg_Confirm,
                 MessageBoxButton.YesNo,
                 MessageBoxImage.Question,
                 MessageBoxResult.No);

@@ -238,9 +238,9 @@ namespace PRIVARA.OrderController
                 // editing it.
                 if (view["FROZEN_FLG"].ToString() == "1")
                 {
-                    var message = Properties.Resources.Str_Msg_NotChangeablePreset + "\n" + Properties.Resources.Str_Msg_Discard;
+                    var message = SummarySheet.Properties.Resources.Str_Msg_NotChangeablePreset + "\n" + SummarySheet.Properties.Resources.Str_Msg_Discard;
                     result = MessageBox.Show(
-                        message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
+                        message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
                     // "Yes" here means discard. It becomes No so callers can tell a discard apart
                     // from a saved update. Any other answer becomes Cancel, which keeps the edit.
                     if (result == MessageBoxResult.Yes)
@@ -254,9 +254,9 @@ namespace PRIVARA.OrderController
                     // discarded or kept.
                     if (this.btnUpdate.IsEnabled == false)
                     {
-                        var warningMessage = Properties.Resources.Str_Msg_InvalidValue + "\n" + Properties.Resources.Str_Msg_Discard;
+                        var warningMessage = SummarySheet.Properties.Resources.Str_Msg_InvalidValue + "\n" + SummarySheet.Properties.Resources.Str_Msg_Discard;
                         result = MessageBox.Show(
-                                            warningMessage, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
+                                            warningMessage, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
                         if (result == MessageBoxResult.Yes)
                             result = MessageBoxResult.No;
                         else
@@ -265,7 +265,7 @@ namespace PRIVARA.OrderController
                     else
                     {
                         result = MessageBox.Show(
-                                            Properties.Resources.Str_Msg_UpdateChanges, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question, MessageBoxResult.Cancel);
+                                            SummarySheet.Properties.Resources.Str_Msg_UpdateChanges, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNoCancel, MessageBoxImage.Question, MessageBoxResult.Cancel);
                         if (result == MessageBoxResult.Yes)
                         {
                             // Falls back to the row being edited when no row is given.
@@ -316,7 +316,7 @@ namespace PRIVARA.OrderController
 
         private void OnBtnClear(Object sender, RoutedEventArgs e)
         {
-            if (MessageBox.Show(Properties.Resources.Str_Msg_Clear, Properties.Resources.Str_Msg_Confirm,
+            if (MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_Clear, SummarySheet.Properties.Resources.Str_Msg_Confirm,
                                 MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.Yes)
             {
                 return;
@@ -446,9 +446,9 @@ namespace PRIVARA.OrderController
             // integer.
             if (int.Parse(count.ToString()) > 0)
             {
-                var message = string.Format(Properties.Resources.Str_Msg_CannotUpdatePreset, this.DataGridSelectedIndex + 1);
+                var message = string.Format(SummarySheet.Properties.Resources.Str_Msg_CannotUpdatePreset, this.DataGridSelectedIndex + 1);
                 MessageBox.Show(
-                    message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
             }
 

@@ -182,7 +182,7 @@ namespace PRIVARA.OrderController
             var param = _editedColumns.Select(c => row[c]).Concat(new[] { row["PRESET_ID"] }).ToArray();
             if (!(bool)_db.Execute(EditPresetSQL.UpdatePreset.ToString(), param))
             {
-                MessageBox.Show(Properties.Resources.Str_Msg_FailedUpdateDB, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
             LoadPresets(row["PRESET_ID"]);

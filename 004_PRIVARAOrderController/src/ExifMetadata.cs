@@ -735,7 +735,7 @@ namespace PRIVARA.OrderController
 
             if (values[0] != null)
             {
-                return (string.Format(Properties.Resources.Str_Preview_Copies + " {0}", values[0]));
+                return (string.Format(SummarySheet.Properties.Resources.Str_Preview_Copies + " {0}", values[0]));
             }
 
             if (type1 != typeof(uint) || type2 != typeof(uint) || values[1] == null || values[2] == null)

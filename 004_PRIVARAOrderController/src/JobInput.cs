@@ -16,6 +16,7 @@ using System.Configuration;
 using System.Diagnostics;
 using PRIVARA.OrderController.Media;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 
 namespace PRIVARA.OrderController
 {
@@ -79,8 +80,8 @@ namespace PRIVARA.OrderController
             // construction, and No is the default button, so pressing Enter keeps the window open.
             if(_orderData.IsPropertyChanged(_orderDataOrg))
             {
-                if(MessageBoxResult.Yes != MessageBox.Show(Properties.Resources.Str_Msg_RegistCancel,
-                                                           Properties.Resources.Str_JobInput,
+                if(MessageBoxResult.Yes != MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_RegistCancel,
+                                                           SummarySheet.Properties.Resources.Str_JobInput,
                                                            MessageBoxButton.YesNo,
                                                            MessageBoxImage.Warning,
                                                            MessageBoxResult.No))
@@ -493,8 +494,8 @@ namespace PRIVARA.OrderController
 
                     if(!result)
                     {
-                        MessageBox.Show(Properties.Resources.Str_Msg_EjectError, 
-                                        Properties.Resources.Str_JobInput,
+                        MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_EjectError, 
+                                        SummarySheet.Properties.Resources.Str_JobInput,
                                         MessageBoxButton.OK, 
                                         MessageBoxImage.Warning);
                     }
@@ -520,7 +521,7 @@ namespace PRIVARA.OrderController
             dgOpen.CheckFileExists  = true;
             dgOpen.CheckPathExists  = true;
             dgOpen.DefaultExt       = "MRK";
-            dgOpen.Filter           = string.Format("{0}|*.MRK", Properties.Resources.Str_Com_DpofFile);
+            dgOpen.Filter           = string.Format("{0}|*.MRK", SummarySheet.Properties.Resources.Str_Com_DpofFile);
             if(System.Windows.Forms.DialogResult.OK != dgOpen.ShowDialog())
             {
                 return;

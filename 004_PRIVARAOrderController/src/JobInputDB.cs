@@ -303,7 +303,7 @@ namespace PRIVARA.OrderController
 
         private void ShowSaveError()
         {
-            MessageBox.Show(Owner, Properties.Resources.Str_Msg_FailedUpdateDB, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+            MessageBox.Show(Owner, SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Threading;
 using PRIVARA.OrderController.DB.Config;
+using PRIVARA.OrderController.Judgement;
 
 namespace PRIVARA.OrderController
 {

@@ -24,6 +24,7 @@ namespace PRIVARA.OrderController
     using PRIVARA.OrderController.Judgement;
     using static PRIVARA.OrderController.DB.DBValue;
     using PRIVARA.OrderController.Properties;
+    using PRIVARA.OrderController.SummarySheet.Properties;
     using PRIVARA.OrderController.PrinterInterface;
     using Path = System.IO.Path;
 
@@ -79,7 +80,7 @@ namespace PRIVARA.OrderController
             var ti = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
             var fv = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
 
-            textAppTitle.Text = ti.Title + " " + Properties.Resources.Str_Com_Version + " " + fv.Version;
+            textAppTitle.Text = ti.Title + " " + SummarySheet.Properties.Resources.Str_Com_Version + " " + fv.Version;
 
             #endregion
 
@@ -223,7 +224,7 @@ namespace PRIVARA.OrderController
             // 選択した注文が注文情報入力編集済み注文である場合
             if( orderId != -1 && orderId == JudgementApp.GetJudgingOrder() )
             {
-                MessageBox.Show( Properties.Resources.Str_Msg_OrderUneditable, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning );
+                MessageBox.Show( SummarySheet.Properties.Resources.Str_Msg_OrderUneditable, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning );
                 return;
             }
 
@@ -279,7 +280,7 @@ namespace PRIVARA.OrderController
                     var errorHandler = new ErrorHandler("");
                     if( errorHandler.Exists( ((ErrorLevel[])Enum.GetValues( typeof( ErrorLevel ) )).Cast<ErrorLevel>().ToArray() ) )
                     {
-                        if( MessageBox.Show( Properties.Resources.Str_Msg_AppClose3, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No ) != MessageBoxResult.Yes )
+                        if( MessageBox.Show( SummarySheet.Properties.Resources.Str_Msg_AppClose3, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No ) != MessageBoxResult.Yes )
                         {
                             io_e.Cancel = true;
 
@@ -297,7 +298,7 @@ namespace PRIVARA.OrderController
                     string filter = string.Format("STATUS NOT IN({0})", string.Join(", ", (int)PrinterStat.OffLine, (int)PrinterStat.Ready));
                     if(this._orderListVM.PrinterListDataView.Table.Select(filter).Length > 0)
                     {
-                        if (MessageBox.Show(Properties.Resources.Str_Msg_AppClose, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No) != MessageBoxResult.Yes)
+                        if (MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_AppClose, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No) != MessageBoxResult.Yes)
                         {
                             io_e.Cancel = true;
 
@@ -314,7 +315,7 @@ namespace PRIVARA.OrderController
                         string.Join(", ", (int)MainWndOrderStatus.Printing, (int)MainWndOrderStatus.WaitingPrinter, (int)MainWndOrderStatus.Processing, (int)MainWndOrderStatus.Spooling));
                     if(this._orderListVM.OrderListDataView.Table.Select(filter).Length > 0)
                     {
-                        MessageBox.Show(Properties.Resources.Str_Msg_AppClose2, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_AppClose2, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Warning);
 
                         io_e.Cancel = true;
 
@@ -592,15 +593,15 @@ namespace PRIVARA.OrderController
                             var paperTypeName = row["PAPER_TYPE_NAME"] as string;
 
                             string message = string.Format("{0}{1}{1}{2}:{3}{1}{4}:{5}{1}{6}:{7}x{8}{1}{9}:{10}",
-                                                            Properties.Resources.Str_Msg_PrintCheck,
+                                                            SummarySheet.Properties.Resources.Str_Msg_PrintCheck,
                                                             Environment.NewLine,
-                                                            Properties.Resources.Str_Com_Order_OrderID, orderName,
-                                                            Properties.Resources.Str_Com_Image_Printer, string.IsNullOrEmpty(pName) ? "-" : pName,
-                                                            Properties.Resources.Str_Com_Preset_PaperSize, width, length,
-                                                            Properties.Resources.Str_Com_Preset_PaperType, paperTypeName);
+                                                            SummarySheet.Properties.Resources.Str_Com_Order_OrderID, orderName,
+                                                            SummarySheet.Properties.Resources.Str_Com_Image_Printer, string.IsNullOrEmpty(pName) ? "-" : pName,
+                                                            SummarySheet.Properties.Resources.Str_Com_Preset_PaperSize, width, length,
+                                                            SummarySheet.Properties.Resources.Str_Com_Preset_PaperType, paperTypeName);
 
 
-                            var title = Properties.Resources.Str_Msg_Confirm;
+                            var title = SummarySheet.Properties.Resources.Str_Msg_Confirm;
                             var button = MessageBox.Show(this, message, title, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No);
                             mainStatus = (button == MessageBoxResult.Yes) ? MainWndOrderStatus.Resume : MainWndOrderStatus.Suspend;
                         }
@@ -637,9 +638,9 @@ namespace PRIVARA.OrderController
                 switch( mediaWritingStatus )
                 {
                     case MediaWritingStatus.Before:
-                        string message = string.Format( Properties.Resources.Str_Msg_CDWrite, selectedRow["ORDER_NAME"], selectedRow["MEDIA_NUM"] ); ;
+                        string message = string.Format( SummarySheet.Properties.Resources.Str_Msg_CDWrite, selectedRow["ORDER_NAME"], selectedRow["MEDIA_NUM"] ); ;
 
-                        if( MessageBox.Show( message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes ) == MessageBoxResult.Yes )
+                        if( MessageBox.Show( message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes ) == MessageBoxResult.Yes )
                         {
                             // The disc folder is named after the ORDER_ID, under MediaWriteFolder.
                             var mediaWriteFolderPath = Path.Combine( App.Current.AppConfig.MediaWriteFolder, orderDataGrid.SelectedValue.ToString() );
@@ -649,7 +650,7 @@ namespace PRIVARA.OrderController
                                 Directory.CreateDirectory( mediaWriteFolderPath );
                             }
 
-                            var progressWindow = new ProgressWindow( Properties.Resources.Str_Com_Preset_Media, false, true );
+                            var progressWindow = new ProgressWindow( SummarySheet.Properties.Resources.Str_Com_Preset_Media, false, true );
                             progressWindow.Owner = this;
                             progressWindow.DoBackground += BackgroundPrepareMediaWriting;
                             progressWindow.Param = new object[]
@@ -678,7 +679,7 @@ namespace PRIVARA.OrderController
                     case MediaWritingStatus.Writing:
                         var mediaDirPath = Path.Combine( App.Current.AppConfig.MediaWriteFolder, orderDataGrid.SelectedValue.ToString() );
 
-                        if( MessageBox.Show( Properties.Resources.Str_Msg_CDWrote, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes ) == MessageBoxResult.Yes )
+                        if( MessageBox.Show( SummarySheet.Properties.Resources.Str_Msg_CDWrote, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes ) == MessageBoxResult.Yes )
                         {
                             // The status becomes Deleted before the folder is removed; if removal
                             // fails it stays Deleted and the parent folder is opened so the user
@@ -696,16 +697,16 @@ namespace PRIVARA.OrderController
                             {
                                 Trace.WriteLine( ex );
 
-                                message = string.Format( Properties.Resources.Str_Msg_CDWriteError, selectedRow["ORDER_NAME"] );
-                                MessageBox.Show( message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error );
+                                message = string.Format( SummarySheet.Properties.Resources.Str_Msg_CDWriteError, selectedRow["ORDER_NAME"] );
+                                MessageBox.Show( message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error );
 
                                 Process.Start( mediaDirPath + @"\..\" );
                             }
                         }
                         else
                         {
-                            message = string.Format( Properties.Resources.Str_Msg_CDReWrite, selectedRow["ORDER_NAME"] );
-                            if( (MessageBox.Show( message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes )
+                            message = string.Format( SummarySheet.Properties.Resources.Str_Msg_CDReWrite, selectedRow["ORDER_NAME"] );
+                            if( (MessageBox.Show( message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.Yes )
                                     == MessageBoxResult.Yes) && Directory.Exists( mediaDirPath ) )
                             {
                                 Process.Start( mediaDirPath );
@@ -722,7 +723,7 @@ namespace PRIVARA.OrderController
             {
                 Trace.WriteLine( ex );
 
-                MessageBox.Show( ex.Message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error );
+                MessageBox.Show( ex.Message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error );
             }
         }
 
@@ -736,7 +737,7 @@ namespace PRIVARA.OrderController
 
             try
             {
-                worker.ReportProgress(0, new string[] { Properties.Resources.Str_Msg_FileCopy, "" });
+                worker.ReportProgress(0, new string[] { SummarySheet.Properties.Resources.Str_Msg_FileCopy, "" });
                 var mediaSaveType = (MediaSaveType)Enum.Parse( typeof( MediaSaveType ), selectedRow[ "MEDIA_SAVE_TYPE_ID" ].ToString() );
 
                 // Explorerで開く時の都合上Guid.ToStringを使わず番号で扱う
@@ -744,7 +745,7 @@ namespace PRIVARA.OrderController
                 {
                     if( !_orderListVM.ExportMediaWritingOrder(selectedDataOrderId, ctrlFolderPath) )
                     {
-                        throw new Exception( Properties.Resources.Str_Msg_FailedExport );
+                        throw new Exception( SummarySheet.Properties.Resources.Str_Msg_FailedExport );
                     }
                 }
                 else
@@ -790,7 +791,7 @@ namespace PRIVARA.OrderController
                     // This runs on the worker thread, so the message box is shown through the
                     // dispatcher, owned by the progress window.
                     this.Dispatcher.Invoke(new Action(() =>{
-                        MessageBox.Show(paramArray[1] as Window, e.Message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(paramArray[1] as Window, e.Message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
                     }));
                 }
 
@@ -808,7 +809,7 @@ namespace PRIVARA.OrderController
 
             if( suspendResumeLogic )
             {
-                if( MessageBox.Show( Properties.Resources.Str_Msg_PauseResume, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No ) != MessageBoxResult.Yes )
+                if( MessageBox.Show( SummarySheet.Properties.Resources.Str_Msg_PauseResume, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No ) != MessageBoxResult.Yes )
                 {
                     return;
                 }
@@ -819,9 +820,9 @@ namespace PRIVARA.OrderController
 
         private void OnBtnIntr(object sender, RoutedEventArgs e)
         {
-            var message = string.Format( Properties.Resources.Str_Msg_JobInterrupt, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"] );
+            var message = string.Format( SummarySheet.Properties.Resources.Str_Msg_JobInterrupt, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"] );
 
-            if( MessageBox.Show( message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes ) != MessageBoxResult.Yes ) return;
+            if( MessageBox.Show( message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes ) != MessageBoxResult.Yes ) return;
 
             _orderListVM.SetOrderPriority( orderDataGrid.SelectedValue, Priority.Interrupt );
         }
@@ -847,26 +848,26 @@ namespace PRIVARA.OrderController
                 cancelOrders.AddRange(childOrders.Select(i => (object)i.Item1));
                 if (App.Current.AppConfig.SaveOrder)
                 {
-                    message = string.Format(Properties.Resources.Str_Msg_TrashDivesionOrder, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"]);
+                    message = string.Format(SummarySheet.Properties.Resources.Str_Msg_TrashDivesionOrder, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"]);
                 }
                 else
                 {
-                    message = string.Format(Properties.Resources.Str_Msg_DeleteDivesionOrder, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"]);
+                    message = string.Format(SummarySheet.Properties.Resources.Str_Msg_DeleteDivesionOrder, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"]);
                 }
             }
             else
             {
                 if (App.Current.AppConfig.SaveOrder)
                 {
-                    message = string.Format(Properties.Resources.Str_Msg_JobCancel, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"]);
+                    message = string.Format(SummarySheet.Properties.Resources.Str_Msg_JobCancel, ((DataRowView)orderDataGrid.SelectedItem)["ORDER_NAME"]);
                 }
                 else
                 {
-                    message = Properties.Resources.Str_Msg_JobDelete;
+                    message = SummarySheet.Properties.Resources.Str_Msg_JobDelete;
                 }
             }
 
-            if (MessageBox.Show(message, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.Yes)
+            if (MessageBox.Show(message, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.Yes)
             {
                 return;
             }
@@ -889,22 +890,22 @@ namespace PRIVARA.OrderController
 
         private void OnMenuMntStart(object sender, RoutedEventArgs e)
         {
-            StartUpExternalApp(e, StartUpType.Start);
+            StartUpExternalApp(e, StartUpType.PreOperation);
         }
 
         private void OnMenuMntEnd(object sender, RoutedEventArgs e)
         {
-            StartUpExternalApp(e, StartUpType.End);
+            StartUpExternalApp(e, StartUpType.PostOperation);
         }
 
         private void OnMenuMnt(object sender, RoutedEventArgs e)
         {
-            StartUpExternalApp(e, StartUpType.InkSupply);
+            StartUpExternalApp(e, StartUpType.Normal);
         }
 
         private void OnMenuPrinterInfo(object sender, RoutedEventArgs e)
         {
-            StartUpExternalApp(e, StartUpType.PrinterView);
+            StartUpExternalApp(e, StartUpType.Information);
         }
 
         /// <summary>

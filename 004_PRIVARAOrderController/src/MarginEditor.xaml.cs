@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 
 namespace PRIVARA.OrderController {
     /// <summary>
@@ -129,23 +130,23 @@ namespace PRIVARA.OrderController {
                 new MarginPreset {
                     // Preset values are in thousandths, so -2000 is a negative 2.0 margin on every
                     // side.
-                    PresetName = Properties.Resources.Str_Com_DB_Border_Cropping,
+                    PresetName = SummarySheet.Properties.Resources.Str_Com_DB_Border_Cropping,
                     Value = new EditPreset.Thickness64(-2000)
                 },
                 new MarginPreset {
-                    PresetName = Properties.Resources.Str_Com_DB_Border_None,
+                    PresetName = SummarySheet.Properties.Resources.Str_Com_DB_Border_None,
                     Value = new EditPreset.Thickness64(0)
                 },
                 new MarginPreset {
-                    PresetName = Properties.Resources.Str_Com_DB_Border_Small,
+                    PresetName = SummarySheet.Properties.Resources.Str_Com_DB_Border_Small,
                     Value = new EditPreset.Thickness64(3000)
                 },
                 new MarginPreset {
-                    PresetName = Properties.Resources.Str_Com_DB_Border_Middle,
+                    PresetName = SummarySheet.Properties.Resources.Str_Com_DB_Border_Middle,
                     Value = new EditPreset.Thickness64(5000)
                 },
                 new MarginPreset {
-                    PresetName = Properties.Resources.Str_Com_DB_Border_Large,
+                    PresetName = SummarySheet.Properties.Resources.Str_Com_DB_Border_Large,
                     Value = new EditPreset.Thickness64(10000)
                 }
             };

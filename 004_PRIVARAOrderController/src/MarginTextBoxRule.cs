@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using System.Globalization;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 
 namespace PRIVARA.OrderController {
     /// <summary>

@@ -39,8 +39,8 @@ namespace PRIVARA.OrderController {
             if (item_value != "*") {
                 if (IsConfirmMsg == true) {
                     if (System.Windows.MessageBoxResult.Yes == System.Windows.MessageBox.Show(
-                        Properties.Resources.Str_Msg_AppliesAllImages,
-                        Properties.Resources.Str_JobInput,
+                        SummarySheet.Properties.Resources.Str_Msg_AppliesAllImages,
+                        SummarySheet.Properties.Resources.Str_JobInput,
                         System.Windows.MessageBoxButton.YesNo,
                         System.Windows.MessageBoxImage.Warning,
                         System.Windows.MessageBoxResult.No)) {
@@ -92,8 +92,8 @@ namespace PRIVARA.OrderController {
             if (work_value != 0) {
                 if (IsConfirmMsg == true) {
                     if (System.Windows.MessageBoxResult.Yes == System.Windows.MessageBox.Show(
-                        Properties.Resources.Str_Msg_AppliesAllImages,
-                        Properties.Resources.Str_JobInput,
+                        SummarySheet.Properties.Resources.Str_Msg_AppliesAllImages,
+                        SummarySheet.Properties.Resources.Str_JobInput,
                         System.Windows.MessageBoxButton.YesNo,
                         System.Windows.MessageBoxImage.Warning,
                         System.Windows.MessageBoxResult.No)) {

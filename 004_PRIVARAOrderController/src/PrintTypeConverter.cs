@@ -20,11 +20,11 @@ namespace PRIVARA.OrderController
             switch (System.Convert.ToInt64(value))
             {
                 case 0:
-                    return Properties.Resources.Str_Com_Preset_Print;
+                    return SummarySheet.Properties.Resources.Str_Com_Preset_Print;
                 case 1:
-                    return Properties.Resources.Str_Com_Preset_Index;
+                    return SummarySheet.Properties.Resources.Str_Com_Preset_Index;
                 default:
-                    return Properties.Resources.Str_Com_Preset_Media;
+                    return SummarySheet.Properties.Resources.Str_Com_Preset_Media;
             }
         }
 

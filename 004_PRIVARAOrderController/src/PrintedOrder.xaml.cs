@@ -210,14 +210,14 @@ namespace PRIVARA.OrderController
 		private void OnBtnDeleteOrder(object sender, RoutedEventArgs e)
 		{
 			// 受付済み情報削除してもよいか確認
-			if(MessageBox.Show(Properties.Resources.Str_Msg_JobDelete, Properties.Resources.Str_Msg_Confirm
+			if(MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_JobDelete, SummarySheet.Properties.Resources.Str_Msg_Confirm
 							  , MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.Yes)
 			{
 				return;
 			}
 			
 			// 受付済み情報 リスト取得
-			ProgressWindow progress = new ProgressWindow(Properties.Resources.Str_Com_Delete, false, true);
+			ProgressWindow progress = new ProgressWindow(SummarySheet.Properties.Resources.Str_Com_Delete, false, true);
 			progress.Owner = this;
 			progress.DoBackground += new ProgressWindow.DoBackgroundEventHandler(BackgroundDelete);
 			progress.Param = orderDataGrid.SelectedItems.Cast<DataRowView>().Select(o => o["ORDER_ID"]).ToArray();
@@ -239,7 +239,7 @@ namespace PRIVARA.OrderController
 		{
 			if (worker != null)
 			{
-				worker.ReportProgress(0, new string[]{ Properties.Resources.Str_Msg_DeletingOrder, "" });
+				worker.ReportProgress(0, new string[]{ SummarySheet.Properties.Resources.Str_Msg_DeletingOrder, "" });
 			}
 
 			return DeleteOrder(orders as object[]);
@@ -258,22 +258,22 @@ namespace PRIVARA.OrderController
 			dlg.CheckFileExists = true;
 			dlg.CheckPathExists = true;
 			dlg.DefaultExt = "dir";
-			dlg.Filter = string.Format("{0}|*.dir", Properties.Resources.Str_Com_Filter_dir);
+			dlg.Filter = string.Format("{0}|*.dir", SummarySheet.Properties.Resources.Str_Com_Filter_dir);
 			if (dlg.ShowDialog() != Forms.DialogResult.OK)
 			{
 				return;
 			}
 
 			// 確認
-			string msg = string.Format(Properties.Resources.Str_Msg_DoImport, Path.GetDirectoryName(dlg.FileName));
-			if (MessageBox.Show(msg, Properties.Resources.Str_Msg_Confirm
+			string msg = string.Format(SummarySheet.Properties.Resources.Str_Msg_DoImport, Path.GetDirectoryName(dlg.FileName));
+			if (MessageBox.Show(msg, SummarySheet.Properties.Resources.Str_Msg_Confirm
 							  , MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.Yes)
 			{
 				return;
 			}
 
 			// 取込中の待受をする
-			ProgressWindow progress = new ProgressWindow(Properties.Resources.Str_Com_Import, false, true);
+			ProgressWindow progress = new ProgressWindow(SummarySheet.Properties.Resources.Str_Com_Import, false, true);
 			progress.Owner = this;
 			progress.DoBackground += new ProgressWindow.DoBackgroundEventHandler(BackgroundImport);
 			progress.Param = System.IO.Path.GetDirectoryName(dlg.FileName);
@@ -286,7 +286,7 @@ namespace PRIVARA.OrderController
 			}
 			else
 			{
-				MessageBox.Show(Properties.Resources.Str_Msg_FailedUpdateDB, Properties.Resources.Str_Msg_Confirm
+				MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm
 							  , MessageBoxButton.OK, MessageBoxImage.Error);
 			}
 		}
@@ -300,7 +300,7 @@ namespace PRIVARA.OrderController
 			Stopwatch sw = Stopwatch.StartNew();
 			if (worker != null)
 			{
-				worker.ReportProgress(0, new string[]{ Properties.Resources.Str_Msg_Importing, "" });
+				worker.ReportProgress(0, new string[]{ SummarySheet.Properties.Resources.Str_Msg_Importing, "" });
 			}
 
 			// This uses the _DB field directly, so it needs the DB property to have run first. The
@@ -319,15 +319,15 @@ namespace PRIVARA.OrderController
 		private void OnBtnExport(object sender, RoutedEventArgs e)
 		{
 			// フォルダブラウザ
-			string path = Utility.BrowseForFolder(this, Properties.Resources.Str_Msg_ExportOrder, null, 99u);
+			string path = Utility.BrowseForFolder(this, SummarySheet.Properties.Resources.Str_Msg_ExportOrder, null, 99u);
 			if (path == null)
 			{
 				return;
 			}
 
 			// 確認
-			string msg = string.Format(Properties.Resources.Str_Msg_DoExport, path);
-			if (MessageBox.Show(msg, Properties.Resources.Str_Msg_Confirm
+			string msg = string.Format(SummarySheet.Properties.Resources.Str_Msg_DoExport, path);
+			if (MessageBox.Show(msg, SummarySheet.Properties.Resources.Str_Msg_Confirm
 							  , MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.Yes)
 			{
 				return;
@@ -337,7 +337,7 @@ namespace PRIVARA.OrderController
 			object[] ids = orderDataGrid.SelectedItems.Cast<DataRowView>().Select(o => o["ORDER_ID"]).ToArray();
 
 			// エクスポートする
-			ProgressWindow progress = new ProgressWindow(Properties.Resources.Str_Com_Export, false, true);
+			ProgressWindow progress = new ProgressWindow(SummarySheet.Properties.Resources.Str_Com_Export, false, true);
 			progress.Owner = this;
 			progress.DoBackground += new ProgressWindow.DoBackgroundEventHandler(BackgroundExport);
 			progress.Param = new object[]{ path, ids };
@@ -345,7 +345,7 @@ namespace PRIVARA.OrderController
 			if (!progress.ShowDialog().Value)
 			{
 				// メッセージを表示する
-				MessageBox.Show(Properties.Resources.Str_Msg_FailedExport, Properties.Resources.Str_Msg_Confirm
+				MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_FailedExport, SummarySheet.Properties.Resources.Str_Msg_Confirm
 							  , MessageBoxButton.OK, MessageBoxImage.Exclamation);
 				return;
 			}
@@ -363,7 +363,7 @@ namespace PRIVARA.OrderController
 			Stopwatch sw = Stopwatch.StartNew();
 			if (worker != null)
 			{
-				worker.ReportProgress(0, new string[]{ Properties.Resources.Str_Msg_Exporting, "" });
+				worker.ReportProgress(0, new string[]{ SummarySheet.Properties.Resources.Str_Msg_Exporting, "" });
 			}
 
 			string file = ((object[])param)[0].ToString();
@@ -396,7 +396,7 @@ namespace PRIVARA.OrderController
 			// 再プリント情報の再登録
 			if (orders.Count() > 0)
 			{
-				ProgressWindow progress = new ProgressWindow(Properties.Resources.Str_PrintedOrder_SetReprint, false, false);
+				ProgressWindow progress = new ProgressWindow(SummarySheet.Properties.Resources.Str_PrintedOrder_SetReprint, false, false);
 				progress.Owner = this;
 				progress.DoBackground += new ProgressWindow.DoBackgroundEventHandler(BackgroundReorder);
 				progress.Param = orders;
@@ -438,7 +438,7 @@ namespace PRIVARA.OrderController
 						// The percent is based on rows handled so far. With 3 rows it reports 33,
 						// 66 and 100. orders.Count() enumerates the filtered grid rows again on
 						// every call.
-						worker.ReportProgress((int)((++processed / (double)orders.Count()) * 100), new string[] { Properties.Resources.Str_Msg_RegisteredOrder, "" });
+						worker.ReportProgress((int)((++processed / (double)orders.Count()) * 100), new string[] { SummarySheet.Properties.Resources.Str_Msg_RegisteredOrder, "" });
 					}
 
 					ReorderData dat = new ReorderData(o);

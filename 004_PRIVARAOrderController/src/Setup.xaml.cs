@@ -73,7 +73,7 @@ namespace PRIVARA.OrderController
         {
             if (!Config.Save())
             {
-                MessageBox.Show(this, Properties.Resources.Str_Msg_FailedUpdateDB, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(this, SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
             App.Current.AppConfig = Config;
@@ -85,7 +85,7 @@ namespace PRIVARA.OrderController
         private void OnClosing(object sender, CancelEventArgs e)
         {
             if (!_isSaved && !Config.checkDirty(App.Current.AppConfig)
-                && MessageBoxResult.Yes != MessageBox.Show(this, Properties.Resources.Str_Msg_Discard, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No))
+                && MessageBoxResult.Yes != MessageBox.Show(this, SummarySheet.Properties.Resources.Str_Msg_Discard, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No))
             {
                 e.Cancel = true;
             }
@@ -182,7 +182,7 @@ namespace PRIVARA.OrderController
             var dialog = new System.Windows.Forms.SaveFileDialog { DefaultExt = "sql", Filter = "SQL (*.sql)|*.sql" };
             if (System.Windows.Forms.DialogResult.OK == dialog.ShowDialog() && !Config.Export(dialog.FileName))
             {
-                MessageBox.Show(this, Properties.Resources.Str_Msg_FailedExport, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(this, SummarySheet.Properties.Resources.Str_Msg_FailedExport, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -195,7 +195,7 @@ namespace PRIVARA.OrderController
             }
             if (!Config.Import(dialog.FileName))
             {
-                MessageBox.Show(this, Properties.Resources.Str_Msg_FailedUpdateDB, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(this, SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             DataContext = null;
             DataContext = Config;

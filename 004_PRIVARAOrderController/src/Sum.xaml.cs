@@ -14,6 +14,7 @@ using System.Windows.Data;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.DB.Config;
 using PRIVARA.OrderController.SumExtensions;
+using PRIVARA.OrderController.Judgement;
 
 namespace PRIVARA.OrderController
 {
@@ -88,10 +89,10 @@ namespace PRIVARA.OrderController
 			InitializeComponent();
 
 			_methodList = new List<SummaryMethod>() {
-				new SummaryMethod(MethodType.All, Properties.Resources.Str_Sum_AllService),
-				new SummaryMethod(MethodType.Print, Properties.Resources.Str_Com_Preset_Print),
-				new SummaryMethod(MethodType.Index, Properties.Resources.Str_Com_Preset_Index),
-				new SummaryMethod(MethodType.Media, Properties.Resources.Str_Com_Preset_Media)
+				new SummaryMethod(MethodType.All, SummarySheet.Properties.Resources.Str_Sum_AllService),
+				new SummaryMethod(MethodType.Print, SummarySheet.Properties.Resources.Str_Com_Preset_Print),
+				new SummaryMethod(MethodType.Index, SummarySheet.Properties.Resources.Str_Com_Preset_Index),
+				new SummaryMethod(MethodType.Media, SummarySheet.Properties.Resources.Str_Com_Preset_Media)
 			};
 		}
 
@@ -530,7 +531,7 @@ namespace PRIVARA.OrderController
 		{
 			System.Windows.Forms.SaveFileDialog sd = new System.Windows.Forms.SaveFileDialog();
             sd.DefaultExt = "csv";
-            sd.Filter = string.Format("{0}(*.csv)|*.csv", Properties.Resources.Str_Sum_Filter_ExportFile);
+            sd.Filter = string.Format("{0}(*.csv)|*.csv", SummarySheet.Properties.Resources.Str_Sum_Filter_ExportFile);
 			if (System.Windows.Forms.DialogResult.OK != sd.ShowDialog())
 			{
 				return;
@@ -578,7 +579,7 @@ namespace PRIVARA.OrderController
 				// The error goes to the trace log; the user sees only a generic export failure
 				// message.
 				Trace.WriteLine(ex);
-				MessageBox.Show(Properties.Resources.Str_Msg_FailedExport, Properties.Resources.Str_Com_Export, MessageBoxButton.OK, MessageBoxImage.Error);
+				MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_FailedExport, SummarySheet.Properties.Resources.Str_Com_Export, MessageBoxButton.OK, MessageBoxImage.Error);
 				return;
 			}
 		}

@@ -165,7 +165,7 @@ namespace PRIVARA.OrderController
                 }
                 else
                 {
-                    MessageBox.Show(Properties.Resources.Str_Msg_TwainError, Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_TwainError, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             finally

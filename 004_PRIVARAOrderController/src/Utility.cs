@@ -217,7 +217,7 @@ namespace PRIVARA.OrderController
                         // Sent only with BIF_VALIDATE, when the typed name is not valid. Returning
                         // 1 keeps the dialog open.
                         case BFFM_VALIDATEFAILED:
-                            MessageBox.Show(Properties.Resources.Str_Msg_InvalidValue);
+                            MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_InvalidValue);
 
                             // 0以外を返却するとダイアログを閉じずに継続します
                             ret = 1;

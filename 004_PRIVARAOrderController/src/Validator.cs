@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Windows;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 
 namespace PRIVARA.OrderController
 {

@@ -13,6 +13,7 @@ using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.DB.Config;
 using PRIVARA.OrderController.Imaging;
 using PRIVARA.OrderController.Properties;
+using PRIVARA.OrderController.SummarySheet.Properties;
 
 
 namespace PRIVARA.OrderController
@@ -122,7 +123,7 @@ namespace PRIVARA.OrderController
                             _imageSourceController.ViewFormat = System.Windows.Media.PixelFormats.Bgr24;
                         }
 
-                        _imageSourceController.Parameter.Step = _config.CorrectionStep;
+                        _imageSourceController.Parameter.Step = (ImageCorrectionStep)_config.CorrectionStep;
                         // This caps the preview size so re-rendering on each slider move stays
                         // small.
                         _imageSourceController.MaxPixelSize = 480;
@@ -225,7 +226,7 @@ namespace PRIVARA.OrderController
             // Step and Dirty are set after Copy so they end with the configured step and a clean
             // state whatever Copy carries over.
             in_imageSource.Parameter.Copy( colorCorrectionImageParam );
-            in_imageSource.Parameter.Step = _config.CorrectionStep;
+            in_imageSource.Parameter.Step = (ImageCorrectionStep)_config.CorrectionStep;
             in_imageSource.Parameter.Dirty = false;
         }
 
@@ -257,11 +258,11 @@ namespace PRIVARA.OrderController
                 // cancel is offered.
                 if ( _btnUpdate.IsEnabled == false )
                 { 
-                    var message = PRIVARA.OrderController.Properties.Resources.Str_Msg_InvalidValue + "\n"
-                                + PRIVARA.OrderController.Properties.Resources.Str_Msg_Discard;
+                    var message = PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_InvalidValue + "\n"
+                                + PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Discard;
                     result = MessageBox.Show(
                         message,  
-                        PRIVARA.OrderController.Properties.Resources.Str_Msg_Confirm,
+                        PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Confirm,
                         MessageBoxButton.YesNo, MessageBoxImage.Question, 
                         MessageBoxResult.No );
                     // This maps the Yes/No dialog onto the usual result: Yes (discard) becomes No,
@@ -272,8 +273,8 @@ namespace PRIVARA.OrderController
                 else
                 {
                     result = MessageBox.Show(
-                        PRIVARA.OrderController.Properties.Resources.Str_Msg_UpdateChanges, 
-                        PRIVARA.OrderController.Properties.Resources.Str_Msg_Confirm,
+                        PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_UpdateChanges, 
+                        PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Confirm,
                         MessageBoxButton.YesNoCancel, MessageBoxImage.Question, 
                         MessageBoxResult.Cancel );
 
@@ -487,8 +488,8 @@ namespace PRIVARA.OrderController
         {
             // DRDE-0065_render in other language
             var result = MessageBox.Show(
-                PRIVARA.OrderController.Properties.Resources.Str_Msg_Clear, 
-                PRIVARA.OrderController.Properties.Resources.Str_Msg_Confirm, 
+                PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Clear, 
+                PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Confirm, 
                 MessageBoxButton.YesNo, 
                 MessageBoxImage.Question, MessageBoxResult.No );
 
@@ -543,8 +544,8 @@ namespace PRIVARA.OrderController
 
             // DRDE-0065_render in other language
             result = MessageBox.Show(
-                PRIVARA.OrderController.Properties.Resources.Str_Msg_Update_Correction, 
-                PRIVARA.OrderController.Properties.Resources.Str_Msg_Confirm, 
+                PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Update_Correction, 
+                PRIVARA.OrderController.SummarySheet.Properties.Resources.Str_Msg_Confirm, 
                 MessageBoxButton.YesNo, 
                 MessageBoxImage.Question, 
                 MessageBoxResult.No );

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Controls;
+using PRIVARA.OrderController.Judgement;
 
 namespace PRIVARA.OrderController.EditPresetExtensions
 {
@@ -267,7 +268,7 @@ namespace PRIVARA.OrderController.EditPresetExtensions
             if (value == 0)
             {
                 var converter = new MmInchConverter();
-                value = (long)converter.ConvertBack(in_comboBox.Text, typeof(long), null, System.Globalization.CultureInfo.CurrentCulture);
+                value = (long)converter.ConvertBack(in_comboBox.Text, typeof(long), App.Current.AppConfig.DisplayUnit, System.Globalization.CultureInfo.CurrentCulture);
             }
             return value;
         }

@@ -1,3 +1,5 @@
+using PRIVARA.OrderController.Judgement;
+
 namespace PRIVARA.OrderController.SumExtensions
 {
     /// <summary>用紙仕様から用紙幅・用紙長表示を取得するための拡張メソッド。</summary>
