@@ -300,6 +300,11 @@ alter table T_IMAGE add column FRONT_PRINT text;
 -- EditBpuFormat edits line 2 as one element: an empty line 2 is element 0 (none).
 update T_BACK_PRINT set VALUE2 = '0' where VALUE2 = '';
 
+-- Correction presets are the named rows 1..100 (editcorrect's limit), edited in place; 2..100
+-- start as row 0, the template a cleared preset takes.
+insert into T_COLOR_CORRECTION(CORRECTION_ID, NAME)
+    with recursive n(i) as (select 2 union all select i + 1 from n where i < 100) select i, 'Preset' from n;
+
 -- Presets are the rows 1..300 (a DPOF print channel names one), edited in place; 2..300 start as
 -- copies of preset 1.
 insert into T_PRESET_INFO(PRESET_ID, PRESET_NAME, PRINTER_MODEL_NAME, PRINT_WIDTH, PRINT_LENGTH)

@@ -72,15 +72,15 @@ namespace OrderController.Tests
             {
                 var db = new OrderDBAccessor();
                 var file = Path.Combine(test.Folder, "config.sql");
-                db.ExecNonQuery("insert into T_COLOR_CORRECTION(CORRECTION_ID, NAME, CYAN) values(7, 'Warm', 3)");
+                db.ExecNonQuery("insert into T_COLOR_CORRECTION(CORRECTION_ID, NAME, CYAN) values(107, 'Warm', 3)");
                 Assert.True(db.ExportConfig(file));
 
                 db.ExecNonQuery("update T_APP_CONFIG set VALUE = 'Elsewhere' where CONFIG_ID = 'OrderDataFolder'");
-                db.ExecNonQuery("delete from T_COLOR_CORRECTION where CORRECTION_ID = 7");
+                db.ExecNonQuery("delete from T_COLOR_CORRECTION where CORRECTION_ID = 107");
                 Assert.True(db.ImportConfig(file));
 
                 Assert.Equal("OrderData", test.Scalar("select VALUE from T_APP_CONFIG where CONFIG_ID = 'OrderDataFolder'"));
-                Assert.Equal(3L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 7"));
+                Assert.Equal(3L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 107"));
 
                 File.WriteAllText(file, "-- Ver3.1.0.0\n-- 2026 : Another Export\ndelete from T_APP_CONFIG;\n");
                 Assert.False(db.ImportConfig(file));
@@ -99,9 +99,9 @@ namespace OrderController.Tests
                 File.WriteAllText(Path.Combine(data, picture), "jpeg");
                 var db = new OrderDBAccessor();
                 db.ExecNonQuery(NewOrder, new object[] { 1L });
-                db.ExecNonQuery("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN) values(9, 2)");
-                db.ExecNonQuery("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, CORRECTION_ID, MEDIA_WRITING_STATUS) values(1, 1, @Param1, 9, 2)", new object[] { picture });
-                db.ExecNonQuery("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, PRINT_TYPE, CORRECTION_ID) values(1, 2, 'index1.png', 1, 9)");
+                db.ExecNonQuery("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN) values(109, 2)");
+                db.ExecNonQuery("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, CORRECTION_ID, MEDIA_WRITING_STATUS) values(1, 1, @Param1, 109, 2)", new object[] { picture });
+                db.ExecNonQuery("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, PRINT_TYPE, CORRECTION_ID) values(1, 2, 'index1.png', 1, 109)");
 
                 var export = Path.Combine(test.Folder, "export");
                 Assert.True(db.ExportOrder(export, 1L, data));
@@ -115,7 +115,7 @@ namespace OrderController.Tests
                     Assert.Equal(4L, other.Scalar("select ORDER_STATUS_ID from T_ORDER where ORDER_ID = 1"));
                     Assert.Equal(3L, other.Scalar("select MEDIA_WRITING_STATUS from T_IMAGE where IMAGE_NO = 1"));
                     Assert.IsType<DBNull>(other.Scalar("select PATH from T_IMAGE where IMAGE_NO = 2"));
-                    Assert.Equal(2L, other.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 9"));
+                    Assert.Equal(2L, other.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 109"));
                     Assert.Equal("jpeg", File.ReadAllText(Path.Combine(imported, "0001", "Pictures", "100A", "a.jpg")));
                 }
             }

@@ -15,8 +15,8 @@ namespace OrderController.Tests
         {
             test.Run("update T_PRESET_INFO set PRINT_WIDTH = @p1, PRINT_LENGTH = @p2, AUTO_FIT_PRINT = @p3, AUTO_FIT_PRINT_MIN_LENGTH = 88900, AUTO_FIT_PRINT_MAX_LENGTH = 254000, PRINT_MARGIN_LEFT = 2000, PRINT_MARGIN_RIGHT = 2000 where PRESET_ID = 2", printWidth, printLength, autoFit);
             test.Run("insert into T_ORDER(ORDER_ID, PRESET_ID, RECEPTION_TIME) values(7, 2, '2026-12-01 10:00:00')");
-            test.Run("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN, MAGENTA, YELLOW, BLACK, APF_FLG, APF_LEVEL, SHARPNESS, SLIM) values(40, 2, -4, 6, -8, 1, 3, 5, -2)");
-            test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, PRINT_NUM, ROTATE, OFFSET_X, SCALE, IMAGE_WIDTH, IMAGE_HEIGHT, CORRECTION_ID, REDEYE_POS) values(7, 3, 'a.jpg', 2, 90, 12.5, 0.75, @p1, @p2, 40, @p3)", imageWidth, imageHeight, redEyes);
+            test.Run("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN, MAGENTA, YELLOW, BLACK, APF_FLG, APF_LEVEL, SHARPNESS, SLIM) values(140, 2, -4, 6, -8, 1, 3, 5, -2)");
+            test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, PRINT_NUM, ROTATE, OFFSET_X, SCALE, IMAGE_WIDTH, IMAGE_HEIGHT, CORRECTION_ID, REDEYE_POS) values(7, 3, 'a.jpg', 2, 90, 12.5, 0.75, @p1, @p2, 140, @p3)", imageWidth, imageHeight, redEyes);
         }
 
         [Fact]

@@ -9,9 +9,9 @@ using Xunit;
 namespace OrderController.Tests
 {
     /// <summary>
-    /// 004 OrderController. Its classes live in the WPF program, which builds once the parts it uses
-    /// do; until then the order jobs are followed through the SQL definitions the screens run, on a
-    /// database made from the shipped schema, and DPOF through the calls JobInput makes.
+    /// 004 OrderController. Its screens are WPF windows, which do not load under Mono: the order jobs
+    /// are followed through the SQL definitions the screens run, on a database made from the shipped
+    /// schema, and DPOF through the calls JobInput makes.
     /// </summary>
     public class OrderControllerTests
     {
@@ -206,11 +206,9 @@ namespace OrderController.Tests
         }
     }
 
-#if ORDERCONTROLLER_BUILDS
     /// <summary>
-    /// OrderListViewModel's changes on the database. These wait for 004 to build (it is the WPF
-    /// program): then the tests project references it and this block is compiled in. The paths
-    /// tested touch no WPF type.
+    /// OrderListViewModel's changes on the database, through the view model the main window uses.
+    /// The paths tested touch no WPF type.
     /// </summary>
     public class OrderListViewModelTests
     {
@@ -283,5 +281,4 @@ namespace OrderController.Tests
             }
         }
     }
-#endif
 }

@@ -77,12 +77,11 @@ namespace PRIVARA.OrderController
             // Orders a stop left printing are put in error before the print engine starts again.
             Utility.PrintingOrderToError();
 
-            // The helpers run in this process's application domains unless the setting asks for processes.
-            bool isAnotherProcess = "true".Equals(ConfigurationManager.AppSettings["StartHelpersAsProcesses"], StringComparison.OrdinalIgnoreCase);
-            PrinterInterfaceApp.Startup(isAnotherProcess);
-            ErrorLauncherApp.Startup(isAnotherProcess);
-            JudgementApp.Startup(isAnotherProcess);
-            IndexSheetApp.Startup(isAnotherProcess);
+            // The helpers run in application domains of this process (AppKicker's default).
+            PrinterInterfaceApp.Startup(false);
+            ErrorLauncherApp.Startup(false);
+            JudgementApp.Startup(false);
+            IndexSheetApp.Startup(false);
             DoMonitoringClient();
         }
 
