@@ -134,6 +134,7 @@ namespace PRIVARA.OrderController
             _orderListVM.Initialize();
 
             _orderListVM.config = App.Current.AppConfig;
+            menuLunch.ItemsSource = App.Current.AppConfig.ExternalAppList;
             this.DataContext = _orderListVM;
 
             PrintedOrder.AutoDeleteOrder();
@@ -397,6 +398,7 @@ namespace PRIVARA.OrderController
             setupWindow.ShowDialog();
 
             _orderListVM.config = App.Current.AppConfig;
+            menuLunch.ItemsSource = App.Current.AppConfig.ExternalAppList;
             _orderListVM.UpdateOrderList();
             _orderListVM.RequestUpdatePrinterState();
 
