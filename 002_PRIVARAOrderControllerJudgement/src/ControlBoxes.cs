@@ -3,8 +3,8 @@ using System;
 namespace PRIVARA.OrderController
 {
     /// <summary>
-    /// コントロールボックス状態 (CaptionBoxesHelper). The one definition: OrderController (004),
-    /// whose DropDownMenu.cs declares the same enum, references this program.
+    /// コントロールボックス状態 (CaptionBoxesHelper). Moved here from OrderController's (004)
+    /// DropDownMenu.cs, so that both programs use it: 004 references this one.
     /// </summary>
     [Flags]
     public enum ControlBoxes
