@@ -9,7 +9,7 @@ namespace OrderController.Tests
 {
     public class ErrorHandlingTests
     {
-        static ErrorInfo NewError(long printerID, long errorID, ErrorLevel level) => new ErrorInfo
+        internal static ErrorInfo NewError(long printerID, long errorID, ErrorLevel level) => new ErrorInfo
         {
             PrinterID = printerID,
             ErrorID = errorID,
@@ -98,7 +98,7 @@ namespace OrderController.Tests
             }
         }
 
-        static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(100);
         }

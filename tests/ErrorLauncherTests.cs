@@ -16,28 +16,13 @@ namespace OrderController.Tests
     /// </summary>
     public class ErrorLauncherTests
     {
-        static ErrorInfo NewError(long printerID, long errorID, ErrorLevel level) => new ErrorInfo
-        {
-            PrinterID = printerID,
-            ErrorID = errorID,
-            Occurred = new DateTime(2026, 12, 1, 10, 0, 0, 123),
-            ErrorLevel = level,
-            Status = ErrorState.Occurred,
-            PrinterName = "Printer" + printerID,
-            ErrorCode = "E" + errorID,
-            Message1 = "Paper jam",
-            Button = new[] { "OK", "Retry" },
-            ButtonReplyAction = new[] { ErrorReplyAction.Normal, ErrorReplyAction.HoldMessage },
-            ButtonReplyCode = new[] { 1, 2 },
-        };
-
         [Fact]
         public void ErrorsAreListedPerPrinterUntilReleasedARepliedOneStaying()
         {
             using (new TestDatabase())
             {
                 var printer = new ErrorHandler(TestDatabase.SQLFolder);
-                printer.Occur(NewError(1, 10, ErrorLevel.Error));
+                printer.Occur(ErrorHandlingTests.NewError(1, 10, ErrorLevel.Error));
 
                 // The controller lives on a dispatcher thread, where ErrorHandler's polling calls it
                 // back; each list change is recorded there as "printer:errors;...".
@@ -67,15 +52,15 @@ namespace OrderController.Tests
                     Assert.True(ready.Wait(10000));
                     Assert.Equal("1:10/Error", initial);
 
-                    printer.Occur(NewError(2, 20, ErrorLevel.Attention));
-                    printer.Occur(NewError(1, 11, ErrorLevel.FatalError));
-                    WaitFor(() => changes.Count >= 2);
+                    printer.Occur(ErrorHandlingTests.NewError(2, 20, ErrorLevel.Attention));
+                    printer.Occur(ErrorHandlingTests.NewError(1, 11, ErrorLevel.FatalError));
+                    ErrorHandlingTests.WaitFor(() => changes.Count >= 2);
 
                     // A replied error stays until the printer releases it; an empty printer is dropped.
                     controller.ReplyError(first, new ButtonInfo { ButtonCode = 1, ReplyAction = ErrorReplyAction.Normal });
                     printer.Release(1, 11);
                     printer.Release(2, 20);
-                    WaitFor(() => changes.Count >= 4);
+                    ErrorHandlingTests.WaitFor(() => changes.Count >= 4);
                     Assert.Equal(new[]
                     {
                         "Add 1:10,11/FatalError",
@@ -98,8 +83,8 @@ namespace OrderController.Tests
             using (new TestDatabase())
             {
                 var printer = new ErrorHandler(TestDatabase.SQLFolder);
-                printer.Occur(NewError(1, 10, ErrorLevel.Error));
-                printer.Occur(NewError(1, 11, ErrorLevel.Error));
+                printer.Occur(ErrorHandlingTests.NewError(1, 10, ErrorLevel.Error));
+                printer.Occur(ErrorHandlingTests.NewError(1, 11, ErrorLevel.Error));
                 var controller = new ErrorController();
                 controller.InitialErrorCheck();
                 var errors = controller.PrinterInfos.Single().List;
@@ -114,11 +99,6 @@ namespace OrderController.Tests
                 Assert.Equal(11, requested.ErrorID);
                 Assert.Equal(3, requested.ButtonReply);
             }
-        }
-
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(100);
         }
     }
 }
