@@ -46,6 +46,8 @@ namespace PRIVARA.OrderController.Judgement
             this.DataContext = _imageSourceController = imageSourceController;
             btnDivide.DataContext = this;
             _imageName.DataContext = this;
+            // The original photo (red-eye clicks land on it) is set here, before the fit below needs it.
+            _originalImageView.Source = _imageSourceController.OriginalImage;
 
             // Deferred through the dispatcher so the value is set after the controls finish
             // initialising, not inside the constructor.

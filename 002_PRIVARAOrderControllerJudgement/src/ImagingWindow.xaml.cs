@@ -50,6 +50,8 @@ namespace PRIVARA.OrderController.Judgement
             btnDivide.DataContext = this;
 
             _imageName.DataContext = this;
+            // The original photo (red-eye clicks land on it) is set here, before the fit below needs it.
+            _originalImageView.Source = _imageSourceController.OriginalImage;
             Dispatcher.BeginInvoke(new InitialUpdate(() =>
             {
                 // This is queued on the dispatcher so it runs after the window has finished
