@@ -167,11 +167,6 @@ namespace PRIVARA.OrderController
             UpdateLists();
         }
 
-        private void OnBtnBackPrint(object sender, RoutedEventArgs e)
-        {
-            new BackPrint { Owner = this }.ShowDialog();
-        }
-
         private void OnBtnOptions(object sender, RoutedEventArgs e)
         {
             new CustomPreset { Owner = this }.ShowDialog();
