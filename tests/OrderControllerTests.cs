@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using DpofLibrary;
 using PRIVARA.OrderController.DB;
 using Xunit;
@@ -181,6 +182,10 @@ namespace OrderController.Tests
                     Assert.Equal(expected.Total, (double)row["TOTAL_PRICE"], 6);
                 }
                 Assert.Empty((DataView)db.Execute("TaxExclusivePrint", "1.0", "1.0", from.AddDays(1), to.AddDays(1)));
+                // The export writes each row's paper size as 002's PaperSizeConverter reads it.
+                var sizes = new[] { "TaxExclusivePrint", "TaxExclusiveIndex", "TaxExclusiveMedia" }.Select(sql => (DataView)db.Execute(sql, "1.0", "1.0", from, to))
+                            .Append(sales).SelectMany(view => view.Cast<DataRowView>()).Select(row => row["PAPER_SIZE_MM"] + " " + row["PAPER_SIZE_INCH"]);
+                Assert.Equal(Enumerable.Repeat("88900 3500", 6), sizes);
             }
         }
 
