@@ -13,7 +13,8 @@ namespace PRIVARA.OrderController
     /// <summary>
     /// The order controller: reads the settings, starts the helper programs (print engine, error
     /// launcher, judgement, index sheets) and the hot-folder client, then shows MainWindow. A second
-    /// instance on the same machine only shows its window and leaves the helpers to the first.
+    /// instance on the same machine only shows its window and leaves the helpers to the first, whose
+    /// index-sheet service it asks.
     /// </summary>
     public partial class App : Application
     {
@@ -71,6 +72,7 @@ namespace PRIVARA.OrderController
             IsAlreadyStarted = !createdNew;
             if (IsAlreadyStarted)
             {
+                IndexSheetApp.Connect();
                 return;
             }
 

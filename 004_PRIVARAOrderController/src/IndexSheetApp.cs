@@ -57,6 +57,18 @@ namespace PRIVARA.OrderController
         }
 
         /// <summary>
+        /// A second instance's client, for the service the first instance runs: it starts nothing,
+        /// and a call that finds the service gone restarts nothing either.
+        /// </summary>
+        public static void Connect()
+        {
+            lock (_lock)
+            {
+                _client = new IndexSheetClient(null, new Action(() => { }));
+            }
+        }
+
+        /// <summary>
         /// アプリを終了する
         /// </summary>
         public static void Shutdown()
@@ -103,8 +115,8 @@ namespace PRIVARA.OrderController
         /// </summary>
         public static void Create()
         {
-            // This must be called between Startup and Shutdown, because _client is null before
-            // Startup.
+            // This must be called between Startup (or Connect) and Shutdown, because _client is
+            // null before.
             lock (_lock)
             {
                 // クライアントへ要求
