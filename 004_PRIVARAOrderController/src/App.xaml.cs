@@ -131,6 +131,10 @@ namespace PRIVARA.OrderController
                         continue;
                     }
                     bool imported = new OrderDBAccessor().ImportOrder(folder, AppConfig.OrderDataFolder);
+                    if (imported)
+                    {
+                        IndexSheetApp.Create();
+                    }
                     _changeFolder.DoChange(new ChangeFolderInfo(folder, imported ? ChangeFolderInfo.FolderMode.FINISH : ChangeFolderInfo.FolderMode.ERROR));
                 }
             }

@@ -296,6 +296,8 @@ namespace PRIVARA.OrderController
             // 注文保存
             if (_db.SaveOrder(_orderData))
             {
+                // The service makes the order's index sheets, as after a reprint.
+                IndexSheetApp.Create();
                 DialogResult = true;
             }
         }
