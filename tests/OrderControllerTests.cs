@@ -94,6 +94,31 @@ namespace OrderController.Tests
         }
 
         [Fact]
+        public void IndexSheetsFollowTheOrdersPhotosAfterAllItsRowsAndTheServiceRendersThemInTurn()
+        {
+            using (var test = new TestDatabase())
+            {
+                long order = NewOrder(test, 3);
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH) values(@p1, 1, 'a'), (@p1, 2, 'b'), (@p1, 3, 'c')", order);
+                // JobInputDB.RegistIndex for three photos, two to a sheet; the service renders the first.
+                var db = Accessor("OrderController.JobInput.xml");
+                Assert.True((bool)db.Execute("RegistIndex", order, 4L, "Index1", 2L, 1L));
+                Assert.True((bool)db.Execute("RegistIndex", order, 5L, "Index2", 2L, 2L));
+                var sheets = Accessor("OrderController.ContactSheet.xml");
+                Assert.True((bool)sheets.Execute("update_image", "index0.png", 10, 10, 1L, order, order, 0));
+
+                // An edit that adds a photo (UpdateOrder): the sheet not rendered goes, the photo
+                // comes after all rows and the sheet the order lacks after it.
+                Assert.True((bool)db.Execute("DeleteIndex", order));
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH) values(@p1, 5, 'd')", order);
+                Assert.True((bool)db.Execute("RegistIndex", order, 6L, "Index2", 2L, 2L));
+                Assert.True((bool)sheets.Execute("update_image", "index1.png", 10, 10, 1L, order, order, 1));
+                // Number, sheet number, copies and file of each row.
+                Assert.Equal("1:0:1:a|2:0:1:b|3:0:1:c|4:1:2:index0.png|5:0:1:d|6:2:2:index1.png", test.Scalar("select group_concat(IMAGE_NO || ':' || CONTACT_NO || ':' || PRINT_NUM || ':' || PATH, '|') from (select * from T_IMAGE where ORDER_ID = @p1 order by IMAGE_NO)", order));
+            }
+        }
+
+        [Fact]
         public void AReprintCopiesTheImagesWithCorrectionsOfTheirOwnAndTellsTheWatchers()
         {
             using (var test = new TestDatabase())

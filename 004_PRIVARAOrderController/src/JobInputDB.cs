@@ -36,6 +36,7 @@ namespace PRIVARA.OrderController
             DeleteImage,
             UpdateIndexCount,
             UpdateOrderName,
+            DeleteIndex,
         }
 
         private const string SQLFile = "OrderController.JobInput.xml";
@@ -205,20 +206,7 @@ namespace PRIVARA.OrderController
                 }
             }
 
-            // Index sheets: as many as the images fill, columns x rows to a sheet.
-            if ((long)DBValue.PresetOrderType.Current == (long)in_preset["INDEX_PRINT"])
-            {
-                long perSheet = (long)in_preset["INDEX_COLUMN"] * (long)in_preset["INDEX_ROW"];
-                long sheets = (0 < perSheet) ? (in_order.Photos.Count + perSheet - 1) / perSheet : 0;
-                for (long n = 1; n <= sheets; n++)
-                {
-                    if (!(bool)DoSql(SQL.RegistIndex, new object[] { orderID, in_order.Photos.Count + n, string.Format("Index{0}", n), in_order.IndexCount, n }))
-                    {
-                        return false;
-                    }
-                }
-            }
-            return true;
+            return RegistIndex(orderID, in_order.IndexCount, in_preset);
         }
 
         private bool UpdateOrder(OrderData in_order, DataRowView in_preset, IList<string> in_paths)
@@ -231,8 +219,13 @@ namespace PRIVARA.OrderController
                 return false;
             }
 
-            var stored = ((DataView)DoSql(SQL.GetImages, new object[] { in_order.OrderID })).Cast<DataRowView>()
-                         .Where(r => (long)DBValue.ImagePrintType.Index != (long)r["PRINT_TYPE"]).ToList();
+            // The index sheets not rendered yet are made anew after the images (RegistIndex).
+            if (!(bool)DoSql(SQL.DeleteIndex, new object[] { in_order.OrderID }))
+            {
+                return false;
+            }
+            var rows = ((DataView)DoSql(SQL.GetImages, new object[] { in_order.OrderID })).Cast<DataRowView>().ToList();
+            var stored = rows.Where(r => (long)DBValue.ImagePrintType.Index != (long)r["PRINT_TYPE"]).ToList();
             foreach (var removed in stored.Select(r => r["PATH"] as string).Where(p => !in_paths.Contains(p)))
             {
                 if (!(bool)DoSql(SQL.DeleteImage, new object[] { in_order.OrderID, removed }))
@@ -241,7 +234,8 @@ namespace PRIVARA.OrderController
                 }
             }
 
-            long imageNo = stored.Select(r => (long)r["IMAGE_NO"]).DefaultIfEmpty(0).Max();
+            // A new image comes after all rows of the order, the index sheets' too.
+            long imageNo = rows.Select(r => (long)r["IMAGE_NO"]).DefaultIfEmpty(0).Max();
             for (int i = 0; i < in_order.Photos.Count; i++)
             {
                 Photo photo = in_order.Photos[i];
@@ -253,7 +247,29 @@ namespace PRIVARA.OrderController
                     return false;
                 }
             }
-            return (bool)DoSql(SQL.UpdateIndexCount, new object[] { in_order.IndexCount, in_order.OrderID });
+            return RegistIndex(in_order.OrderID, in_order.IndexCount, in_preset)
+                && (bool)DoSql(SQL.UpdateIndexCount, new object[] { in_order.IndexCount, in_order.OrderID });
+        }
+
+        /// <summary>
+        /// Index sheets: as many as the images fill, columns x rows to a sheet. Those the order
+        /// lacks are registered after all its rows; those already rendered count.
+        /// </summary>
+        private bool RegistIndex(long in_orderID, long in_copies, DataRowView in_preset)
+        {
+            var rows = ((DataView)DoSql(SQL.GetImages, new object[] { in_orderID })).Cast<DataRowView>().ToList();
+            long imageNo = rows.Select(r => (long)r["IMAGE_NO"]).DefaultIfEmpty(0).Max();
+            long indexes = rows.Count(r => (long)DBValue.ImagePrintType.Index == (long)r["PRINT_TYPE"]);
+            long perSheet = (long)in_preset["INDEX_COLUMN"] * (long)in_preset["INDEX_ROW"];
+            long sheets = ((long)DBValue.PresetOrderType.Current == (long)in_preset["INDEX_PRINT"] && 0 < perSheet) ? (rows.Count - indexes + perSheet - 1) / perSheet : 0;
+            for (long n = indexes + 1; n <= sheets; n++)
+            {
+                if (!(bool)DoSql(SQL.RegistIndex, new object[] { in_orderID, ++imageNo, string.Format("Index{0}", n), in_copies, n }))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private bool RegistImage(long in_orderID, long in_imageNo, OrderData in_order, Photo in_photo, string in_path, DataRowView in_preset)
