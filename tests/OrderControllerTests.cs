@@ -119,6 +119,38 @@ namespace OrderController.Tests
         }
 
         [Fact]
+        public void AnOrderOfADividingPresetGetsAChildOrderForItsIndexSheetsWithItsImagesPrintedNoMore()
+        {
+            using (var test = new TestDatabase())
+            {
+                test.Run("update T_PRESET_INFO set PRINT_METHOD = 1, INDEX_PRINT = 1 where PRESET_ID = 2");
+                long order = NewOrder(test, 2);
+                test.Run("update T_ORDER set PRIORITY = 1, MEDIA_NUM = 2 where ORDER_ID = @p1", order);
+                test.Run("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN) values(500, 5), (501, 6)");
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, CONTACT_NO, PATH, CORRECTION_ID) values(@p1, 1, 1, 'a', 500), (@p1, 2, 2, 'b', 501)", order);
+
+                // JobInputDB.RegistChildOrder for a preset that divides to preset 2, in SaveOrder's transaction.
+                var db = Accessor("OrderController.JobInput.xml");
+                db.BeginTransaction();
+                Assert.True((bool)db.Execute("RegistChildOrder", order, 2L));
+                long child = (long)db.Execute("GetNewOrderID");
+                for (long no = 1; no <= 2; no++)
+                {
+                    Assert.True((bool)db.Execute("RegistColorCorrection", 499L + no));
+                    Assert.True((bool)db.Execute("RegistChildImage", child, order, no));
+                }
+                Assert.True((bool)db.Execute("RegistIndex", child, 3L, "Index1", 1L, 1L));
+                db.Commit();
+
+                // Status, preset and its judgement of the child; printer to the choice.
+                Assert.Equal("2|2|1|-1|1|2", test.Scalar("select ORDER_STATUS_ID || '|' || PRESET_ID || '|' || PRINT_METHOD_FLG || '|' || PRINTER_ID || '|' || PRIORITY || '|' || MEDIA_NUM from T_ORDER where ORDER_ID = @p1", child));
+                Assert.Equal(child, new PRIVARA.OrderController.OrderListViewModel().GetChildOrder(order)[0].Item1);
+                // Number, print type, file and cyan of the child's rows, each image with a correction of its own.
+                Assert.Equal("1:-1:a:5|2:-1:b:6|3:1:-:0", test.Scalar("select group_concat(i.IMAGE_NO || ':' || i.PRINT_TYPE || ':' || coalesce(i.PATH, '-') || ':' || coalesce(c.CYAN, 0), '|') from (select * from T_IMAGE where ORDER_ID = @p1 order by IMAGE_NO) i left join T_COLOR_CORRECTION c on c.CORRECTION_ID = i.CORRECTION_ID and c.CORRECTION_ID not in (0, 500, 501)", child));
+            }
+        }
+
+        [Fact]
         public void AReprintCopiesTheImagesWithCorrectionsOfTheirOwnAndTellsTheWatchers()
         {
             using (var test = new TestDatabase())

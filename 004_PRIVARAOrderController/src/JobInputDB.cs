@@ -37,6 +37,8 @@ namespace PRIVARA.OrderController
             UpdateIndexCount,
             UpdateOrderName,
             DeleteIndex,
+            RegistChildOrder,
+            RegistChildImage,
         }
 
         private const string SQLFile = "OrderController.JobInput.xml";
@@ -206,7 +208,36 @@ namespace PRIVARA.OrderController
                 }
             }
 
-            return RegistIndex(orderID, in_order.IndexCount, in_preset);
+            return RegistIndex(orderID, in_order.IndexCount, in_preset) && RegistChildOrder(orderID, in_order.IndexCount, in_preset);
+        }
+
+        /// <summary>
+        /// A preset that divides puts the index sheets in a child order of its division preset, as
+        /// the reprint registers it: a copy of the order with its images, each with a correction of
+        /// its own, which print no more there.
+        /// </summary>
+        private bool RegistChildOrder(long in_orderID, long in_copies, DataRowView in_preset)
+        {
+            if (0 == (long)in_preset["DIVISION"])
+            {
+                return true;
+            }
+            var presets = DoSql(SQL.GetPreset, new object[] { in_preset["INDEX_DIVISION_PRESET_ID"] }) as DataView;
+            if (null == presets || 0 == presets.Count || !(bool)DoSql(SQL.RegistChildOrder, new object[] { in_orderID, presets[0]["PRESET_ID"] }))
+            {
+                return false;
+            }
+            long childID = (long)DoSql(SQL.GetNewOrderID);
+            foreach (DataRowView image in (DataView)DoSql(SQL.GetImages, new object[] { in_orderID }))
+            {
+                if ((long)DBValue.ImagePrintType.Index != (long)image["PRINT_TYPE"]
+                    && !((bool)DoSql(SQL.RegistColorCorrection, new object[] { image["CORRECTION_ID"] })
+                         && (bool)DoSql(SQL.RegistChildImage, new object[] { childID, in_orderID, image["IMAGE_NO"] })))
+                {
+                    return false;
+                }
+            }
+            return RegistIndex(childID, in_copies, presets[0]);
         }
 
         private bool UpdateOrder(OrderData in_order, DataRowView in_preset, IList<string> in_paths)
