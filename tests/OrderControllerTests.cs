@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using DpofLibrary;
 using PRIVARA.OrderController.DB;
+using PRIVARA.OrderController.PrinterInterface.DB;
 using Xunit;
 
 namespace OrderController.Tests
@@ -340,6 +341,26 @@ namespace OrderController.Tests
                 Assert.Equal((long)DBValue.AppCommunication.RequestStop, test.Scalar("select VALUE from T_APP_UTILITY where UTILITY_ID = 1"));
                 Assert.True(vm.RequestUpdatePrinterState());
                 Assert.Equal((long)DBValue.AppTrigger.RequestUpdatePrinterState, test.Scalar("select VALUE from T_APP_UTILITY where UTILITY_ID = 2"));
+            }
+        }
+
+        [Fact]
+        public void ThePrintersInkAndPaperThePrintEngineWritesShowInTheSupplyView()
+        {
+            using (var test = new TestDatabase())
+            {
+                // As the print engine writes them when asked: cyan and black ink, luster paper 152 wide.
+                new DBAccessAdapter("").UpdatePrinterState(1, new[] { Tuple.Create(3L, 1L) }, new[] { Tuple.Create(3L, 80L), Tuple.Create(4L, 5L) },
+                                                           new[] { Tuple.Create(2L, new System.Windows.Size(152, double.MaxValue)) }, new[] { Tuple.Create(2L, 40L) });
+                var vm = new PRIVARA.OrderController.OrderListViewModel();
+                vm.UpdatePrinterList();
+                var supply = new PRIVARA.OrderController.SupplyViewModel
+                {
+                    PaperType = (DataView)new OrderDBAccessor { SQLDefFile = Path.Combine(TestDatabase.SQLFolder, "OrderController.JobInput.xml") }.Execute("PaperTypes"),
+                    SupplyData = vm.PrinterListDataView[0],
+                };
+                Assert.Equal("Cyan 80  Black 5", supply.Ink);
+                Assert.Equal("Luster 152", supply.Paper);
             }
         }
     }

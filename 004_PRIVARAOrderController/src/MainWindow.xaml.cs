@@ -136,6 +136,7 @@ namespace PRIVARA.OrderController
             _orderListVM.config = App.Current.AppConfig;
             menuLunch.ItemsSource = App.Current.AppConfig.ExternalAppList;
             this.DataContext = _orderListVM;
+            supplyView.PaperType = new JobInputDB().DoSql(JobInputDB.SQL.PaperTypes) as DataView;
 
             PrintedOrder.AutoDeleteOrder();
 
