@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using DpofLibrary;
 using PRIVARA.OrderController.DB;
+using PRIVARA.OrderController.PrinterInterface.DB;
 using Xunit;
 
 namespace OrderController.Tests
@@ -89,6 +91,63 @@ namespace OrderController.Tests
                 // The order list shows it processing, with both images waiting for their media.
                 Assert.Equal(3L, test.Scalar("select ORDER_STATUS from V_ORDER_LIST where ORDER_ID = @p1", orderID));
                 Assert.Equal(1L, test.Scalar("select MEDIA_WRITING_STATUS from V_ORDER_LIST where ORDER_ID = @p1", orderID));
+            }
+        }
+
+        [Fact]
+        public void IndexSheetsFollowTheOrdersPhotosAfterAllItsRowsAndTheServiceRendersThemInTurn()
+        {
+            using (var test = new TestDatabase())
+            {
+                long order = NewOrder(test, 3);
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH) values(@p1, 1, 'a'), (@p1, 2, 'b'), (@p1, 3, 'c')", order);
+                // JobInputDB.RegistIndex for three photos, two to a sheet; the service renders the first.
+                var db = Accessor("OrderController.JobInput.xml");
+                Assert.True((bool)db.Execute("RegistIndex", order, 4L, "Index1", 2L, 1L));
+                Assert.True((bool)db.Execute("RegistIndex", order, 5L, "Index2", 2L, 2L));
+                var sheets = Accessor("OrderController.ContactSheet.xml");
+                Assert.True((bool)sheets.Execute("update_image", "index0.png", 10, 10, 1L, order, order, 0));
+
+                // An edit that adds a photo (UpdateOrder): the sheet not rendered goes, the photo
+                // comes after all rows and the sheet the order lacks after it.
+                Assert.True((bool)db.Execute("DeleteIndex", order));
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH) values(@p1, 5, 'd')", order);
+                Assert.True((bool)db.Execute("RegistIndex", order, 6L, "Index2", 2L, 2L));
+                Assert.True((bool)sheets.Execute("update_image", "index1.png", 10, 10, 1L, order, order, 1));
+                // Number, sheet number, copies and file of each row.
+                Assert.Equal("1:0:1:a|2:0:1:b|3:0:1:c|4:1:2:index0.png|5:0:1:d|6:2:2:index1.png", test.Scalar("select group_concat(IMAGE_NO || ':' || CONTACT_NO || ':' || PRINT_NUM || ':' || PATH, '|') from (select * from T_IMAGE where ORDER_ID = @p1 order by IMAGE_NO)", order));
+            }
+        }
+
+        [Fact]
+        public void AnOrderOfADividingPresetGetsAChildOrderForItsIndexSheetsWithItsImagesPrintedNoMore()
+        {
+            using (var test = new TestDatabase())
+            {
+                test.Run("update T_PRESET_INFO set PRINT_METHOD = 1, INDEX_PRINT = 1 where PRESET_ID = 2");
+                long order = NewOrder(test, 2);
+                test.Run("update T_ORDER set PRIORITY = 1, MEDIA_NUM = 2 where ORDER_ID = @p1", order);
+                test.Run("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN) values(500, 5), (501, 6)");
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, CONTACT_NO, PATH, CORRECTION_ID) values(@p1, 1, 1, 'a', 500), (@p1, 2, 2, 'b', 501)", order);
+
+                // JobInputDB.RegistChildOrder for a preset that divides to preset 2, in SaveOrder's transaction.
+                var db = Accessor("OrderController.JobInput.xml");
+                db.BeginTransaction();
+                Assert.True((bool)db.Execute("RegistChildOrder", order, 2L));
+                long child = (long)db.Execute("GetNewOrderID");
+                for (long no = 1; no <= 2; no++)
+                {
+                    Assert.True((bool)db.Execute("RegistColorCorrection", 499L + no));
+                    Assert.True((bool)db.Execute("RegistChildImage", child, order, no));
+                }
+                Assert.True((bool)db.Execute("RegistIndex", child, 3L, "Index1", 1L, 1L));
+                db.Commit();
+
+                // Status, preset and its judgement of the child; printer to the choice.
+                Assert.Equal("2|2|1|-1|1|2", test.Scalar("select ORDER_STATUS_ID || '|' || PRESET_ID || '|' || PRINT_METHOD_FLG || '|' || PRINTER_ID || '|' || PRIORITY || '|' || MEDIA_NUM from T_ORDER where ORDER_ID = @p1", child));
+                Assert.Equal(child, new PRIVARA.OrderController.OrderListViewModel().GetChildOrder(order)[0].Item1);
+                // Number, print type, file and cyan of the child's rows, each image with a correction of its own.
+                Assert.Equal("1:-1:a:5|2:-1:b:6|3:1:-:0", test.Scalar("select group_concat(i.IMAGE_NO || ':' || i.PRINT_TYPE || ':' || coalesce(i.PATH, '-') || ':' || coalesce(c.CYAN, 0), '|') from (select * from T_IMAGE where ORDER_ID = @p1 order by IMAGE_NO) i left join T_COLOR_CORRECTION c on c.CORRECTION_ID = i.CORRECTION_ID and c.CORRECTION_ID not in (0, 500, 501)", child));
             }
         }
 
@@ -181,6 +240,10 @@ namespace OrderController.Tests
                     Assert.Equal(expected.Total, (double)row["TOTAL_PRICE"], 6);
                 }
                 Assert.Empty((DataView)db.Execute("TaxExclusivePrint", "1.0", "1.0", from.AddDays(1), to.AddDays(1)));
+                // The export writes each row's paper size as 002's PaperSizeConverter reads it.
+                var sizes = new[] { "TaxExclusivePrint", "TaxExclusiveIndex", "TaxExclusiveMedia" }.Select(sql => (DataView)db.Execute(sql, "1.0", "1.0", from, to))
+                            .Append(sales).SelectMany(view => view.Cast<DataRowView>()).Select(row => row["PAPER_SIZE_MM"] + " " + row["PAPER_SIZE_INCH"]);
+                Assert.Equal(Enumerable.Repeat("88900 3500", 6), sizes);
             }
         }
 
@@ -278,6 +341,26 @@ namespace OrderController.Tests
                 Assert.Equal((long)DBValue.AppCommunication.RequestStop, test.Scalar("select VALUE from T_APP_UTILITY where UTILITY_ID = 1"));
                 Assert.True(vm.RequestUpdatePrinterState());
                 Assert.Equal((long)DBValue.AppTrigger.RequestUpdatePrinterState, test.Scalar("select VALUE from T_APP_UTILITY where UTILITY_ID = 2"));
+            }
+        }
+
+        [Fact]
+        public void ThePrintersInkAndPaperThePrintEngineWritesShowInTheSupplyView()
+        {
+            using (var test = new TestDatabase())
+            {
+                // As the print engine writes them when asked: cyan and black ink, luster paper 152 wide.
+                new DBAccessAdapter("").UpdatePrinterState(1, new[] { Tuple.Create(3L, 1L) }, new[] { Tuple.Create(3L, 80L), Tuple.Create(4L, 5L) },
+                                                           new[] { Tuple.Create(2L, new System.Windows.Size(152, double.MaxValue)) }, new[] { Tuple.Create(2L, 40L) });
+                var vm = new PRIVARA.OrderController.OrderListViewModel();
+                vm.UpdatePrinterList();
+                var supply = new PRIVARA.OrderController.SupplyViewModel
+                {
+                    PaperType = (DataView)new OrderDBAccessor { SQLDefFile = Path.Combine(TestDatabase.SQLFolder, "OrderController.JobInput.xml") }.Execute("PaperTypes"),
+                    SupplyData = vm.PrinterListDataView[0],
+                };
+                Assert.Equal("Cyan 80  Black 5", supply.Ink);
+                Assert.Equal("Luster 152", supply.Paper);
             }
         }
     }
