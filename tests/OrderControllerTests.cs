@@ -158,7 +158,7 @@ namespace OrderController.Tests
             {
                 long source = NewOrder(test, 4);
                 test.Run("insert into T_COLOR_CORRECTION(CORRECTION_ID, CYAN) values(500, 5), (501, 6)");
-                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, CORRECTION_ID, PRINT_NUM) values(@p1, 1, '.\\x\\a.jpg', 501, 2), (@p1, 2, '.\\x\\b.jpg', 500, 3), (@p1, 3, null, 0, 1)", source);
+                test.Run("insert into T_IMAGE(ORDER_ID, IMAGE_NO, PATH, CORRECTION_ID, PRINT_NUM) values(@p1, 1, '.\\x\\a.jpg', 501, 2), (@p1, 2, '.\\x\\b.jpg', 500, 3), (@p1, 3, null, 0, 1), (@p1, 4, '.\\x\\c.jpg', 500, 1)", source);
                 test.Run("update T_IMAGE set PRINT_TYPE = 1 where IMAGE_NO = 3");
 
                 var db = Accessor("OrderController.PrintedOrder.xml");
@@ -168,11 +168,13 @@ namespace OrderController.Tests
                 long reprint = (long)((DataView)db.Execute("GetNewOrderID"))[0][0];
                 Assert.True((bool)db.Execute("RegistReorderColorCorrection", source));
                 Assert.True((bool)db.Execute("RegistReorderImage", source, source));
+                // Its index sheet comes after all its images, also one added after the source's sheet.
+                Assert.True((bool)db.Execute("RegistReorderIndex", "Index1", 1L, source, source, 1L));
                 Assert.True((bool)db.ExecFormattedSQL("ReorderUpdatePrintTime", null));
                 db.Commit();
                 db.EnableTrigger(true);
 
-                Assert.Equal(2L, test.Scalar("select count(*) from T_IMAGE where ORDER_ID = @p1", reprint));
+                Assert.Equal("1:0|2:0|4:0|5:1", test.Scalar("select group_concat(IMAGE_NO || ':' || PRINT_TYPE, '|') from (select * from T_IMAGE where ORDER_ID = @p1 order by IMAGE_NO)", reprint));
                 // Each copy keeps its image's correction values in a row of its own.
                 Assert.Equal(6L, test.Scalar("select c.CYAN from T_IMAGE i join T_COLOR_CORRECTION c on c.CORRECTION_ID = i.CORRECTION_ID where i.ORDER_ID = @p1 and i.IMAGE_NO = 1", reprint));
                 Assert.Equal(5L, test.Scalar("select c.CYAN from T_IMAGE i join T_COLOR_CORRECTION c on c.CORRECTION_ID = i.CORRECTION_ID where i.ORDER_ID = @p1 and i.IMAGE_NO = 2", reprint));
