@@ -282,7 +282,7 @@ create table T_APP_UTILITY (
 );
 insert into T_APP_UTILITY values(1, 0), (2, 0);
 
-insert into T_APP_CONFIG values('DefaultPresetID', '1'), ('DefaultColorCollectionID', '1'), ('OrderDataFolder', 'OrderData');
+insert into T_APP_CONFIG values('DefaultPresetID', '1'), ('DefaultColorCollectionID', '1'), ('OrderDataFolder', 'C:\OrderData');
 
 -- ===== 004 OrderController: order list, printed orders, presets, sales summary =====
 

@@ -79,7 +79,7 @@ namespace OrderController.Tests
                 db.ExecNonQuery("delete from T_COLOR_CORRECTION where CORRECTION_ID = 107");
                 Assert.True(db.ImportConfig(file));
 
-                Assert.Equal("OrderData", test.Scalar("select VALUE from T_APP_CONFIG where CONFIG_ID = 'OrderDataFolder'"));
+                Assert.Equal(@"C:\OrderData", test.Scalar("select VALUE from T_APP_CONFIG where CONFIG_ID = 'OrderDataFolder'"));
                 Assert.Equal(3L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 107"));
 
                 File.WriteAllText(file, "-- Ver3.1.0.0\n-- 2026 : Another Export\ndelete from T_APP_CONFIG;\n");
