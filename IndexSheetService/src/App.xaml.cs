@@ -9,11 +9,20 @@ namespace PRIVARA.OrderController.IndexSheetService
     public partial class App : Application
     {
         private IndexSheetHost _service;
+        private readonly string[] _args;
+
+        /// <summary>
+        /// The arguments AppMain was given, kept for OnStartup.
+        /// </summary>
+        internal App(string[] args)
+        {
+            _args = args;
+        }
 
         private void OnStartup(object in_sender, StartupEventArgs in_e)
         {
             // The order controller starts it with "/oc"; any other start ends at once.
-            if (in_e.Args.Contains("/oc"))
+            if (_args.Contains("/oc"))
             {
                 // The sheets still to make are set going at once, before any call can come:
                 // IndexSheetApp.Restart starts the service anew after a call failed and asks it at
