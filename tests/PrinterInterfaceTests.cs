@@ -120,6 +120,19 @@ namespace OrderController.Tests
         }
 
         [Fact]
+        public void AnOrderHeldForTheOperatorsAnswerIsNotPrintedUntilResumed()
+        {
+            // 004 holds an order in Information (8) until the operator answers: Yes resumes it (7).
+            var db = new DBAccessAdapter("");
+            var held = NewOrder(1, 3, 8);
+            var other = NewOrder(1);
+            Assert.Equal(other, db.GetProcessableOrder(1));
+            Assert.False(db.IsOrderProcessable(held));
+            _test.Run("update T_ORDER set SUB_STATUS_ID = 7 where ORDER_ID = @p1", held);
+            Assert.True(db.IsOrderProcessable(held));
+        }
+
+        [Fact]
         public void OrdersToStopAreTheCancelledOnesStillPrintedAndTheSuspendRequests()
         {
             // ProcessOrder cancels or suspends what GetHandledOrders gives (OrderHandleOperations

@@ -625,15 +625,16 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
 
             // サブステータスが印刷禁止以外でtrue
             var s2 = false;
-            // A null sub-status falls through to default and counts as printable; only the four
-            // listed blocking sub-statuses (an error, a suspend asked for, under way or done) stop
-            // printing.
+            // A null sub-status falls through to default and counts as printable; only the five
+            // listed blocking sub-statuses (an error, a suspend asked for, under way or done, an
+            // order held until the operator answers) stop printing.
             switch ((EOD.OrderSubStat?)in_subStatus)
             {
                 case EOD.OrderSubStat.Error:
                 case EOD.OrderSubStat.Suspend:
                 case EOD.OrderSubStat.Suspending:
                 case EOD.OrderSubStat.Suspended:
+                case EOD.OrderSubStat.Information:
                     s2 = false;
                     break;
 
