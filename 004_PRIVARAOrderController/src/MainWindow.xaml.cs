@@ -902,7 +902,7 @@ namespace PRIVARA.OrderController
 
         private void OnMenuMnt(object sender, RoutedEventArgs e)
         {
-            StartUpExternalApp(e, StartUpType.Normal);
+            StartUpExternalApp(e, StartUpType.Setting);
         }
 
         private void OnMenuPrinterInfo(object sender, RoutedEventArgs e)
