@@ -250,8 +250,8 @@ namespace OrderController.Tests
         public void TheKayakLibraryIsBoundAndItsPrinterPrintsATask()
         {
             // PrinterAccessor's Kayak (KayakDef) holds WPF margins, so its SDK wrapper is driven
-            // as Kayak drives it; the library the registry names is missing here, so its stand-in
-            // is bound.
+            // as Kayak drives it; there is no Windows loader here, so the library's stand-in is
+            // bound.
             var sdk = new PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakSDK();
             var reports = new ConcurrentQueue<string>();
             Assert.Equal(0, sdk.LoadLibrary(Path.Combine(_test.Folder, "missing.dll")));
@@ -273,6 +273,11 @@ namespace OrderController.Tests
             Assert.Equal(0, sdk.EndTask(serial, task, true));
             WaitFor(() => reports.Count == 3);
             Assert.Equal(new[] { task + ":1:1", task + ":1:1", task + ":0:3" }, reports.ToArray());
+            // The supply refresh (Kayak.GetSupplyInfo) reads what printed: two copies off the upper roll (surface 1) and each ink.
+            Assert.Equal(0, sdk.GetPrinterInfo(serial, PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PaperSource, out state));
+            Assert.Equal(new[] { 498, 500 }, state.Select(r => ((PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Struct.SEMLPaperSourceInfo)r).stSetMagazine.nPaperRemain));
+            Assert.Equal(0, sdk.GetPrinterInfo(serial, PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterOperation, out state));
+            Assert.Equal(new long[] { 78, 68, 58, 48, 38, 28 }, PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakConverters.SEMLInkInfoToAppInk(((PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.Header.Struct.SEMLPrinterOperationInfo)state[0]).stInk).Select(i => i.Remaining));
             Assert.Equal(0, sdk.ClosePrinter(serial));
             Assert.Equal(0, sdk.Terminate());
         }

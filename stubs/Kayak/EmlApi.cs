@@ -1,10 +1,11 @@
 // Stand-in for the printer library the Kayak printers install (the DLL named by the registry
 // value "Library", whose EMLAPI_* entry points KayakSDK binds through UnmanagedDll) and for the
 // printer behind it; neither can be had here, nor can the Windows loader (kernel32
-// LoadLibrary/GetProcAddress) that binds them. Where the named library cannot be loaded (or
-// there is no Windows loader), UnmanagedDll binds the EMLAPI_* methods below instead. The library holds one connected printer with two rolls and
-// six inks, hands out task and page IDs, accepts pages and, like the device, reports each printed
-// copy, the end of a task and cancellations on a worker after the call has returned. An event
+// LoadLibrary/GetProcAddress) that binds them. Where there is no Windows loader, UnmanagedDll
+// binds the EMLAPI_* methods below instead. The library holds one connected printer with two
+// rolls and six inks, whose remaining paper and ink fall as copies print, hands out task and page
+// IDs, accepts pages and, like the device, reports each printed copy, the end of a task and
+// cancellations on a worker after the call has returned. An event
 // the printer holds stays until the operator's reply is given to EMLAPI_EventReaction.
 // Results are the library's codes (0 = success).
 using System;
@@ -68,6 +69,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
         private sealed class Page
         {
             public uint Task, ID, Copies, Printed;
+            public int Roll;
             public bool Canceled;
         }
 
@@ -85,6 +87,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             public readonly HashSet<uint> EndedTasks = new HashSet<uint>();
             public readonly HashSet<uint> CanceledTasks = new HashSet<uint>();
             public uint LastTask, LastPage;
+            public readonly int[] PaperRemain = { 500, 500 };
+            public readonly sbyte[] InkRemain = { 80, 70, 60, 50, 40, 30 };
         }
 
         private static readonly object _sync = new object();
@@ -182,7 +186,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                         return Write(out_pstInfo, in_unByteSize, new object[] { new SEMLPrinterOptionInfo { eFrontRollType = (sbyte)PRIVARAFrontRollType.PRIVARAFrontRoll_Active, byReserve = new byte[11] } });
                     case PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PaperSource:
                         // Two rolls of the surfaces 1 and 2: 152 mm and 127 mm wide, in 100 um units.
-                        return Write(out_pstInfo, in_unByteSize, new object[] { Roll(PRIVARAPaperSourceNo.PRIVARAPaperSource_UpperRoll, 1, 1520), Roll(PRIVARAPaperSourceNo.PRIVARAPaperSource_LowerRoll, 2, 1270) });
+                        return Write(out_pstInfo, in_unByteSize, new object[] { Roll(PRIVARAPaperSourceNo.PRIVARAPaperSource_UpperRoll, 1, 1520, _device.PaperRemain[0]), Roll(PRIVARAPaperSourceNo.PRIVARAPaperSource_LowerRoll, 2, 1270, _device.PaperRemain[1]) });
                     case PRIVARADataAccessTag.PRIVARATag_PrinterStatus_LEDMediaProperty:
                         var media = Enumerable.Range(0, Header.Define.PRINTER_PAPERSOURCE_MAX * Header.Define.PRIVARA_PANEL_LED_MAX)
                             .Select(i => new SEMLMediaProperty
@@ -194,7 +198,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                         return Write(out_pstInfo, in_unByteSize, new object[] { new SEMLLEDMediaProperty { stMediaProperty = media, reserve = new byte[128] } });
                     case PRIVARADataAccessTag.PRIVARATag_PrinterStatus_PrinterOperation:
                         var inks = Enumerable.Range(0, Header.Define.INK_CARTRIDGE_MAX)
-                            .Select(i => new SEMLInkInfo { nID = i, eColor = (sbyte)i, nRemain = (sbyte)(80 - i * 10), eInkStatus = (uint)PRIVARAInkState.PRIVARAInkState_Normal }).ToArray();
+                            .Select(i => new SEMLInkInfo { nID = i, eColor = (sbyte)i, nRemain = _device.InkRemain[i], eInkStatus = (uint)PRIVARAInkState.PRIVARAInkState_Normal }).ToArray();
                         return Write(out_pstInfo, in_unByteSize, new object[] { new SEMLPrinterOperationInfo { stInk = inks, stInkReserve = new SEMLInkInfo[Header.Define.INK_CARTRIDGE_RESERVE], byReserve = new byte[17] } });
                 }
             }
@@ -262,7 +266,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 if (in_unPrintNum == 0 || string.IsNullOrEmpty(in_strImageName) || in_pstMmOutputPaperSize == IntPtr.Zero) return INVALID_PARAMETER;
                 var paper = (SEMLSize)Marshal.PtrToStructure(in_pstMmOutputPaperSize, typeof(SEMLSize));
                 if (paper.nWidth <= 0 || paper.nHeight <= 0) return INVALID_PARAMETER;
-                var page = new Page { Task = in_unTaskId, ID = ++_device.LastPage, Copies = in_unPrintNum };
+                var page = new Page { Task = in_unTaskId, ID = ++_device.LastPage, Copies = in_unPrintNum, Roll = in_ePaperSurface == 2 ? 1 : 0 };
                 _device.Pages.Add(page);
                 out_punPageId = page.ID;
                 Run();
@@ -303,12 +307,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             };
         }
 
-        private static SEMLPaperSourceInfo Roll(PRIVARAPaperSourceNo in_source, int in_kind, int in_width)
+        private static SEMLPaperSourceInfo Roll(PRIVARAPaperSourceNo in_source, int in_kind, int in_width, int in_remain)
         {
             return new SEMLPaperSourceInfo
             {
                 ePaperSourceNo = (sbyte)in_source,
-                stSetMagazine = new SEMLMagazineInfo { ePaperSourceNo = (sbyte)in_source, ePaperKind = (sbyte)in_kind, nPaperWidth = in_width, nPaperRemain = 500 },
+                stSetMagazine = new SEMLMagazineInfo { ePaperSourceNo = (sbyte)in_source, ePaperKind = (sbyte)in_kind, nPaperWidth = in_width, nPaperRemain = in_remain },
             };
         }
 
@@ -352,8 +356,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 
         /// <summary>
         /// The printer works off its pages: each copy of a page is printed (a PrintedPage report
-        /// each), a canceled page is reported canceled, and a task ends once it was closed and all
-        /// its pages are done.
+        /// each), taking one from the paper of its roll (the one of its surface) and from each ink,
+        /// a canceled page is reported canceled, and a task ends once it was closed and all its
+        /// pages are done.
         /// </summary>
         private static void Run()
         {
@@ -372,6 +377,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
                 while (page.Printed < page.Copies)
                 {
                     page.Printed++;
+                    _device.PaperRemain[page.Roll] = Math.Max(0, _device.PaperRemain[page.Roll] - 1);
+                    for (int i = 0; i < _device.InkRemain.Length; i++) _device.InkRemain[i] = (sbyte)Math.Max(0, _device.InkRemain[i] - 1);
                     steps.Add(() => progress(_device.Serial, page.Task, page.ID, (int)EMLCCompleteEventType.EMLCCompleteEventType_PrintedPage, IntPtr.Zero));
                 }
             }

@@ -65,11 +65,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities
         {
             // Returns zero on failure. SetLastError lets Marshal.GetLastWin32Error report the
             // reason.
-            var dll = IsLoaderAvailable ? LoadLibrary(in_library) : IntPtr.Zero;
-            if (dll == IntPtr.Zero)
-            {
-                dll = LoadStandIn(in_library);
-            }
+            var dll = IsLoaderAvailable ? LoadLibrary(in_library) : LoadStandIn(in_library);
 
             // Stored in SafeHandle, which calls ReleaseHandle only when IsInvalid is false, so a
             // failed load is never freed.
