@@ -13,8 +13,8 @@ using static PRIVARA.OrderController.DB.DBValue;
 namespace PRIVARA.OrderController
 {
     /// <summary>
-    /// 設定: the application's settings (read anew, as App.AppConfig was, and replacing it on OK), the
-    /// hot folders and external applications, and the printers: which models may be connected.
+    /// 設定: the application's settings (a copy of App.AppConfig, which replaces it on OK), the hot
+    /// folders and external applications, and the printers: which models may be connected.
     /// </summary>
     public partial class Setup : OwnerWindowPlacement
     {
@@ -34,10 +34,7 @@ namespace PRIVARA.OrderController
         {
             InitializeComponent();
             _db.SQLDefFile = Path.Combine(App.Current.SQLFolder, SQLFile);
-            // Not a Clone, which leaves out the default preset and correction (the app would take 1
-            // for both after OK) and the front and back print lists (Save writes the front prints).
-            Config = new ConfigTableAdapter();
-            Config.Load();
+            Config = (ConfigTableAdapter)App.Current.AppConfig.Clone();
             cmbDefaultOrderStatus.ItemsSource = new[] { OrderStat.Hold, OrderStat.Processing };
             cmbImageSortMethod.ItemsSource = Enum.GetValues(typeof(ImageSortMethodType));
             cmbDisplayUnit.ItemsSource = Enum.GetValues(typeof(UnitType));

@@ -1548,6 +1548,8 @@ namespace PRIVARA.OrderController.DB.Config
                 SortOrder = this.SortOrder,
                 DefaultOrderStatus = this.DefaultOrderStatus,
                 DefaultOrderStatus2 = this.DefaultOrderStatus2,
+                DefaultPresetID = this.DefaultPresetID,
+                DefaultColorCollectionID = this.DefaultColorCollectionID,
 
                 #region リプリント
 
@@ -1596,6 +1598,9 @@ namespace PRIVARA.OrderController.DB.Config
                 FrontPrintColor = this.FrontPrintColor,
                 FrontPrintSize = this.FrontPrintSize,
                 FrontPrintCustomColors = this.FrontPrintCustomColors,
+                // Copies of the entries: removing one in the copy renumbers the others.
+                _FrontPrintList = this._FrontPrintList.ConvertAll(o => (FrontPrint)o.Clone()),
+                _BackPrintList = new List<BackPrint>(this._BackPrintList),
                 #endregion
 
                 #region インデックスプリント
