@@ -97,12 +97,13 @@ namespace PRIVARA.OrderController
         /// (Re)starts the hot-folder client on the folders of HotFolderList: every few seconds an
         /// order exported into a folder there (ImageExport.dir and OrderExport.sql) is taken in,
         /// and the folder is renamed as done or failed (ChangeFolder), which takes it out of the next
-        /// look. A folder whose name has no "o" left has been looked at already.
+        /// look. A folder whose name has no "o" left has been looked at already. A second instance
+        /// leaves the hot folders to the first.
         /// </summary>
         public void DoMonitoringClient()
         {
             KillMonitoringClient();
-            if (0 == AppConfig.HotFolderList.Length)
+            if (IsAlreadyStarted || 0 == AppConfig.HotFolderList.Length)
             {
                 return;
             }

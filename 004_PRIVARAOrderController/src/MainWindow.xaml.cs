@@ -55,6 +55,13 @@ namespace PRIVARA.OrderController
             set;
         }
 
+        /// <summary> PRINTER_ID of the printer chosen in the status bar, kept while the list reloads. </summary>
+        private object LastSelectedPrinter
+        {
+            get;
+            set;
+        }
+
         private long LastOrderListCount
         {
             get;
@@ -130,6 +137,8 @@ namespace PRIVARA.OrderController
         {
             _orderListVM.OrderListChanging += OnOrderListChanging;
             _orderListVM.OrderListChanged += OnOrderListChanged;
+            _orderListVM.PrinterListChanging += () => this.LastSelectedPrinter = cmbPrinterState.SelectedValue;
+            _orderListVM.PrinterListChanged += () => cmbPrinterState.SelectedValue = this.LastSelectedPrinter;
 
             _orderListVM.Initialize();
 

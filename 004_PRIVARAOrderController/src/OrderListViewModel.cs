@@ -51,6 +51,12 @@ namespace PRIVARA.OrderController
         /// <summary> Raised once the order list has been loaded again. </summary>
         public event Action OrderListChanged;
 
+        /// <summary> Raised before the printer list is loaded again. </summary>
+        public event Action PrinterListChanging;
+
+        /// <summary> Raised once the printer list has been loaded again. </summary>
+        public event Action PrinterListChanged;
+
         /// <summary> The settings the window works with. </summary>
         public ConfigTableAdapter config;
 
@@ -115,11 +121,13 @@ namespace PRIVARA.OrderController
 
         public void UpdatePrinterList()
         {
+            PrinterListChanging?.Invoke();
             var view = _db.Execute(OrderListSQL.PrinterList.ToString()) as DataView;
             if (null != view)
             {
                 PrinterListDataView = view;
             }
+            PrinterListChanged?.Invoke();
         }
 
         public void UpdateTotalNum()

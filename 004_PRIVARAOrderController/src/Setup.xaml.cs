@@ -188,9 +188,15 @@ namespace PRIVARA.OrderController
             {
                 return;
             }
-            if (!Config.Import(dialog.FileName))
+            // A fresh adapter, as App.OnStartup loads one: Load fills the front-print list only when it is empty.
+            var imported = new ConfigTableAdapter();
+            if (!imported.Import(dialog.FileName))
             {
                 MessageBox.Show(this, SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            else
+            {
+                Config = imported;
             }
             DataContext = null;
             DataContext = Config;
