@@ -40,7 +40,7 @@ namespace PRIVARA.OrderController.Judgement
             {
                 ImageSourceController.CopyParameterOptions.Count,
                 ImageSourceController.CopyParameterOptions.Correct,
-                ImageSourceController.CopyParameterOptions.All
+                ImageSourceController.CopyParameterOptions.Hold
             };
             CopyRangeTypes = new[]
             {

@@ -719,7 +719,7 @@ namespace PRIVARA.OrderController.Judgement
                     in_imageSourceController.CopyParameters(clone
                                                             , ImageSourceController.CopyParameterOptions.Count
                                                             | ImageSourceController.CopyParameterOptions.Trimming
-                                                            | ImageSourceController.CopyParameterOptions.Trimming
+                                                            | ImageSourceController.CopyParameterOptions.PaperSize
                                                             | ImageSourceController.CopyParameterOptions.Trimming
                                                             | ImageSourceController.CopyParameterOptions.Correct
                                                             | ImageSourceController.CopyParameterOptions.Correct
