@@ -107,7 +107,8 @@ insert into T_PAPER_LENGTH values
     (1, 88900, 88900, 3500), (2, 101600, 101600, 4000), (3, 127000, 127000, 5000), (4, 152400, 152400, 6000),
     (5, 177800, 177800, 7000), (6, 203200, 203200, 8000), (7, 254000, 254000, 10000), (8, 304800, 304800, 12000);
 
--- Back-print formats: VALUE and VALUE2 are comma lists of BackPrintElement values (lines 1 and 2).
+-- Back-print formats: VALUE and VALUE2 are comma lists of BackPrintElement values (lines 1 and 2);
+-- EditBpuFormat edits line 2 as one element, 0 (none) when empty.
 -- Row 0 is the template a cleared format takes; frozen rows are fixed and not exported.
 create table T_BACK_PRINT (
     BACK_PRINT_ID integer primary key,
@@ -116,7 +117,7 @@ create table T_BACK_PRINT (
     VALUE2 text,
     FROZEN_FLG integer not null default 0
 );
-insert into T_BACK_PRINT values(0, 'Format', '1,3', '', 0), (1, 'Order ID and index', '1,3', '', 1), (2, 'Format 2', '1,2', '', 0), (3, 'Format 3', '1', '', 0);
+insert into T_BACK_PRINT values(0, 'Format', '1,3', '0', 0), (1, 'Order ID and index', '1,3', '0', 1), (2, 'Format 2', '1,2', '0', 0), (3, 'Format 3', '1', '0', 0);
 
 -- Colour corrections: rows with a NAME are presets, rows without are one image's correction.
 -- Row 0 is the template a cleared preset takes.
@@ -297,8 +298,6 @@ alter table T_PRESET_INFO add column PRINT_TIME integer not null default 0;
 -- The text printed on the front of an image (FRONT_PRINT_FLG 1), e.g. the DPOF date.
 alter table T_IMAGE add column FRONT_PRINT text;
 
--- EditBpuFormat edits line 2 as one element: an empty line 2 is element 0 (none).
-update T_BACK_PRINT set VALUE2 = '0' where VALUE2 = '';
 
 -- Correction presets are the named rows 1..100 (editcorrect's limit), edited in place; 2..100
 -- start as row 0, the template a cleared preset takes.

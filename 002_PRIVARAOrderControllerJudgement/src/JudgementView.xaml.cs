@@ -720,8 +720,6 @@ namespace PRIVARA.OrderController.Judgement
                                                             , ImageSourceController.CopyParameterOptions.Count
                                                             | ImageSourceController.CopyParameterOptions.Trimming
                                                             | ImageSourceController.CopyParameterOptions.PaperSize
-                                                            | ImageSourceController.CopyParameterOptions.Trimming
-                                                            | ImageSourceController.CopyParameterOptions.Correct
                                                             | ImageSourceController.CopyParameterOptions.Correct
                                                             | ImageSourceController.CopyParameterOptions.Redeye);
                     // After the copy the controller is marked as not dirty. Mouse editing is then

@@ -29,7 +29,6 @@ namespace PRIVARA.OrderController
             SetOrderPriority,
             UpdateMediaWritingStatus,
             GetOrderImagePaths,
-            GetImagePath,
             GetAppCommunication,
             RequestStartStop,
             RequestUpdatePrinterState,
@@ -206,23 +205,10 @@ namespace PRIVARA.OrderController
             return _db.ExportOrder(in_folder, in_orderID, config.OrderDataFolder);
         }
 
-        /// <summary> The order's images that exist, with their copies. </summary>
+        /// <summary> The order's images that exist, with their copies, as the printed-order list previews them. </summary>
         public void GetSelectOrderPhotoInfo(long in_orderID, out IList<Photo> out_photoList)
         {
-            out_photoList = new List<Photo>();
-            var view = _db.Execute(OrderListSQL.GetImagePath.ToString(), in_orderID) as DataView;
-            if (null == view)
-            {
-                return;
-            }
-            foreach (DataRowView row in view)
-            {
-                string path = Path.Combine(config.OrderDataFolder, ((string)row["PATH"]).TrimStart('.', Path.DirectorySeparatorChar));
-                if (File.Exists(path))
-                {
-                    out_photoList.Add(new Photo(path) { Copies = (long)row["PRINT_NUM"] });
-                }
-            }
+            PrintedOrder.GetSelectOrderPhotoInfo(in_orderID, out out_photoList);
         }
 
         /// <summary> Asks the print engine to start or stop printing; App.StartStopEvent follows once it has. </summary>

@@ -494,11 +494,9 @@ namespace PRIVARA.OrderController
 			long? presetID = io_reorderData.IsChild ? io_reorderData.PresetID : (long?)null;
 			while (true)
 			{
-				// Only a child whose parent has judgment enabled starts in WaitingJudgment. Every
-				// other reorder starts in WaitingPrint.
-				DBValue.OrderStat stat = (io_reorderData.IsChild && io_reorderData.Parent.IsJudgeEnabled)
-										? DBValue.OrderStat.Processing
-										: DBValue.OrderStat.Processing;
+				// Every reorder starts Processing: 009 has no separate waiting-for-judgement and
+				// waiting-for-print states.
+				DBValue.OrderStat stat = DBValue.OrderStat.Processing;
 				long? parentOrderId = io_reorderData.IsChild ? io_reorderData.Parent.OrderID : (long?)null;
 				// The loop ends only when the insert succeeds. A constraint error is retried every
 				// second with no limit, and any other error throws.
@@ -837,7 +835,7 @@ namespace PRIVARA.OrderController
 		/// </summary>
 		/// <param name="in_orderID">受付番号</param>
 		/// <param name="out_photoList">写真エントリリスト</param>
-		private void GetSelectOrderPhotoInfo(long in_orderID, out IList<Photo> out_photoList)
+		internal static void GetSelectOrderPhotoInfo(long in_orderID, out IList<Photo> out_photoList)
 		{
 			// 写真エントリリスト
 			out_photoList = new List<Photo>();

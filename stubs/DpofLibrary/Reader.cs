@@ -92,10 +92,6 @@ namespace DpofLibrary
                 {
                     string key = Regex.Replace(m.Groups[1].Value.ToUpperInvariant(), "\\s+", " ");
                     section[key] = m.Groups[2].Value.Trim('"');
-                    if (m.Groups[3].Value.Length != 0)
-                    {
-                        section[key + " -ATR"] = m.Groups[3].Value;
-                    }
                 }
             }
 
