@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using PRIVARA.OrderController.DB;
 using Xunit;
+using static OrderController.Tests.TestDatabase;
 
 namespace OrderController.Tests
 {
@@ -19,11 +20,6 @@ namespace OrderController.Tests
     /// </summary>
     public class JudgementTests
     {
-        static OrderDBAccessor Accessor(string in_file)
-        {
-            return new OrderDBAccessor { SQLDefFile = Path.Combine(TestDatabase.SQLFolder, in_file) };
-        }
-
         static long NewOrder(TestDatabase in_test, long in_status, bool in_judge, long? in_parent = null)
         {
             in_test.Run("insert into T_ORDER(ORDER_NAME, ORDER_STATUS_ID, PARENT_ORDER, PRESET_ID, PRINT_METHOD_FLG, RECEPTION_TIME) values('Order', @p1, @p2, 1, @p3, '2026-12-01 10:00:00')",

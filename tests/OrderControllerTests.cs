@@ -7,6 +7,7 @@ using DpofLibrary;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.PrinterInterface.DB;
 using Xunit;
+using static OrderController.Tests.TestDatabase;
 
 namespace OrderController.Tests
 {
@@ -17,11 +18,6 @@ namespace OrderController.Tests
     /// </summary>
     public class OrderControllerTests
     {
-        static OrderDBAccessor Accessor(string in_file)
-        {
-            return new OrderDBAccessor { SQLDefFile = Path.Combine(TestDatabase.SQLFolder, in_file) };
-        }
-
         static long NewOrder(TestDatabase in_test, long in_status, long in_preset = 1, string in_received = "2026-12-01 10:00:00")
         {
             in_test.Run("insert into T_ORDER(ORDER_NAME, ORDER_STATUS_ID, PRESET_ID, RECEPTION_TIME) values('Order', @p1, @p2, @p3)", in_status, in_preset, in_received);
@@ -358,7 +354,7 @@ namespace OrderController.Tests
                 vm.UpdatePrinterList();
                 var supply = new PRIVARA.OrderController.SupplyViewModel
                 {
-                    PaperType = (DataView)new OrderDBAccessor { SQLDefFile = Path.Combine(TestDatabase.SQLFolder, "OrderController.JobInput.xml") }.Execute("PaperTypes"),
+                    PaperType = (DataView)Accessor("OrderController.JobInput.xml").Execute("PaperTypes"),
                     SupplyData = vm.PrinterListDataView[0],
                 };
                 Assert.Equal("Cyan 80  Black 5", supply.Ink);

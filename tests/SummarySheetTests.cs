@@ -6,6 +6,7 @@ using System.Reflection;
 using PRIVARA.OrderController.DB;
 using PRIVARA.OrderController.SummarySheet.Properties;
 using Xunit;
+using static OrderController.Tests.TestDatabase;
 
 namespace OrderController.Tests
 {
@@ -17,11 +18,6 @@ namespace OrderController.Tests
     /// </summary>
     public class SummarySheetTests
     {
-        static OrderDBAccessor Accessor(string in_file)
-        {
-            return new OrderDBAccessor { SQLDefFile = Path.Combine(TestDatabase.SQLFolder, in_file) };
-        }
-
         /// <summary>An order of preset 1 (12 images a sheet, 4 x 3), its images and index sheets as 004 registers them.</summary>
         static long NewOrder(TestDatabase in_test, int in_images, int in_sheets, long in_status = 3)
         {

@@ -40,6 +40,12 @@ namespace OrderController.Tests
 
         public static string SQLFolder => Path.Combine(Path.GetDirectoryName(typeof(TestDatabase).Assembly.Location), "sql");
 
+        /// <summary> An accessor on one of the shipped SQL definition files. </summary>
+        public static PRIVARA.OrderController.DB.OrderDBAccessor Accessor(string in_file)
+        {
+            return new PRIVARA.OrderController.DB.OrderDBAccessor { SQLDefFile = Path.Combine(SQLFolder, in_file) };
+        }
+
         public SQLiteConnection Open()
         {
             var connection = new SQLiteConnection("Data Source=" + DBFile);
