@@ -419,8 +419,8 @@ namespace PRIVARA.OrderController.Imaging
             double scaleY = 1d;
 
             double sizeX = ActualPixelSize.Width;
-            // Pixel size of the sheet at Dpi; each axis is clamped to maxPixel on its own, so the
-            // aspect ratio is not kept when only one side or both sides exceed it.
+            // Pixel size of the sheet at Dpi; when either side exceeds maxPixel both sides are
+            // shrunk by the same ratio, so the aspect ratio is kept.
             double sizeY = ActualPixelSize.Height;
             bool resized = false;
             if (sizeX > maxPixel)
@@ -433,8 +433,14 @@ namespace PRIVARA.OrderController.Imaging
                 sizeY = maxPixel;
                 resized = true;
             }
-            scaleX = sizeX / ActualPixelSize.Width;
-            scaleY = sizeY / ActualPixelSize.Height;
+            scaleX = Math.Min(sizeX / ActualPixelSize.Width, sizeY / ActualPixelSize.Height);
+            scaleY = scaleX;
+            if (resized)
+            {
+                // Rounded, not truncated: 19996 * (3000 / 19996) is 2999.9999999999995.
+                sizeX = Math.Round(ActualPixelSize.Width * scaleX);
+                sizeY = Math.Round(ActualPixelSize.Height * scaleY);
+            }
 
             DrawingVisual visual = new DrawingVisual();
 
@@ -443,15 +449,15 @@ namespace PRIVARA.OrderController.Imaging
             {
                 if (resized)
                 {
-                    // Scale factors come from the clamped sizes, e.g. 6000x3000 px with maxPixel
-                    // 4000 gives scaleX 0.667 and scaleY 1, so the drawing is stretched unevenly
+                    // Scale factors come from the smaller of the two clamp ratios, e.g. 6000x3000 px
+                    // with maxPixel 4000 gives 0.667 on both axes, so the drawing is shrunk evenly
                     // into the smaller bitmap.
                     context.PushTransform(new ScaleTransform(scaleX, scaleY, 0, 0));
                 }
                 context.DrawDrawing(Current);
             }
 
-            // The casts truncate, so a fractional clamped size loses its remainder; the bitmap
+            // The casts truncate, so a fractional unscaled size loses its remainder; the bitmap
             // still carries Dpi even when the pixel count was reduced.
             var targetBitmap = new RenderTargetBitmap((int)sizeX, (int)sizeY, Dpi, Dpi, PixelFormats.Pbgra32);
             targetBitmap.Render(visual);
