@@ -110,6 +110,7 @@ namespace PRIVARA.OrderController.Imaging
 		private WriteableBitmapBuffer _originBuffer;
 		private WriteableBitmapBuffer _editedBuffer;
 		private WriteableBitmapBuffer _editedViewBuffer;
+		private WriteableBitmapBuffer _lockedViewBuffer;
 		private ApfEffect<WriteableBitmapBuffer> _apfFx;
 		private PixelFormat _viewFormat;
 		private BitmapSource _editedImage;
@@ -505,6 +506,8 @@ namespace PRIVARA.OrderController.Imaging
 			// View images are rebuilt lazily by their getters.
 			_originalImageView = null;
 			_editedImageView = null;
+			_editedViewBuffer = null;
+			_updated_once = false;
 
 			// Recomputes the eye pixel coordinates against the newly loaded size. Auto update is
 			// paused so this parameter change does not start a correction, and the parameter is
@@ -663,10 +666,10 @@ namespace PRIVARA.OrderController.Imaging
 			if (in_async)
 			{
 				// The continuation runs on the caller's synchronization context, so async updates
-				// must start on the UI thread. A false result from the core is reported as a
-				// cancellation.
+				// must start on the UI thread. A false result, a fault or a cancellation of the
+				// core is reported as a cancellation, so the buffers are always unlocked.
 				_updateImageTask = Task.Run(() => UpdateImageCore())
-					.ContinueWith(t => OnCompleteUpdateImage(!t.Result), CancellationToken.None,
+					.ContinueWith(t => OnCompleteUpdateImage(t.IsFaulted || t.IsCanceled || !t.Result), CancellationToken.None,
 									 TaskContinuationOptions.None,
 									 TaskScheduler.FromCurrentSynchronizationContext());
 
@@ -686,9 +689,10 @@ namespace PRIVARA.OrderController.Imaging
 			{
 				_originBuffer.Lock();
 			}
-			if (_editedViewBuffer != null)
+			_lockedViewBuffer = _editedViewBuffer;
+			if (_lockedViewBuffer != null)
 			{
-				_editedViewBuffer.Lock();
+				_lockedViewBuffer.Lock();
 			}
 
 			operationCancelToken = new CancellationTokenSource();
@@ -714,10 +718,10 @@ namespace PRIVARA.OrderController.Imaging
 				_apfFx.Effect(_editedBuffer, _editedBuffer, operationCancelToken.Token);
 			}
 
-			if (correctionError == ImageCorrectionError.Success && _editedViewBuffer != null)
+			if (correctionError == ImageCorrectionError.Success && _lockedViewBuffer != null)
 			{
 				var tran = new TranslateColorEffect<WriteableBitmapBuffer>(ViewFormat);
-				tran.Effect(_editedBuffer, _editedViewBuffer, operationCancelToken.Token);
+				tran.Effect(_editedBuffer, _lockedViewBuffer, operationCancelToken.Token);
 			}
 
 			return correctionError == ImageCorrectionError.Success;
@@ -732,9 +736,10 @@ namespace PRIVARA.OrderController.Imaging
 			{
 				_originBuffer.Unlock();
 			}
-			if (_editedImageView != null)
+			if (_lockedViewBuffer != null)
 			{
-				_editedViewBuffer.Unlock();
+				_lockedViewBuffer.Unlock();
+				_lockedViewBuffer = null;
 			}
 
 			_updateImageTask = null;
@@ -845,6 +850,7 @@ namespace PRIVARA.OrderController.Imaging
 					_viewFormat = value;
 					_originalImageView = null;
 					_editedImageView = null;
+					_editedViewBuffer = null;
 
 					OnPropertyChanged(this.GetPropSym(o => o.OriginalImage));
 					OnPropertyChanged(this.GetPropSym(o => o.EditedImage));
