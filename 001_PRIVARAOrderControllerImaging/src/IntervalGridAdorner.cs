@@ -40,22 +40,24 @@ namespace PRIVARA.OrderController.Imaging
             double width = ActualWidth;
             double height = ActualHeight;
 
-            // The count covers the width from 0, but a positive Offset shifts every line right.
-            // Lines that go past the edge stop the loop early, and a negative Offset leaves the
-            // far edge uncovered. No frame is drawn.
-            int vCount = (int)Math.Ceiling(width / Interval);
-            int hCount = (int)Math.Ceiling(height / Interval);
+            // The count covers the width from the Offset, so every line is shifted by it.
+            // Lines that go past the edge stop the loop early, and lines before 0 are skipped.
+            // No frame is drawn.
+            int vCount = (int)Math.Ceiling((width - Offset.X) / Interval);
+            int hCount = (int)Math.Ceiling((height - Offset.Y) / Interval);
             for (int i = 0; i< vCount;i++)
             {
                 double x = i*Interval + Offset.X;
                 // Lines exactly on the edge are still drawn; only those beyond it are skipped.
                 if (x > width) break;
+                if (x < 0) continue;
                 drawingContext.DrawLine(GridPen, new Point(x, 0), new Point(x, height));
             }
             for(int i=0;i< hCount; i++)
             {
                 double y = i * Interval + Offset.Y;
                 if (y > height) break;
+                if (y < 0) continue;
                 drawingContext.DrawLine(GridPen, new Point(0, y), new Point(width, y));
             }
         }
