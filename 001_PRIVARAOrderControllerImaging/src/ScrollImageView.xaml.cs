@@ -21,7 +21,11 @@ namespace PRIVARA.OrderController.Imaging {
             DependencyProperty.Register("Source",
                                         typeof(ImageSource),
                                         typeof(ScrollImageView),
-                                        new UIPropertyMetadata());
+                                        new UIPropertyMetadata(OnSourceChanged));
+        private static void OnSourceChanged(DependencyObject in_d, DependencyPropertyChangedEventArgs in_e) {
+            var control = in_d as ScrollImageView;
+            control.OnMagnifyChanged(control._current_magnify, control._current_magnify);
+        }
         public ImageSource Source {
             get {
                 return (ImageSource)GetValue(SourceProperty);
