@@ -54,13 +54,13 @@ namespace PRIVARA.OrderController.Imaging
 
         public static readonly DependencyProperty SelectableProperty = DependencyProperty.Register("Selectable", typeof(bool), typeof(YmcdView), new UIPropertyMetadata());
 
-        public bool ShowImaging { get; set; }
+        public bool ShowImaging { get { return (bool)GetValue(ShowImagingProperty); } set { SetValue(ShowImagingProperty, value); } }
 
-        public bool ShowCount { get; set; }
+        public bool ShowCount { get { return (bool)GetValue(ShowCountProperty); } set { SetValue(ShowCountProperty, value); } }
 
-        public bool ShowSpacer { get; set; }
+        public bool ShowSpacer { get { return (bool)GetValue(ShowSpacerProperty); } set { SetValue(ShowSpacerProperty, value); } }
 
-        public bool Selectable { get; set; }
+        public bool Selectable { get { return (bool)GetValue(SelectableProperty); } set { SetValue(SelectableProperty, value); } }
 
         public YmcdView()
         {
@@ -371,7 +371,7 @@ namespace PRIVARA.OrderController.Imaging
         }
     }
 
-    [ValueConversion(typeof(YmcdView.YmcdCountIndex), typeof(int))]
+    [ValueConversion(typeof(YmcdView.YmcdCountIndex), typeof(Thickness))]
     public class BorderTicknessConverter : IValueConverter
     {
         /// <summary>
@@ -380,7 +380,7 @@ namespace PRIVARA.OrderController.Imaging
         /// </summary>
         public object Convert(object in_value, Type in_targetType, object in_parameter, System.Globalization.CultureInfo in_culture)
         {
-            return (YmcdView.YmcdCountIndex)in_value == (YmcdView.YmcdCountIndex)in_parameter ? 2 : 1;
+            return new Thickness((YmcdView.YmcdCountIndex)in_value == (YmcdView.YmcdCountIndex)in_parameter ? 2 : 1);
         }
 
         public object ConvertBack
@@ -390,13 +390,13 @@ namespace PRIVARA.OrderController.Imaging
         }
     }
 
-    [ValueConversion(typeof(YmcdView.YmcdCountIndex), typeof(int))]
+    [ValueConversion(typeof(YmcdView.YmcdCountIndex), typeof(Thickness))]
     public class PaddingConverter : IValueConverter
     {
         public object Convert(object in_value, Type in_targetType, object in_parameter, System.Globalization.CultureInfo in_culture)
         {
             // Padding 4 with border 2, or 5 with border 1, keeps the content offset at 6.
-            return (YmcdView.YmcdCountIndex)in_value == (YmcdView.YmcdCountIndex)in_parameter ? 4 : 5;
+            return new Thickness((YmcdView.YmcdCountIndex)in_value == (YmcdView.YmcdCountIndex)in_parameter ? 4 : 5);
         }
 
         public object ConvertBack
