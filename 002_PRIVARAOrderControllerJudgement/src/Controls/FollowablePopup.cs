@@ -29,10 +29,13 @@ namespace PRIVARA.OrderController.Judgement.Controls
             // subscriptions that its close removes.
             if (e.OldValue != null && (bool)e.OldValue == true)
             {
-                Window window = Window.GetWindow(target);
-                window.LocationChanged -= _this.OnWindowLocationChanged;
-                window.SizeChanged -= _this.OnWindowLocationChanged;
-                window.Deactivated -= _this.OnNeedsToClosePopup;
+                Window window = target != null ? Window.GetWindow(target) : null;
+                if (window != null)
+                {
+                    window.LocationChanged -= _this.OnWindowLocationChanged;
+                    window.SizeChanged -= _this.OnWindowLocationChanged;
+                    window.Deactivated -= _this.OnNeedsToClosePopup;
+                }
 
                 ScrollViewer sv = _this.GetDependencyObjectFromVisualTree(_this, typeof(ScrollViewer)) as ScrollViewer;
                 if (sv != null)
@@ -42,10 +45,13 @@ namespace PRIVARA.OrderController.Judgement.Controls
             }
             if (e.NewValue != null && (bool)e.NewValue == true)
             {
-                Window window = Window.GetWindow(target);
-                window.LocationChanged += _this.OnWindowLocationChanged;
-                window.SizeChanged += _this.OnWindowLocationChanged;
-                window.Deactivated += _this.OnNeedsToClosePopup;
+                Window window = target != null ? Window.GetWindow(target) : null;
+                if (window != null)
+                {
+                    window.LocationChanged += _this.OnWindowLocationChanged;
+                    window.SizeChanged += _this.OnWindowLocationChanged;
+                    window.Deactivated += _this.OnNeedsToClosePopup;
+                }
 
                 ScrollViewer sv = _this.GetDependencyObjectFromVisualTree(_this, typeof(ScrollViewer)) as ScrollViewer;
                 if (sv != null)
