@@ -640,8 +640,12 @@ namespace PRIVARA.OrderController.Judgement
                 }
                 // The property is looked up by the enum member's name. Each YmcdCountIndex used
                 // here must therefore have a same-named int property on CorrectionParamYmcd, or
-                // prop is null.
+                // prop is null. Count (selected by F2) has none, so keys 0 and 2 then do nothing.
                 var prop = typeof(CorrectionParamYmcd).GetProperty(_ymcd.Selected.ToString());
+                if (prop == null)
+                {
+                    return;
+                }
                 var value = (int)prop.GetValue(ImageSourceController.Parameter.Ymcd, null);
 
                 // Moves the selected colour value by one step and snaps it to multiples of offset.
@@ -656,12 +660,12 @@ namespace PRIVARA.OrderController.Judgement
                 else if (flag > 0)
                 {
                     // 增量
-                    value = value - value % offset + offset * flag;
+                    value = value - ((value % offset) + offset) % offset + offset * flag;
                 }
                 else
                 {
                     // 减量
-                    value = value - value % offset;
+                    value = value - ((value % offset) + offset) % offset;
 
                 }
 
