@@ -371,8 +371,13 @@ namespace PRIVARA.OrderController.Judgement
                 }
 
                 // Keys 2 and 0 leave sign at 0 and keep the current selection. Then an aligned
-                // value stays as it is and an unaligned one is snapped down to the step.
+                // value stays as it is and an unaligned one is snapped down to the step. Count
+                // (selected by F2) has no property, so these keys then do nothing.
                 var property = typeof(CorrectionParamYmcd).GetProperty(_ymcd.Selected.ToString());
+                if (property == null)
+                {
+                    return;
+                }
                 int value = (int)property.GetValue(ImageSourceController.Parameter.Ymcd, null);
 
                 // Off-step values are first snapped to the step grid. For example, with step 5 and
@@ -384,11 +389,11 @@ namespace PRIVARA.OrderController.Judgement
                 }
                 else if (sign > 0)
                 {
-                    value = value - (value % step) + (step * sign);
+                    value = value - ((value % step) + step) % step + (step * sign);
                 }
                 else
                 {
-                    value = value - (value % step);
+                    value = value - ((value % step) + step) % step;
                 }
 
                 property.SetValue(ImageSourceController.Parameter.Ymcd, value, null);
