@@ -30,14 +30,19 @@ namespace PRIVARA.OrderController.Judgement
         /// <returns></returns>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // The first value must be a boxed long. Any non-zero value counts as the long case.
+            // The first value must be a boxed integer. Any non-zero value counts as the long case.
             if ((values == null) || (values.Length == 0))
             {
                 return Binding.DoNothing;
             }
 
             // 比較値
-            var isLong = (long)values.First() != 0;
+            var first = values.First();
+            if ((first == DependencyProperty.UnsetValue) || (first is DBNull))
+            {
+                return DependencyProperty.UnsetValue;
+            }
+            var isLong = System.Convert.ToInt64(first, culture) != 0;
 
             // [1]以降で指定したサイズ文字列
             var dispStr = _dispSizeConverter.Convert(values.Skip(1).ToArray(), targetType, parameter, culture);
