@@ -265,9 +265,14 @@ namespace PRIVARA.OrderController
             // copied.
             base.EndInit();
 
-            // The saved state is what is restored when read-only display is turned off.
-            _cmbVisibility = Visibility;
-            _cmbIsEnabled = IsEnabled;
+            // The saved state is what is restored when read-only display is turned off. With
+            // read-only display already on, the box is collapsed and disabled by now, so the
+            // defaults (visible, enabled) are kept instead.
+            if (!ReadOnlyTextEnabled)
+            {
+                _cmbVisibility = Visibility;
+                _cmbIsEnabled = IsEnabled;
+            }
 
             // The text box starts shown only if the combo box itself starts not visible.
             _textBox.Visibility = (Visibility == Visibility.Visible) ? Visibility.Collapsed : Visibility.Visible;
