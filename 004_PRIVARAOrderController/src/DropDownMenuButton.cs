@@ -14,8 +14,8 @@ namespace PRIVARA.OrderController
     public class DropDownMenuButton : ToggleButton
     {
         /// <summary>
-        /// Defaults to null, but OnInitialized subscribes to this menu without checking, so it must
-        /// be assigned by the time the control is initialized.
+        /// Defaults to null; OnInitialized wires up this menu only if it is assigned by the time
+        /// the control is initialized.
         /// </summary>
         public static readonly DependencyProperty DropDownContextMenuProperty = DependencyProperty.Register("DropDownContextMenu", typeof(ContextMenu), typeof(DropDownMenuButton), new UIPropertyMetadata(null));
 
@@ -100,22 +100,25 @@ namespace PRIVARA.OrderController
         {
             base.OnInitialized(e);
 
-            // The menu can close by itself, for example on a click elsewhere, so these handlers
-            // keep the toggle state in step with it.
-            DropDownContextMenu.Opened += delegate { IsChecked = true; };
-            DropDownContextMenu.Closed += delegate { IsChecked = false; };
+            if (DropDownContextMenu != null)
+            {
+                // The menu can close by itself, for example on a click elsewhere, so these handlers
+                // keep the toggle state in step with it.
+                DropDownContextMenu.Opened += delegate { IsChecked = true; };
+                DropDownContextMenu.Closed += delegate { IsChecked = false; };
 
-            // OneWayToSource pushes IsChecked into the menu's IsOpen, so toggling the button opens
-            // or closes the menu without the menu writing back through the binding.
-            this.SetBinding(IsCheckedProperty, new Binding("DropDownContextMenu.IsOpen") { Source = this, Mode = BindingMode.OneWayToSource });
-            DropDownContextMenu.PlacementTarget = this;
-            // The binding converts this control's placement enum into the PlacementMode the menu
-            // understands.
-            DropDownContextMenu.SetBinding(ContextMenu.PlacementProperty, new Binding("MenuPlacement") { Source = this, Converter = new PlacementConverter() });
+                // OneWayToSource pushes IsChecked into the menu's IsOpen, so toggling the button opens
+                // or closes the menu without the menu writing back through the binding.
+                this.SetBinding(IsCheckedProperty, new Binding("DropDownContextMenu.IsOpen") { Source = this, Mode = BindingMode.OneWayToSource });
+                DropDownContextMenu.PlacementTarget = this;
+                // The binding converts this control's placement enum into the PlacementMode the menu
+                // understands.
+                DropDownContextMenu.SetBinding(ContextMenu.PlacementProperty, new Binding("MenuPlacement") { Source = this, Converter = new PlacementConverter() });
+            }
 
             // The existing content is detached first because an element can have only one parent
             // and is about to move into the DockPanel.
-            UIElement childContainer = Content as UIElement;
+            UIElement childContainer = Content as UIElement ?? new ContentPresenter { Content = Content };
             Content = null;
 
             var container = new DockPanel();
