@@ -89,7 +89,9 @@ namespace PRIVARA.OrderController
                 using (FileStream stream = File.OpenRead(in_path))
                 {
                     // 画像読み込み
-                    Image orgFile = System.Drawing.Image.FromStream(stream, false, false);
+                    using (Image orgImage = System.Drawing.Image.FromStream(stream, false, false))
+                    {
+                    Image orgFile = orgImage;
 
                     // プロパティリストの取得
                     int[] propList = orgFile.PropertyIdList;
@@ -123,6 +125,7 @@ namespace PRIVARA.OrderController
                     // Because the date is parsed last, a date string that fails to parse loses no
                     // other field.
                     ParseDateTimeOriginal(ref orgFile, ref propList);
+                    }
                 }
             }
             catch (Exception ex)
