@@ -28,7 +28,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _orderID = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.OrderID));
             }
         }
 
@@ -42,7 +42,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _orderName = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.OrderName));
             }
         }
 
@@ -55,7 +55,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _orderStatusID = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.OrderStatusID));
             }
         }
 
@@ -84,7 +84,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _printerID = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.PrinterID));
             }
         }
 
@@ -97,7 +97,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _printCount = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.PrintCount));
             }
         }
 
@@ -110,7 +110,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _indexCount = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.IndexCount));
             }
         }
 
@@ -123,7 +123,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _mediaCount = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.MediaCount));
             }
         }
 
@@ -163,7 +163,7 @@ namespace PRIVARA.OrderController
             set
             {
                 _comment = value;
-                OnPropertyChanged(this.GetPropSym(o => o.PresetID));
+                OnPropertyChanged(this.GetPropSym(o => o.Comment));
             }
         }
 
