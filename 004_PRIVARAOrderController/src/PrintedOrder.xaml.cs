@@ -401,7 +401,12 @@ namespace PRIVARA.OrderController
 				progress.DoBackground += new ProgressWindow.DoBackgroundEventHandler(BackgroundReorder);
 				progress.Param = orders;
 
-				progress.ShowDialog();
+				if (progress.ShowDialog() != true)
+				{
+					MessageBox.Show(SummarySheet.Properties.Resources.Str_Msg_FailedUpdateDB, SummarySheet.Properties.Resources.Str_Msg_Confirm
+								  , MessageBoxButton.OK, MessageBoxImage.Error);
+					return;
+				}
 			}
 
 			IndexSheetApp.Create();
