@@ -315,6 +315,9 @@ namespace PRIVARA.OrderController
                                     ((long)apf.Saturation),
                                 },
                                 in_selectionChanging );
+
+                        // Edits that could not be stored stay pending, so the caller must abort.
+                        if ( Dirty ) result = MessageBoxResult.Cancel;
                     }
                 }
 
