@@ -1168,14 +1168,14 @@ namespace PRIVARA.OrderController.PrinterInterface.DB
         /// <returns>印刷処理済みのオーダー状態一覧</returns>
         public static HandledOrderInfo[] GetHandledOrders(this DBAccessAdapter in_DB)
         {
-            // OrderSubStatus is read as a non-null long here, unlike in the other queries, so a
-            // null sub-status in this result throws.
+            // OrderSubStatus is read as a nullable long, and a null sub-status in this result
+            // becomes the default value.
             return in_DB.Query(PrinterInterfaceSQL.GetHandledOrders.ToString(), null)
                         .Select(r => new HandledOrderInfo
                         {
                             OrderID = r.Field<long>(Column.OrderID.ToString()),
                             OrderStatus = r.Field<long>(Column.OrderStatus.ToString()),
-                            OrderSubStatus = r.Field<long>(Column.OrderSubStatus.ToString()),
+                            OrderSubStatus = r.Field<long?>(Column.OrderSubStatus.ToString()).GetValueOrDefault(),
                         })
                         .ToArray();
         }
