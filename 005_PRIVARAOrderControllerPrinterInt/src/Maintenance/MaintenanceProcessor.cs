@@ -224,7 +224,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Maintenance
                     ErrorCode = in_info.ErrorCode,
                     ErrorSubCode = in_info.ErrorSubCode,
                     FatalErrorCode = in_info.FatalErrorCode,
-                    Message1 = in_info.Message.ElementAt(0),
+                    Message1 = in_info.Message.ElementAtOrDefault(0),
                     Message2 = in_info.Message.ElementAtOrDefault(1),
                     Message3 = in_info.Message.ElementAtOrDefault(2),
                     ThirdPartyCartridge = in_info.ThirdPartyCartridge,
