@@ -63,8 +63,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
             var error = _sdk.EnumRegisteredPrinters(out registeredPrinters);
 
             // The model list is built before the SDK error is checked. A failed enumeration that
-            // leaves registeredPrinters null throws here instead of returning -1.
-            out_printerModels = registeredPrinters.Select(p => new Printer.ConnectionInfo() { Name = p.szModelName, Type = Printer.Type.ClipperB }).ToArray();
+            // leaves registeredPrinters null yields an empty list.
+            out_printerModels = (registeredPrinters ?? new RegisteredPrinter[0]).Select(p => new Printer.ConnectionInfo() { Name = p.szModelName, Type = Printer.Type.ClipperB }).ToArray();
 
             if (error != Error.SLD_NOERROR)
             {
@@ -78,7 +78,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
         {
             RegisteredPrinter[] registeredPrinters = null;
             var error = _sdk.EnumRegisteredPrinters(out registeredPrinters);
-            out_PrinterInfo = registeredPrinters.Select(p => new Printer.PrinterInfo()
+            out_PrinterInfo = (registeredPrinters ?? new RegisteredPrinter[0]).Select(p => new Printer.PrinterInfo()
             {
                 ID = GetPrinterID(p.szPrinterName),
                 Name = p.szPrinterName,
@@ -117,9 +117,14 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
             if (printerKeys.IsSdkOpened)
             {
                 PrinterStatusInfo statusInfo = null;
-                _sdk.GetPrinterStatus(printerKeys.Handle, out statusInfo);
+                var error = _sdk.GetPrinterStatus(printerKeys.Handle, out statusInfo);
 
-                // The SDK status result is not checked. A null statusInfo throws here.
+                // A failed status query or a missing status is reported as Unknown.
+                if (error != Error.SLD_NOERROR || statusInfo == null)
+                {
+                    out_status = Printer.Status.Unknown;
+                    return -1;
+                }
                 out_status = statusInfo.Status.ToStatus();
             }
             else
@@ -174,9 +179,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
                     {
                         new Printer.PaperInfo()
                         {
-                            // If the paper type has no entry in ClipperBDef.Papers, FirstOrDefault
-                            // returns null and reading AppSurface throws.
-                            AppSurface = ClipperBDef.Papers.FirstOrDefault(p => (long)p.SysSurface == info.PaperType).AppSurface,
+                            // If the paper type has no entry in ClipperBDef.Papers, AppSurface
+                            // is left at its default value.
+                            AppSurface = ClipperBDef.Papers.Where(p => (long)p.SysSurface == info.PaperType).Select(p => p.AppSurface).FirstOrDefault(),
                             SysSurface = info.PaperType,
                             Loaded = new Size(info.PaperWidth.ToAppMM(), double.MaxValue),
                             Remaining = (long)(info.PaperRemaining * 10).ToAppMM()
@@ -660,10 +665,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
                     SdkVersionInfo verInfo = null;
                     _sdk.GetSDKVersion(out verInfo);
 
-                    var result = true;
+                    var result = false;
 
                     // Each ';'-separated pattern in the SLD700 setting is compared field by field
-                    // against the SDK version string, and a mismatch against any pattern clears
+                    // against the SDK version string, and a match against any pattern sets
                     // the result. A "*" field matches any value, so the version 1.2.3 matches the
                     // pattern 1.*.3.
                     var verInfos = Properties.Settings.Default.SLD700.Split(';');
@@ -675,13 +680,15 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
                         String[] arrayB = verInfo2.Split('.');
 
                         // The loop runs over the fields of the SDK version, so a pattern with
-                        // fewer '.'-separated fields than the version throws
-                        // IndexOutOfRangeException. Fields in the pattern beyond the length of the
+                        // fewer '.'-separated fields than the version does not match.
+                        // Fields in the pattern beyond the length of the
                         // version are ignored.
-                        for (int i = 0; i < arrayA.Length; i++)
+                        bool matched = arrayB.Length >= arrayA.Length;
+                        for (int i = 0; matched && i < arrayA.Length; i++)
                         {
-                            if (arrayB[i] != "*") result &= (arrayA[i] == arrayB[i]);
+                            if (arrayB[i] != "*") matched &= (arrayA[i] == arrayB[i]);
                         }
+                        result |= matched;
                     }
 
                     _isSdkVerMatched = result;
@@ -761,9 +768,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
                 PrinterStatusInfo status = null;
                 error = _sdk.GetPrinterStatus(handle, out status);
                 result &= (error == Error.SLD_NOERROR);
-                // If the open or the status query failed, status may be null, and reading it here
-                // throws.
-                result &= (status.Status != PrinterStatus.SLD_OFFLINE);
+                // If the open or the status query failed, status may be null, and the printer
+                // is then treated as not openable.
+                result = result && status != null && (status.Status != PrinterStatus.SLD_OFFLINE);
 
                 return result;
             }
