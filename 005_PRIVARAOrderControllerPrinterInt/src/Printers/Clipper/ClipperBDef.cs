@@ -156,7 +156,9 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.Clipper
 			             		new PaperDef { SysSurface = (int)Media.PhotoPaperGloss126, AppSurface = 12, SysPrintQuality = (int)Quality.Standard, AppPrintQuality = Printer.PrintQualities.Normal },
 			             		new PaperDef { SysSurface = (int)Media.PhotoPaperGloss126, AppSurface = 12, SysPrintQuality = (int)Quality.High, AppPrintQuality = Printer.PrintQualities.High },
 			             		//PhotoPaperGloss 153 folrange:   7 Glossy
-			             		new PaperDef { SysSurface = (int)Media.PhotoPaperGloss153, AppSurface = 13, SysPrintQuality = (int)Quality.Low, AppPrintQuality = Printer.PrintQualities.High },
+			             		new PaperDef { SysSurface = (int)Media.PhotoPaperGloss153, AppSurface = 13, SysPrintQuality = (int)Quality.Low, AppPrintQuality = Printer.PrintQualities.Low },
+			             		new PaperDef { SysSurface = (int)Media.PhotoPaperGloss153, AppSurface = 13, SysPrintQuality = (int)Quality.Standard, AppPrintQuality = Printer.PrintQualities.Normal },
+			             		new PaperDef { SysSurface = (int)Media.PhotoPaperGloss153, AppSurface = 13, SysPrintQuality = (int)Quality.High, AppPrintQuality = Printer.PrintQualities.High },
 			             	};
 
 			// User surfaces: SysSurface 720–735 map to AppSurface 21–36, with three qualities
