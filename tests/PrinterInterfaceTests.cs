@@ -302,5 +302,26 @@ namespace OrderController.Tests
                 Assert.Equal(1, container.GetFileCount(3, 8));
             }
         }
+
+        [Fact]
+        public void CancellingATaskThatLeftTheDummyQueueKeepsTheSpoolingTaskOpen()
+        {
+            // No dispatcher is pumped, so the spooler's timer never ticks; only Cancel acts.
+            var spooler = new PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter.Spooler(1, (p, j, i, c, n, s) => { }, (p, c, o) => { });
+            try
+            {
+                spooler.BeginSpool();
+                var spooling = spooler.SpoolingJobID;
+                spooler.Spool(1);
+                spooler.Cancel(spooling - 1000);   // an earlier task, already printed and gone
+                Assert.Equal(spooling, spooler.SpoolingJobID);
+                spooler.Spool(1);
+                Assert.Equal(2, spooler.SpoolingImageCount);
+            }
+            finally
+            {
+                spooler.Dispose();
+            }
+        }
     }
 }

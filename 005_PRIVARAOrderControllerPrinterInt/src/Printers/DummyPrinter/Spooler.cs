@@ -122,7 +122,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.DummyPrinter
             {
                 // If the job is still spooling, it is closed first so its marker exists and is
                 // canceled with the pages.
-                if (_queue.Where(i => i.JobID == in_jobID && i.ImageID == 0).Count() == 0)
+                if (SpoolingJobID == in_jobID && _queue.Where(i => i.JobID == in_jobID && i.ImageID == 0).Count() == 0)
                     EndSpool();
 
                 // Images already Printing are not touched and finish as printed.
