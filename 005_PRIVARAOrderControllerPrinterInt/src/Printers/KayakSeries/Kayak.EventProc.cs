@@ -101,7 +101,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
             object[] retValue = null;
             _SDK.GetPrinterInfo((uint)in_printerID, Header.Enum.PRIVARADataAccessTag.PRIVARATag_PrinterStatus_EventCount, out retValue);
             // The event count comes back as a uint; an empty result counts as zero events.
-            var count = (int)(uint)retValue.FirstOrDefault();
+            var count = (int)((uint?)retValue?.FirstOrDefault() ?? 0u);
             if (0 < count)
             {
                 retValue = null;
