@@ -392,8 +392,11 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			var configurator = this._printers[in_printerID].PrinterConfigurator;
 			// The profile path follows from the print setting assigned just before it, on the
 			// component's shared configurator.
-			configurator.CurrentPrintSetting = param.PrintDataInf;
-			out_profilePath = configurator.CurrentICCProfilePath;
+			lock (configurator)
+			{
+				configurator.CurrentPrintSetting = param.PrintDataInf;
+				out_profilePath = configurator.CurrentICCProfilePath;
+			}
 
 			return 0;
 		}
@@ -517,11 +520,17 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			// reported only through the progress callbacks.
 			Task.Factory.StartNew(() =>
 			{
+				try
+				{
 				var param = (PicPrintParameter)in_Param;
 				var component = this._printers[in_printerID];
 				var configurator = component.PrinterConfigurator;
-				configurator.CurrentPrintSetting = param.PrintDataInf;
-				var devMode = configurator.CurrentDevMode;
+				byte[] devMode;
+				lock (configurator)
+				{
+					configurator.CurrentPrintSetting = param.PrintDataInf;
+					devMode = configurator.CurrentDevMode;
+				}
 				var id = new Tuple<long, long>(in_printerID, in_taskID);
 
 				// 指定コピー回数分印刷する
@@ -545,6 +554,22 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 
 				// 出力対象ファイルを格納する
 				this._fileContainer.Add(in_printerID, in_taskID, pageID, param.Copies, param.Path);
+				}
+				catch (Exception ex)
+				{
+					Trace.WriteLine(string.Format("Print failed.[{0}] {1}", in_printerID, ex));
+					var progress = this._progress;
+					if (progress != null)
+					{
+						progress(in_printerID, in_taskID, pageID, Progress.AbortPage);
+						// No spooled job of the task is left to send the task-level notice.
+						PrinterComponents failed;
+						if (this._printers.TryGetValue(in_printerID, out failed) && failed.JobManager.IsCompleted(in_taskID))
+						{
+							progress(in_printerID, in_taskID, 0, Progress.AbortTask);
+						}
+					}
+				}
 			});
 
 			return (int)Error.NoError;
