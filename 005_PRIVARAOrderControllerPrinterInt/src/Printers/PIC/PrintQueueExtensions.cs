@@ -36,13 +36,15 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
                             // 読み込み共有が必要なため Image.FromFile を使用しない
                             fileStream = new System.IO.FileStream(in_bmpPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                             image = System.Drawing.Image.FromStream(fileStream);
-                            fileStream.Close();
-                            fileStream = null;
 
                             e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                             // The image is stretched to the whole printable area, whatever its
                             // aspect ratio.
                             e.Graphics.DrawImage(image, e.Graphics.VisibleClipBounds);
+                            image.Dispose();
+                            image = null;
+                            fileStream.Close();
+                            fileStream = null;
                             e.HasMorePages = false;
                         }
                         catch (System.Exception ex)
