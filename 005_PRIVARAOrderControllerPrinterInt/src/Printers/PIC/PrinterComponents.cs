@@ -31,9 +31,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
         private readonly JobMonitor _jobMonitor = new JobMonitor();
         /// <summary>
         /// Shared by all instances, so each printer name is registered and removed individually and
-        /// the monitor is disposed only when no names remain.
+        /// the monitor is disposed and replaced with a new one only when no names remain.
         /// </summary>
-        private static readonly StatusMonitor _statusMonitor = new StatusMonitor();
+        private static StatusMonitor _statusMonitor = new StatusMonitor();
+        private readonly StatusMonitor.StatusChangedEventHandler _statusChangedEventHandler;
 
         public PrinterComponents( long in_printerID,
                                   string in_printerName,
@@ -55,6 +56,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
             {
                 _statusMonitor.Add(PrinterName);
                 _statusMonitor.StatusChanged += in_statusChangedEventHandler;
+                _statusChangedEventHandler = in_statusChangedEventHandler;
             }
         }
 
@@ -62,10 +64,15 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
         {
             PrinterConfigurator.Dispose();
             _jobMonitor.Dispose();
+            if ( _statusChangedEventHandler != null )
+                _statusMonitor.StatusChanged -= _statusChangedEventHandler;
             // Remove runs even when the printer was never added, because no handler was passed.
             _statusMonitor.Remove(PrinterName);
             if ( _statusMonitor.Count == 0 )
+            {
                 _statusMonitor.Dispose();
+                _statusMonitor = new StatusMonitor();
+            }
         }
     }
 }
