@@ -96,7 +96,11 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers
             {
                 var id = pair.Key;
                 var type = pair.Value;
-                _PrinterObjects[type].ClosePrinter(id);
+                Printer printer;
+                if (_PrinterObjects.TryGetValue(type, out printer))
+                {
+                    printer.ClosePrinter(id);
+                }
                 Unregister(pair.Key);
             }
 
