@@ -63,9 +63,12 @@ namespace PRIVARA.OrderController.PrinterInterface.Utilities.PIC
             {
                 // The text before the first '/' is taken as the program, minus the one character
                 // before the slash. The rest, starting at the slash, is passed as arguments. Input
-                // with no '/' makes IndexOf return -1 and Substring throw.
-                var left = result.Substring(0, result.IndexOf('/') - 1);
-                var right = result.Substring(result.IndexOf('/'));
+                // with no '/' is run whole with no arguments; one starting with '/' names no
+                // program and gives null.
+                var slash = result.IndexOf('/');
+                if (slash == 0) return null;
+                var left = slash < 0 ? result : result.Substring(0, slash - 1);
+                var right = slash < 0 ? string.Empty : result.Substring(slash);
                 var process = Process.Start(left, right);
                 process.WaitForInputIdle();
                 return process;
