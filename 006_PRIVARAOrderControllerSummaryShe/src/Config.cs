@@ -25,7 +25,8 @@ namespace PRIVARA.OrderController.SummarySheet {
 		public static void Reload () {
 			// When the reload fails, the adapter is dropped so the next access to Adapter loads it
 			// from scratch.
-			var success = Adapter.Load ();
+			var adapter = Adapter;
+			var success = adapter != null && adapter.Load ();
 			if (!success)
 				_config = null;
 		}
