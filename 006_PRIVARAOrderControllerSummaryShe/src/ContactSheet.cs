@@ -799,6 +799,9 @@ namespace PRIVARA.OrderController.SummarySheet {
                     ImageSourceController.AdobeColorContext });
 
             // rendering attempts:2 times.
+            // A render kept from an earlier attempt is saved again without re-rendering, because
+            // its items are cleared by then.
+            BitmapSource bs = null;
             for (int trying = 2; 0 < trying;) {
                 // The loop counter drops only on failure. Success leaves the loop at the break, so
                 // there are at most two attempts.
@@ -806,31 +809,32 @@ namespace PRIVARA.OrderController.SummarySheet {
                     // free memory.
                     Utilities.MemoryCleanup();
 
-                    // rendering.
-                    RenderTargetBitmap image = new RenderTargetBitmap(
-                        width, height, width_dpi, height_dpi, PixelFormats.Pbgra32);
-                    image.Render(this._sheet);
+                    if (null == bs) {
+                        // rendering.
+                        RenderTargetBitmap image = new RenderTargetBitmap(
+                            width, height, width_dpi, height_dpi, PixelFormats.Pbgra32);
+                        image.Render(this._sheet);
 
-                    // reference color correction.
-                    BitmapSource bs = null;
-                    // When reference correction is on, the render is saved unconverted. Otherwise
-                    // it is converted from the default context to Adobe RGB as Bgr24, which drops
-                    // alpha.
-                    if (true == _config.IndexRefCorrection) {
-                        bs = image;
-                    } else {
-                        // convert color context.
-                        ColorConvertedBitmap ccb = new ColorConvertedBitmap(
-                            image, ImageSourceController.DefaultColorContext,
-                            cc[0], PixelFormats.Bgr24);
-                        bs = ccb;
+                        // reference color correction.
+                        // When reference correction is on, the render is saved unconverted.
+                        // Otherwise it is converted from the default context to Adobe RGB as
+                        // Bgr24, which drops alpha.
+                        if (true == _config.IndexRefCorrection) {
+                            bs = image;
+                        } else {
+                            // convert color context.
+                            ColorConvertedBitmap ccb = new ColorConvertedBitmap(
+                                image, ImageSourceController.DefaultColorContext,
+                                cc[0], PixelFormats.Bgr24);
+                            bs = ccb;
+                        }
+
+                        // clear converted bitmap.
+                        image = null;
+
+                        // clear binding items.
+                        this.ClearBindingItems();
                     }
-
-                    // clear converted bitmap.
-                    image = null;
-
-                    // clear binding items.
-                    this.ClearBindingItems();
 
                     // free memory.
                     Utilities.MemoryCleanup();
