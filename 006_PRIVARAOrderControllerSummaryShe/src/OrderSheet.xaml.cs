@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
@@ -19,10 +20,19 @@ namespace PRIVARA.OrderController.SummarySheet {
 				if (Application.Current.Dispatcher.CheckAccess ())
 					CreateOrderSheet (in_orderID, in_MicroMmSize, in_MicroMmMargin, in_dpi, in_path, in_isBitmap);
 				else {
-					var thread = new Thread (new ThreadStart (() => CreateOrderSheet (in_orderID, in_MicroMmSize, in_MicroMmMargin, in_dpi, in_path, in_isBitmap)));
+					ExceptionDispatchInfo error = null;
+					var thread = new Thread (new ThreadStart (() => {
+						try {
+							CreateOrderSheet (in_orderID, in_MicroMmSize, in_MicroMmMargin, in_dpi, in_path, in_isBitmap);
+						} catch (Exception ex) {
+							error = ExceptionDispatchInfo.Capture (ex);
+						}
+					}));
 					thread.SetApartmentState (ApartmentState.STA);
 					thread.Start ();
 					thread.Join ();
+					if (error != null)
+						error.Throw ();
 				}
 			}
 		}
