@@ -16,11 +16,13 @@ namespace PRIVARA.OrderController.SummarySheet {
     /// <param name="culture">culture.</param>
     /// <returns>max number of values.</returns>
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
-        // Every value must be a boxed double, or the unboxing throws. An empty array returns
-        // double.MinValue.
+        // Convertible values are compared as doubles; other values, such as an unresolved
+        // source, are skipped. An empty array returns double.MinValue.
         double max = double.MinValue;
         foreach (object v in values) {
-            max = Math.Max(max, (double)v);
+            if (v is IConvertible) {
+                max = Math.Max(max, System.Convert.ToDouble(v, culture));
+            }
         }
         return max;
     }
