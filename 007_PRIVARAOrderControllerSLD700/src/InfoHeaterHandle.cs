@@ -5,7 +5,7 @@ namespace PRIVARA.OrderController.SLD700
 {
     /// <summary>
     /// Owns one native heater info block and frees it with Module1.delete; a repeated Dispose
-    /// deletes it again.
+    /// finds the pointer cleared and frees nothing more.
     /// </summary>
     internal class InfoHeaterHandle : IDisposable
     {
@@ -36,6 +36,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
