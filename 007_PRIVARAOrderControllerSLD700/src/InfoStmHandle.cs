@@ -5,7 +5,7 @@ namespace PRIVARA.OrderController.SLD700
 {
     /// <summary>
     /// Owns one native block for the STM value and frees it with Module1.delete; a repeated Dispose
-    /// deletes it again.
+    /// does nothing.
     /// </summary>
     internal class InfoStmHandle : IDisposable
     {
@@ -33,6 +33,10 @@ namespace PRIVARA.OrderController.SLD700
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Both branches free the same pointer.
+            if (_pInst == null)
+            {
+                return;
+            }
             if (disposing)
             {
                 Module1.delete((void*)_pInst);
@@ -41,6 +45,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
