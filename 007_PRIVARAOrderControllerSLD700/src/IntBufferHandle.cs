@@ -26,7 +26,11 @@ namespace PRIVARA.OrderController.SLD700
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // Both branches free the same pointer; a second Dispose deletes it again.
+            // Both branches free the same pointer; it is cleared afterwards so a second Dispose does nothing.
+            if (_pInst == null)
+            {
+                return;
+            }
             if (disposing)
             {
                 Module1.delete((void*)_pInst);
@@ -35,6 +39,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
