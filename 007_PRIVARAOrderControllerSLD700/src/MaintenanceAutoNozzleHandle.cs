@@ -5,7 +5,7 @@ namespace PRIVARA.OrderController.SLD700
 {
     /// <summary>
     /// Owns one native auto nozzle check result block and frees it with Module1.delete; a second
-    /// Dispose deletes the same pointer again.
+    /// Dispose does nothing.
     /// </summary>
     internal class MaintenanceAutoNozzleHandle : IDisposable
     {
@@ -28,6 +28,10 @@ namespace PRIVARA.OrderController.SLD700
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Both branches free the same pointer; the flag does not change the outcome.
+            if (_pInst == null)
+            {
+                return;
+            }
             if (disposing)
             {
                 Module1.delete((void*)_pInst);
@@ -36,6 +40,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
