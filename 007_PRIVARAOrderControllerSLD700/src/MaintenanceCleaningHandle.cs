@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace PRIVARA.OrderController.SLD700
 {
     /// <summary>
-    /// Owns one native cleaning block and frees it with Module1.delete. Calling Dispose twice
-    /// passes the same pointer to delete a second time.
+    /// Owns one native cleaning block and frees it with Module1.delete. Calling Dispose again
+    /// after the block is freed does nothing.
     /// </summary>
     internal class MaintenanceCleaningHandle : IDisposable
     {
@@ -28,6 +28,10 @@ namespace PRIVARA.OrderController.SLD700
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Both branches free the same pointer; the disposing flag changes nothing here.
+            if (_pInst == null)
+            {
+                return;
+            }
             if (disposing)
             {
                 Module1.delete((void*)_pInst);
@@ -36,6 +40,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
