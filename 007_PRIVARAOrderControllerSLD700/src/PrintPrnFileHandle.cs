@@ -5,7 +5,7 @@ namespace PRIVARA.OrderController.SLD700
 {
     /// <summary>
     /// Owns one native print file request block and frees it with Module1.delete; a repeated
-    /// Dispose deletes it again.
+    /// Dispose does nothing.
     /// </summary>
     internal class PrintPrnFileHandle : IDisposable
     {
@@ -28,6 +28,10 @@ namespace PRIVARA.OrderController.SLD700
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Both branches free the same pointer.
+            if (_pInst == null)
+            {
+                return;
+            }
             if (disposing)
             {
                 Module1.delete((void*)_pInst);
@@ -36,6 +40,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
