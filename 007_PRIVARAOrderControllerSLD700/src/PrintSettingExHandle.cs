@@ -5,7 +5,7 @@ namespace PRIVARA.OrderController.SLD700
 {
     /// <summary>
     /// Owns the native extended print settings block and frees it with Module1.delete; a repeated
-    /// Dispose deletes it again.
+    /// Dispose does nothing.
     /// </summary>
     internal class PrintSettingExHandle : IDisposable
     {
@@ -27,6 +27,8 @@ namespace PRIVARA.OrderController.SLD700
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
+            if (_pInst == null)
+                return;
             // Both branches free the same pointer.
             if (disposing)
             {
@@ -36,6 +38,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
