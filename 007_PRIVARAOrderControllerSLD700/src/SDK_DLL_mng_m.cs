@@ -25,13 +25,16 @@ namespace PRIVARA.OrderController.SLD700
             //Disposeメソッドの実装
             [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
             protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool inb_disposing){
+                if (_pInst == null) return;
                 // The finalizer path takes its own routine, but it releases the same pointer as
                 // the explicit path.
                 if (!inb_disposing) {
                     ReleaseOnFinalize();
+                    _pInst = null;
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -127,6 +130,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -215,6 +219,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -315,6 +320,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -390,6 +396,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -467,6 +474,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -554,6 +562,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -629,6 +638,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -703,6 +713,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -778,6 +789,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
@@ -869,6 +881,7 @@ namespace PRIVARA.OrderController.SLD700
                     return;
                 }
                 Module1.delete(_pInst);
+                _pInst = null;
             }
             public void Dispose() {
                 Dispose(true);
