@@ -26,6 +26,10 @@ namespace PRIVARA.OrderController.SLD700
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
+            if (_pInst == null)
+            {
+                return;
+            }
             // Both branches free the same pointer; the flag makes no difference.
             if (disposing)
             {
@@ -35,6 +39,7 @@ namespace PRIVARA.OrderController.SLD700
             {
                 FreeNative();
             }
+            _pInst = null;
         }
 
         public void Dispose()
