@@ -264,9 +264,13 @@ namespace PRIVARA.OrderController.SLD700
 		{
 			if (A_0)
 			{
-				// Dispose deletes _pInst but never clears it, so a second Dispose call passes the
+				// Dispose deletes _pInst and clears it, so a second Dispose call does not pass the
 				// same pointer to delete again.
-				Module1.delete((void*)_pInst);
+				if (_pInst != null)
+				{
+					Module1.delete((void*)_pInst);
+					_pInst = null;
+				}
 			}
 			else
 			{
