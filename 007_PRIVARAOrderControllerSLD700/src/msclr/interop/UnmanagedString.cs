@@ -36,6 +36,7 @@ namespace msclr.interop
             // A zero handle means nothing was allocated, so nothing is passed to FreeHGlobal.
             if (_ip != IntPtr.Zero) {
                 Marshal.FreeHGlobal(_ip);
+                _ip = IntPtr.Zero;
             }
         }
 
