@@ -620,7 +620,7 @@ namespace PRIVARA.OrderController.DB
 
 
                 // 一時フォルダの作成
-                string imageFolderName = images[0]["PATH"].ToString().TrimStart('.', Path.DirectorySeparatorChar);
+                string imageFolderName = (images.Cast<DataRowView>().Select(o => o["PATH"].ToString()).FirstOrDefault(o => o.Length > 0) ?? string.Empty).TrimStart('.', Path.DirectorySeparatorChar);
                 int lastSepartorIndex = imageFolderName.IndexOf(Path.DirectorySeparatorChar);
                 imageFolderName = imageFolderName.Substring(0, lastSepartorIndex);
                 orderFolder = Path.Combine(exportFolder, orderID.ToString());
@@ -830,6 +830,7 @@ namespace PRIVARA.OrderController.DB
                             continue;
                         }
 
+                        skip = false;
                         if (!skip)
                         {
                             if (excludeTable == null || !sql.Contains(excludeTable))
