@@ -15,7 +15,7 @@ namespace PRIVARA.OrderController.DB.Win32
 		public struct SHFILEINFO
 		{
 			public IntPtr hIcon; // アイコンへのハンドル
-			public IntPtr iIcon; // アイコンリソーステーブル内のインデックス
+			public int iIcon; // アイコンリソーステーブル内のインデックス
 
 			public uint dwAttributes;// ファイル属性を表わすSFGAO_から始まる値
 
