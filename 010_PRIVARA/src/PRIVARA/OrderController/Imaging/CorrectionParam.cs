@@ -269,7 +269,11 @@ namespace PRIVARA.OrderController.Imaging
             // path releases the block once.
             if (A_0)
             {
-                delete(_param);
+                if (_param != null)
+                {
+                    delete(_param);
+                    _param = null;
+                }
             }
             else
             {
