@@ -35,6 +35,10 @@ namespace PRIVARA.OrderController.Imaging
 
         protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
         {
+            if (_nativeTransform == null)
+            {
+                return;
+            }
             if (A_0)
             {
                 Module1.DeleteColorTransform(_nativeTransform);
@@ -43,6 +47,7 @@ namespace PRIVARA.OrderController.Imaging
             {
                 Module1.DeleteColorTransform(_nativeTransform);
             }
+            _nativeTransform = null;
         }
 
         public void Dispose()
