@@ -177,10 +177,10 @@ namespace CalleRix
 			delete(transform);
 		}
 
-		/// <summary>TranslateColorGeneral: one row of size pixels in the transform's layout (format 0).</summary>
+		/// <summary>TranslateColorGeneral: one row of size pixels in the transform's layout (format 0, or 2 for 24-bit BGR).</summary>
 		public static int za(ImageCorrectionNative* n, void* transform, void* input, int size, void* output, int format)
 		{
-			if (transform == null || input == null || output == null || size < 0 || format != 0)
+			if (transform == null || input == null || output == null || size < 0 || (format != 0 && format != 2))
 			{
 				return IrregalParam;
 			}

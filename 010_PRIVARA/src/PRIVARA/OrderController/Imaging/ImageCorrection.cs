@@ -214,9 +214,14 @@ namespace PRIVARA.OrderController.Imaging
             PixelFormat in_outputFormat
             )
         {
-            // The native call receives a constant 0 in the format slot, whatever in_outputFormat
-            // holds.
-            return (ImageCorrectionError)Module1.za(_native, transform.GetPointer(), in_pInput.ToPointer(), in_size, out_pOutput.ToPointer(), 0);
+            // The format slot uses the same native colour codes as TranslateColor; other formats
+            // pass 0.
+            int colorFormat = 0;
+            if (PixelFormats.Bgr24 == in_outputFormat)
+                colorFormat = 2;
+            else if (PixelFormats.Rgba128Float == in_outputFormat)
+                colorFormat = 1538;
+            return (ImageCorrectionError)Module1.za(_native, transform.GetPointer(), in_pInput.ToPointer(), in_size, out_pOutput.ToPointer(), colorFormat);
         }
 
         /// <summary>
