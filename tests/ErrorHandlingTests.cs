@@ -64,6 +64,14 @@ namespace OrderController.Tests
 
                 handler.Cleanup();
                 Assert.False(handler.Exists());
+
+                // An error that offers no buttons stores empty lists and reads back as empty ones.
+                var bare = NewError(2, 20, ErrorLevel.Information);
+                bare.Button = new string[0];
+                bare.ButtonReplyAction = new ErrorReplyAction[0];
+                bare.ButtonReplyCode = new int[0];
+                handler.Occur(bare);
+                Assert.Empty(handler.Get(ErrorState.Occurred).Single().ButtonReplyCode);
             }
         }
 

@@ -246,9 +246,8 @@ namespace PRIVARA.OrderController.ErrorHandling
     /// <returns></returns>
     private IEnumerable<string> Split(object in_obj)
     {
-      // Only DBNull counts as empty; an empty string splits into one empty element, which
-      // int.Parse then rejects.
-      if (!(in_obj is DBNull))
+      // DBNull and an empty string both count as empty and yield no elements.
+      if (!(in_obj is DBNull) && !string.IsNullOrEmpty((string)in_obj))
         return ((string)in_obj).Split(new[] { Separator }, StringSplitOptions.None);
       else
         return new string[] { };
