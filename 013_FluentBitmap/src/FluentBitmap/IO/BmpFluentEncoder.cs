@@ -160,15 +160,32 @@ namespace FluentBitmap.IO
 			}
 		}
 		/// <summary>
-		/// Writes PixelHeight * Stride bytes in one piece with no per-row padding.
+		/// Writes PixelHeight * Stride bytes, padding each row to the BMP row length when needed.
 		/// </summary>
 		unsafe void IFluentEncoderInternal.WriteAll(RawBitmapBufferBase buffer)
 		{
 			byte* ptr = (byte*)buffer.GetData();
+			int add = this.Source.Format.Stride(this.Source.PixelWidth) - buffer.Stride;
 
-			using (var stream = new UnmanagedMemoryStream(ptr, buffer.PixelHeight * buffer.Stride))
+			if (add <= 0)
 			{
-				stream.CopyTo(_stream);
+				using (var stream = new UnmanagedMemoryStream(ptr, buffer.PixelHeight * buffer.Stride))
+				{
+					stream.CopyTo(_stream);
+				}
+				return;
+			}
+
+			for (int row = 0; row < buffer.PixelHeight; row++)
+			{
+				using (var stream = new UnmanagedMemoryStream(ptr + (long)row * buffer.Stride, buffer.Stride))
+				{
+					stream.CopyTo(_stream);
+				}
+				for (int i = 0; i < add; i++)
+				{
+					_stream.WriteByte((byte)0);
+				}
 			}
 		}
 		#endregion
