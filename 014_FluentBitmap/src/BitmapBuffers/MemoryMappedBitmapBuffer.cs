@@ -79,7 +79,7 @@ namespace FluentBitmap.BitmapBuffers
             this.Stride = stride;
             // Re-initialising replaces any previous mapping. Old row pointers become invalid after
             // this.
-            if (accessor != null) { accessor.Dispose(); }
+            if (accessor != null) { accessor.SafeMemoryMappedViewHandle.ReleasePointer(); accessor.Dispose(); }
             if (mmf != null) { mmf.Dispose(); }
             
             // A null map name creates a mapping backed by the page file that no other process can
@@ -104,6 +104,7 @@ namespace FluentBitmap.BitmapBuffers
             {
                 if (disposing)
                 {
+                    accessor.SafeMemoryMappedViewHandle.ReleasePointer();
                     accessor.Dispose();
                     mmf.Dispose();
                 }
