@@ -166,6 +166,7 @@ namespace FluentBitmap.BitmapBuffers
             {
                 if (disposing)
                 {
+                    Unlock();
                     wb = null;
                 }
             }
