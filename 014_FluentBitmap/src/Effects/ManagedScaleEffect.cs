@@ -63,9 +63,12 @@ namespace FluentBitmap.Effects
                 src.Stride);
             var transformed = new System.Windows.Media.Imaging.TransformedBitmap(srcSource,
                 new ScaleTransform(this.Scale, this.Scale));
-            // Int32Rect.Empty copies the whole scaled image into dst, and dst's size and stride
+            // The part of the scaled image that fits dst is copied into dst, and dst's size and stride
             // come from GetResultFormat.
-            transformed.CopyPixels(Int32Rect.Empty, dst.GetRowData(), transformed.PixelHeight*dst.Stride, dst.Stride);
+            var copyRect = new Int32Rect(0, 0,
+                Math.Min(transformed.PixelWidth, dst.PixelWidth),
+                Math.Min(transformed.PixelHeight, dst.PixelHeight));
+            transformed.CopyPixels(copyRect, dst.GetRowData(), dst.PixelHeight*dst.Stride, dst.Stride);
             return true;
         }
 
