@@ -155,8 +155,8 @@ namespace PRIVARA.OrderController.PIC
     [HandleProcessCorruptedStateExceptions]
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-      // Both paths free the same native block, so a second Dispose passes the same pointer to
-      // RangeInf_delete again.
+      // Both paths free the same native block; Dispose clears the pointer, so a second Dispose
+      // passes null to RangeInf_delete.
       if (disposing)
       {
         _DisposeRelease();
@@ -170,6 +170,7 @@ namespace PRIVARA.OrderController.PIC
     unsafe private void _DisposeRelease()
     {
       RangeInf_delete(_pInst);
+      _pInst = null;
     }
     unsafe private void _finalRelease()
     {

@@ -41,6 +41,8 @@ namespace PRIVARA.OrderController.PIC
                 Module1.px((void*)__Ptr[index].pszManufacture);
             }
             Module1.px((void*)__Ptr);
+            __Ptr = null;
+            __Count = 0;
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -88,10 +90,11 @@ namespace PRIVARA.OrderController.PIC
         [HandleProcessCorruptedStateExceptions]
         unsafe protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // Both branches free the same pointer; a second Dispose call frees it again.
+            // Both branches free the same pointer; it is cleared, so a second Dispose frees nothing.
             if (disposing)
             {
                 Module1.px((void*)Ptr);
+                Ptr = null;
             }
             else
             {

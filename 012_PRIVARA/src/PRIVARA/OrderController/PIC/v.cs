@@ -45,6 +45,7 @@ namespace PRIVARA.OrderController.PIC
             if (disposing)
             {
                 Module1.delete((void*)_pInst);
+                _pInst = null;
             }
             else
             {
