@@ -273,6 +273,9 @@ namespace PRIVARA.OrderController
                             this.UpdatePreset(new object[] { view["BACK_PRINT_ID"] },
                                               new object[] { this.CurrentFormatName, this.CurrentList1.ToDBString(), this.CurrentList2.ToDBString() },
                                               selectionChanging);
+
+                            // Edits that could not be stored stay pending, so the caller must abort.
+                            if (this.Dirty) result = MessageBoxResult.Cancel;
                         }
                     }
                 }
