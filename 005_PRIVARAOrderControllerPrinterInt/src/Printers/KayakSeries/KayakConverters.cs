@@ -179,7 +179,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 					 Qualities = (((p1.eSupprotInfo & 0x0000000000000001) == 0 ? 0 : PrintQualities.Normal)
 					 			| ((p1.eSupprotInfo & 0x0000000000000002) != 0 ? PrintQualities.High : 0)),
 					 BackPrint = (p1.eSupprotInfo & 0x0000000100000000) != 0,
-					 SurfaceName = in_Papers.FirstOrDefault(p => p.SysSurface == p1.ePaperKind).SurfaceName,
+					 SurfaceName = in_Papers.Where(p => p.SysSurface == p1.ePaperKind).Select(p => p.SurfaceName).FirstOrDefault(),
 				 }).GroupBy(p2 => p2.AppSurface, p3 => p3).Select(p4 => p4.FirstOrDefault()).OrderBy(p5 => p5.AppSurface);
 
 			return dest.ToArray();
