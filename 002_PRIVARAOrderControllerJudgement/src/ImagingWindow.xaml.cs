@@ -624,8 +624,13 @@ namespace PRIVARA.OrderController.Judgement
 
                 // The property is looked up by name from the selected enum member, so the names Y,
                 // M, C and D in YmcdCountIndex must stay identical to the int properties of
-                // CorrectionParamYmcd. A rename turns prop into null and the next line throws.
+                // CorrectionParamYmcd. Count (selected by F2) has no property, so keys 0 and 2
+                // then do nothing.
                 var prop = typeof(CorrectionParamYmcd).GetProperty(_ymcd.Selected.ToString());
+                if (prop == null)
+                {
+                    return;
+                }
                 var current = (int)prop.GetValue(ImageSourceController.Parameter.Ymcd, null);
                 // The stepped YMCD change snaps the value to a multiple of Step. Example with Step
                 // 2: 4 with +1 gives 6; 5 with +1 gives 5 - 1 + 2 = 6; 5 with -1 gives 4, so an
@@ -638,11 +643,11 @@ namespace PRIVARA.OrderController.Judgement
                 }
                 else if (multiplier > 0)
                 {
-                    current = current - (current % stepDefault) + stepDefault * multiplier;
+                    current = current - ((current % stepDefault) + stepDefault) % stepDefault + stepDefault * multiplier;
                 }
                 else
                 {
-                    current = current - (current % stepDefault);
+                    current = current - ((current % stepDefault) + stepDefault) % stepDefault;
                 }
                 prop.SetValue(ImageSourceController.Parameter.Ymcd, current, null);
                 return;
