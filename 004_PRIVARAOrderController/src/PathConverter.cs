@@ -13,8 +13,8 @@ namespace PRIVARA.OrderController {
             string root_folder = App.Current.AppConfig.OrderDataFolder;
 
             if (false == string.IsNullOrEmpty(in_fullPath)) {
-                // The search starts at index 2, so the order number is the text between the third
-                // character and the next backslash, e.g. "C:\123\a.jpg" gives "123".
+                // Stored paths are relative, so the search starts at index 2, past ".\", and the
+                // order number is the text up to the next backslash, e.g. ".\123\a.jpg" gives "123".
                 int pos = in_fullPath.IndexOf("\\", 2);
 
                 if (-1 != pos) {
