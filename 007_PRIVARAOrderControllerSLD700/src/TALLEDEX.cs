@@ -260,9 +260,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				// Dispose deletes _pInst and clears it, so a second Dispose call does not pass the
 				// same pointer to delete again.
@@ -280,7 +280,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -353,9 +353,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				_inst.Dispose();
 			}
@@ -363,7 +363,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -412,9 +412,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Free();
 			}
@@ -426,7 +426,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -899,9 +899,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				ClearDelegates();
 			}
@@ -913,7 +913,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
