@@ -17,7 +17,7 @@ namespace PRIVARA.OrderController.SLD700
             __EventTime        = time[0] == 0 ? default(DateTime) : new DateTime(time[0], time[1], time[3], time[4], time[5], time[6], time[7]);
             __IsEventOccurred  = (EventFlag)(*(Int32*)((byte*)in_obj + 28));              // +28
             __IsResetRequired  = (EventFlag)(*(Int32*)((byte*)in_obj + 32));              // +32
-            __EventParameter   = Module1.kn((Int32*)((byte*)in_obj + 36), 4);             // +36
+            __EventParameter   = Module1.ReadInt32Array((Int32*)((byte*)in_obj + 36), 4);             // +36
         }
 
         #endregion

@@ -68,10 +68,10 @@ namespace PRIVARA.OrderController.SLD700
                 string lcs_work;
                 lcs_work = __ModelName;
                 // The model field is 32 UTF-16 chars at byte 0.
-                Module1.kl((char*)_inst.Ptr, 32, lcs_work);
+                Module1.WriteString((char*)_inst.Ptr, 32, lcs_work);
                 lcs_work = __SerialNumber;
                 // The serial field starts 32*2 = 64 bytes in, right after the model field.
-                Module1.kl((char*)((IntPtr) _inst.Ptr + 32*2), 32, lcs_work);
+                Module1.WriteString((char*)((IntPtr) _inst.Ptr + 32*2), 32, lcs_work);
                 return _inst.Ptr;
             }
         }
@@ -160,7 +160,7 @@ namespace PRIVARA.OrderController.SLD700
             get {
                 string lcs_work;
                 lcs_work = __FirmwareVersion;
-                Module1.kl((char*)_inst.Ptr, 32, lcs_work);
+                Module1.WriteString((char*)_inst.Ptr, 32, lcs_work);
                 FirmwareVersionMatching le_work;
                 le_work = __VersionStatus;
                 *(Int32*)((IntPtr) _inst.Ptr + 32*2) = (Int32)le_work;
@@ -344,14 +344,14 @@ namespace PRIVARA.OrderController.SLD700
                 Int32[] lnc_work;
                 lnc_work = __InkRemainingAmount;
                 // Copies the managed array into the 8 native slots before exposing the block.
-                Module1.km((Int32*)_inst.Ptr, 8, lnc_work);
+                Module1.WriteInt32Array((Int32*)_inst.Ptr, 8, lnc_work);
                 return _inst.Ptr;
             }
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
 	        // Replaces the array with a new one read from the 8 native slots.
-	        __InkRemainingAmount = Module1.kn((Int32*)_inst.Ptr, 8);
+	        __InkRemainingAmount = Module1.ReadInt32Array((Int32*)_inst.Ptr, 8);
         }
 
         #region IDisposable 実装

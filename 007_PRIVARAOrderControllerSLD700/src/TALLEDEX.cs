@@ -179,10 +179,10 @@ namespace PRIVARA.OrderController.SLD700
 			__byAPGPosition = *(byte*)((byte*)in_obj + 72);
 			// Each array read creates a fresh managed array, so later native writes do not change
 			// arrays already handed out.
-			__bySkew = Module1.kp((byte*)in_obj + 1, 7);
-			__sPaperFeed = Module1.kq((short*)((byte*)in_obj + 10), 7);
-			__sSSparam = Module1.kq((short*)((byte*)in_obj + 24), 7);
-			__uBRSOffset = Module1.kr((uint*)((byte*)in_obj + 104), 2);
+			__bySkew = Module1.ReadByteArray((byte*)in_obj + 1, 7);
+			__sPaperFeed = Module1.ReadInt16Array((short*)((byte*)in_obj + 10), 7);
+			__sSSparam = Module1.ReadInt16Array((short*)((byte*)in_obj + 24), 7);
+			__uBRSOffset = Module1.ReadUInt32Array((uint*)((byte*)in_obj + 104), 2);
 			// Reads 4 rows of 2 shorts from offset 40, 16 bytes in all; the user setting block
 			// starts right after it at 56.
 			__sBiDParam = mdc_source((short*)((byte*)in_obj + 40), 4, 2);
@@ -206,7 +206,7 @@ namespace PRIVARA.OrderController.SLD700
 				short* current = in_src;
 				do
 				{
-					array[index] = Module1.kq(current, in_count2);
+					array[index] = Module1.ReadInt16Array(current, in_count2);
 					index++;
 					// Pointer arithmetic on short* advances by elements, not bytes, so each row
 					// moves 2 * in_count2 bytes.
@@ -230,7 +230,7 @@ namespace PRIVARA.OrderController.SLD700
 				byte* current = in_src;
 				do
 				{
-					array[index] = Module1.kp(current, in_count2);
+					array[index] = Module1.ReadByteArray(current, in_count2);
 					index++;
 					current += in_count2;
 				}

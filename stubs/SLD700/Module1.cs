@@ -1,5 +1,5 @@
 // Stand-in for the C++/CLI global functions of the SLD700 wrapper (the C runtime's operator new and
-// delete, memcpy_s, the Windows module loader and the wrapper's copy helpers kl..kr), which a C#
+// delete, memcpy_s, the Windows module loader and the wrapper's Write*/Read* copy helpers), which a C#
 // build has no source for. Compiled into 007 because the wrapper calls them as Module1.*.
 using System;
 using System.IO;
@@ -49,7 +49,7 @@ internal static unsafe class Module1
     }
 
     /// <summary>Copies a managed string into a fixed UTF-16 field of in_count chars, cut to fit the terminator.</summary>
-    internal static void kl(char* in_dest, int in_count, string in_src)
+    internal static void WriteString(char* in_dest, int in_count, string in_src)
     {
         string text = in_src ?? string.Empty;
         int length = Math.Min(text.Length, in_count - 1);
@@ -58,34 +58,34 @@ internal static unsafe class Module1
     }
 
     /// <summary>Copies a managed array into in_count native ints; a null array copies nothing.</summary>
-    internal static void km(int* in_dest, int in_count, int[] in_src)
+    internal static void WriteInt32Array(int* in_dest, int in_count, int[] in_src)
     {
         if (in_src == null) return;
         for (int i = 0; i < Math.Min(in_count, in_src.Length); i++) in_dest[i] = in_src[i];
     }
 
-    internal static int[] kn(int* in_src, int in_count)
+    internal static int[] ReadInt32Array(int* in_src, int in_count)
     {
         var array = new int[in_count];
         for (int i = 0; i < in_count; i++) array[i] = in_src[i];
         return array;
     }
 
-    internal static byte[] kp(byte* in_src, int in_count)
+    internal static byte[] ReadByteArray(byte* in_src, int in_count)
     {
         var array = new byte[in_count];
         for (int i = 0; i < in_count; i++) array[i] = in_src[i];
         return array;
     }
 
-    internal static short[] kq(short* in_src, int in_count)
+    internal static short[] ReadInt16Array(short* in_src, int in_count)
     {
         var array = new short[in_count];
         for (int i = 0; i < in_count; i++) array[i] = in_src[i];
         return array;
     }
 
-    internal static uint[] kr(uint* in_src, int in_count)
+    internal static uint[] ReadUInt32Array(uint* in_src, int in_count)
     {
         var array = new uint[in_count];
         for (int i = 0; i < in_count; i++) array[i] = in_src[i];

@@ -100,10 +100,10 @@ internal static unsafe class PSM_SDKLib
             int count = Math.Min(*io_pCount, _registered.Length);
             for (int i = 0; i < count; i++)
             {
-                Module1.kl(io_pPrinters[i].szPrinterName, 256, _registered[i].Name);
-                Module1.kl(io_pPrinters[i].szModelName, 32, _registered[i].Model);
-                Module1.kl(io_pPrinters[i].szSerialNo, 32, _registered[i].SerialNo);
-                Module1.kl(io_pPrinters[i].szUSBID, 32, _registered[i].UsbId);
+                Module1.WriteString(io_pPrinters[i].szPrinterName, 256, _registered[i].Name);
+                Module1.WriteString(io_pPrinters[i].szModelName, 32, _registered[i].Model);
+                Module1.WriteString(io_pPrinters[i].szSerialNo, 32, _registered[i].SerialNo);
+                Module1.WriteString(io_pPrinters[i].szUSBID, 32, _registered[i].UsbId);
             }
         }
         *io_pCount = io_pPrinters == null ? _registered.Length : Math.Min(*io_pCount, _registered.Length);
@@ -205,7 +205,7 @@ internal static unsafe class PSM_SDKLib
     internal static int PSM_GetSDKVersion(PSM_SDKVERSIONINFO* out_pVersion)
     {
         if (out_pVersion == null) return PARAMETER_ERROR;
-        Module1.kl(out_pVersion->szSDKVersionInfo, 32, "2.0.0.0");
+        Module1.WriteString(out_pVersion->szSDKVersionInfo, 32, "2.0.0.0");
         return NO_ERROR;
     }
 
@@ -353,7 +353,7 @@ internal static unsafe class PSM_SDKLib
         if (session != null)
         {
             var info = new PSM_PRINTCOMPLETIONINFO { pPrinterHandle = in_job.Handle, nNumber = in_job.Printed };
-            Module1.kl(info.szDocumentName, 128, in_job.DocumentName);
+            Module1.WriteString(info.szDocumentName, 128, in_job.DocumentName);
             Notify(session.NotifyCompletion, info);
             bool idle;
             lock (_sync) idle = session.Printer.Pending == 0;
