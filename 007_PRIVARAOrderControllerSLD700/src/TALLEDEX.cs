@@ -185,11 +185,11 @@ namespace PRIVARA.OrderController.SLD700
 			__uBRSOffset = Module1.ReadUInt32Array((uint*)((byte*)in_obj + 104), 2);
 			// Reads 4 rows of 2 shorts from offset 40, 16 bytes in all; the user setting block
 			// starts right after it at 56.
-			__sBiDParam = mdc_source((short*)((byte*)in_obj + 40), 4, 2);
-			__sBiDUserSetting = mdc_source((short*)((byte*)in_obj + 56), 4, 2);
+			__sBiDParam = ReadInt16Rows((short*)((byte*)in_obj + 40), 4, 2);
+			__sBiDUserSetting = ReadInt16Rows((short*)((byte*)in_obj + 56), 4, 2);
 			// Reads 4 rows of 7 bytes from offset 73, ending at byte 100, before the BRS offsets
 			// at 104.
-			__byHeaterParam = mde_source((byte*)in_obj + 73, 4, 7);
+			__byHeaterParam = ReadByteRows((byte*)in_obj + 73, 4, 7);
 		}
 
 		/// <summary>
@@ -197,7 +197,7 @@ namespace PRIVARA.OrderController.SLD700
 		/// Row i starts at in_src + i * in_count2 shorts, so 4 x 2 reads 8 shorts. A zero in_count1
 		/// returns an empty outer array without touching in_src.
 		/// </summary>
-		private unsafe short[][] mdc_source(short* in_src, int in_count1, int in_count2)
+		private unsafe short[][] ReadInt16Rows(short* in_src, int in_count1, int in_count2)
 		{
 			short[][] array = new short[in_count1][];
 			int index = 0;
@@ -218,10 +218,10 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		/// <summary>
-		/// Byte counterpart of mdc_source: row i starts at in_src + i * in_count2 bytes, so 4 x 7
+		/// Byte counterpart of ReadInt16Rows: row i starts at in_src + i * in_count2 bytes, so 4 x 7
 		/// reads 28 bytes.
 		/// </summary>
-		private unsafe byte[][] mde_source(byte* in_src, int in_count1, int in_count2)
+		private unsafe byte[][] ReadByteRows(byte* in_src, int in_count1, int in_count2)
 		{
 			byte[][] array = new byte[in_count1][];
 			int index = 0;
