@@ -752,17 +752,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyEventDelegate)obj;
+			return (NotifyEventDelegate)sender;
 		}
 
 		private NotifyCompletionDelegate to_NotifyCompletionDelegate(IntPtr in_handle, DelegateType in_type)
@@ -772,17 +762,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyCompletionDelegate)obj;
+			return (NotifyCompletionDelegate)sender;
 		}
 
 		private NotifyMaintenanceCompletionDelegate to_NotifyMaintenanceCompletionDelegate(IntPtr in_handle, DelegateType in_type)
@@ -792,17 +772,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyMaintenanceCompletionDelegate)obj;
+			return (NotifyMaintenanceCompletionDelegate)sender;
 		}
 
 		private NofityInitializeCompletionDelegate to_NofityInitializeCompletionDelegate(IntPtr in_handle, DelegateType in_type)
@@ -812,17 +782,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NofityInitializeCompletionDelegate)obj;
+			return (NofityInitializeCompletionDelegate)sender;
 		}
 
 		private NotifyPrintCompletionExDelegate to_NotifyPrintCompletionExDelegate(IntPtr in_handle, DelegateType in_type)
@@ -832,17 +792,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyPrintCompletionExDelegate)obj;
+			return (NotifyPrintCompletionExDelegate)sender;
 		}
 
 		private OptionalPrintDrawDelegate to_OptionalPrintDrawDelegate(IntPtr in_handle, DelegateType in_type)
@@ -852,17 +802,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (OptionalPrintDrawDelegate)obj;
+			return (OptionalPrintDrawDelegate)sender;
 		}
 
 		private NotifyStateChangeDelegate to_NotifyStateChangeDelegate(IntPtr in_handle, DelegateType in_type)
@@ -872,17 +812,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyStateChangeDelegate)obj;
+			return (NotifyStateChangeDelegate)sender;
 		}
 
 		/// <summary>
