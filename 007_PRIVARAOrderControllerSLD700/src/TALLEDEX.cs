@@ -328,8 +328,7 @@ namespace PRIVARA.OrderController.SLD700
 		{
 			get
 			{
-				byte nMediaIndex = this.__nMediaIndex;
-				*(byte*)_inst.Ptr = nMediaIndex;
+				*(byte*)_inst.Ptr = this.__nMediaIndex;
 				return _inst.Ptr;
 			}
 		}
@@ -341,8 +340,7 @@ namespace PRIVARA.OrderController.SLD700
 		/// </summary>
 		public virtual unsafe void Synchronize()
 		{
-			PSM_MEDIA_TABLE_REQUEST* ptr = _inst.Ptr;
-			this.__nMediaIndex = *(byte*)ptr;
+			this.__nMediaIndex = *(byte*)_inst.Ptr;
 			// Updates the existing MediaTableInfo instead of replacing it, so callers holding
 			// stInfo see the new values.
 			__stInfo.Set((PSM_MEDIA_TABLE_INFO*)((byte*)_inst.Ptr + 4));
@@ -677,19 +675,18 @@ namespace PRIVARA.OrderController.SLD700
 			unsafe
 			{
 				object obj = new object();
-				IntPtr intPtr3;
+				IntPtr handle;
 				if (in_eChangeObject == 0)
 				{
-					IntPtr intPtr = (IntPtr)in_pChangeInfo;
-					void* ptr = intPtr.ToPointer();
-					PrinterStateChangeInfo printerStateChangeInfo = (PrinterStateChangeInfo)(obj = new PrinterStateChangeInfo((PSM_PRINTER_STATE_CHANGE_INFO*)ptr));
-					intPtr3 = printerStateChangeInfo.pPrinterHandle;
+					PrinterStateChangeInfo printerStateChangeInfo = new PrinterStateChangeInfo((PSM_PRINTER_STATE_CHANGE_INFO*)(void*)in_pChangeInfo);
+					obj = printerStateChangeInfo;
+					handle = printerStateChangeInfo.pPrinterHandle;
 				}
 				else
 				{
-					intPtr3 = (IntPtr)0L;
+					handle = IntPtr.Zero;
 				}
-				to_NotifyStateChangeDelegate(intPtr3, DelegateType.NotifyStateChange)?.Invoke((StateChangeObject)in_eChangeObject, obj);
+				to_NotifyStateChangeDelegate(handle, DelegateType.NotifyStateChange)?.Invoke((StateChangeObject)in_eChangeObject, obj);
 			}
 		}
 
