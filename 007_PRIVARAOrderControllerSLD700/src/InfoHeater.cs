@@ -32,8 +32,7 @@ namespace PRIVARA.OrderController.SLD700
         {
             get
             {
-                Heater __l1 = __eHeater;
-                *(Int32*)(_inst.Ptr + 0) = (Int32)__l1;
+                *(Int32*)_inst.Ptr = (Int32)__eHeater;
 
                 return (void*)_inst.Ptr;
             }

@@ -58,12 +58,9 @@ namespace PRIVARA.OrderController.SLD700
         {
             get
             {
-                Int32 __l1 = __nPaperType;
-                *(Int32*)((byte*)_inst.Ptr + 0) = __l1;
-                PaperWidthID __l2 = __ePaperWidth;
-                *(Int32*)((byte*)_inst.Ptr + 4) = (Int32)__l2;
-                PFValue __l3 = __ePf;
-                *(Int32*)((byte*)_inst.Ptr + 8) = (Int32)__l3;
+                *(Int32*)((byte*)_inst.Ptr + 0) = __nPaperType;
+                *(Int32*)((byte*)_inst.Ptr + 4) = (Int32)__ePaperWidth;
+                *(Int32*)((byte*)_inst.Ptr + 8) = (Int32)__ePf;
 
                 // The caller gets the handle's own memory, which is valid only until Dispose frees
                 // it.

@@ -32,8 +32,7 @@ namespace PRIVARA.OrderController.SLD700
 		{
 			get
 			{
-				PeriodNozzleCheck __l1 = __ePeriodNozzleCheck;
-				*(Int32*)(_inst.Ptr + 0) = (Int32)__l1;
+				*(Int32*)_inst.Ptr = (Int32)__ePeriodNozzleCheck;
 
 				return (void*)_inst.Ptr;
 			}

@@ -37,8 +37,7 @@ namespace PRIVARA.OrderController.SLD700
         {
             get
             {
-                STM __l1 = __eSTM;
-                *(Int32*)(_inst.Ptr + 0) = (Int32)__l1;
+                *(Int32*)_inst.Ptr = (Int32)__eSTM;
 
                 return (void*)_inst.Ptr;
             }

@@ -45,13 +45,11 @@ namespace PRIVARA.OrderController.SLD700
         {
             get
             {
-                String __l1 = __szFilePath;
                 // The path field starts at +0. The name field starts at +520, which is 260 UTF-16
                 // chars, so the limit of 259 leaves room for a terminator.
-                Module1.WriteString((Char*)(_inst.Ptr + 0), 259, __l1);
-                String __l2 = __szJobName;
+                Module1.WriteString((Char*)(_inst.Ptr + 0), 259, __szFilePath);
                 // The name is written at byte offset 520 with a limit of 32.
-                Module1.WriteString((Char*)((byte*)_inst.Ptr + 520), 32, __l2);
+                Module1.WriteString((Char*)((byte*)_inst.Ptr + 520), 32, __szJobName);
 
                 return (void*)_inst.Ptr;
             }

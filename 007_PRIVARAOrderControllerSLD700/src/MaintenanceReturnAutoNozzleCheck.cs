@@ -32,8 +32,7 @@ namespace PRIVARA.OrderController.SLD700
         {
             get
             {
-                NozzleCheckResult __l1 = __Head;
-                *(Int32*)(_inst.Ptr + 0) = (Int32)__l1;
+                *(Int32*)_inst.Ptr = (Int32)__Head;
 
                 return (void*)_inst.Ptr;
             }
