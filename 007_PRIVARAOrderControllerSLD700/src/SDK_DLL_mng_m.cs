@@ -65,13 +65,10 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                string lcs_work;
-                lcs_work = __ModelName;
                 // The model field is 32 UTF-16 chars at byte 0.
-                Module1.WriteString((char*)_inst.Ptr, 32, lcs_work);
-                lcs_work = __SerialNumber;
+                Module1.WriteString((char*)_inst.Ptr, 32, __ModelName);
                 // The serial field starts 32*2 = 64 bytes in, right after the model field.
-                Module1.WriteString((char*)((IntPtr) _inst.Ptr + 32*2), 32, lcs_work);
+                Module1.WriteString((char*)((IntPtr) _inst.Ptr + 32*2), 32, __SerialNumber);
                 return _inst.Ptr;
             }
         }
@@ -158,12 +155,8 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                string lcs_work;
-                lcs_work = __FirmwareVersion;
-                Module1.WriteString((char*)_inst.Ptr, 32, lcs_work);
-                FirmwareVersionMatching le_work;
-                le_work = __VersionStatus;
-                *(Int32*)((IntPtr) _inst.Ptr + 32*2) = (Int32)le_work;
+                Module1.WriteString((char*)_inst.Ptr, 32, __FirmwareVersion);
+                *(Int32*)((IntPtr) _inst.Ptr + 32*2) = (Int32)__VersionStatus;
                 return _inst.Ptr;
             }
         }
@@ -254,13 +247,9 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __PaperType;
-                *(Int32*)_inst.Ptr = li_work;
-                li_work = __PaperRemaining;
-                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = li_work;
-                li_work = __PaperWidth;
-                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = li_work;
+                *(Int32*)_inst.Ptr = __PaperType;
+                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = __PaperRemaining;
+                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = __PaperWidth;
                 return _inst.Ptr;
             }
         }
@@ -341,10 +330,8 @@ namespace PRIVARA.OrderController.SLD700
         }
         public virtual unsafe void* Ptr {
             get {
-                Int32[] lnc_work;
-                lnc_work = __InkRemainingAmount;
                 // Copies the managed array into the 8 native slots before exposing the block.
-                Module1.WriteInt32Array((Int32*)_inst.Ptr, 8, lnc_work);
+                Module1.WriteInt32Array((Int32*)_inst.Ptr, 8, __InkRemainingAmount);
                 return _inst.Ptr;
             }
         }
@@ -416,9 +403,7 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __MaintenanceTank;
-                *(Int32*)_inst.Ptr = li_work;
+                *(Int32*)_inst.Ptr = __MaintenanceTank;
                 return _inst.Ptr;
             }
         }
@@ -582,9 +567,7 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                BuzzerState le_work;
-                le_work = __Buzzer;
-                *(Int32*)_inst.Ptr = (Int32)le_work;
+                *(Int32*)_inst.Ptr = (Int32)__Buzzer;
                 return _inst.Ptr;
             }
         }
@@ -657,9 +640,7 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                EnergySavingTime le_work;
-                le_work = __EnergySaving;
-                *(Int32*)_inst.Ptr = (Int32)le_work;
+                *(Int32*)_inst.Ptr = (Int32)__EnergySaving;
                 return _inst.Ptr;
             }
         }
@@ -733,9 +714,7 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __TotalNumberPrint;
-                *(Int32*)_inst.Ptr = li_work;
+                *(Int32*)_inst.Ptr = __TotalNumberPrint;
                 return _inst.Ptr;
             }
         }
@@ -824,15 +803,9 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __PaperType;
-                *(Int32*)_inst.Ptr = li_work;
-                QualityType le_work;
-                le_work = __Quality;
-                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = (Int32)le_work;
-                GapValue le_gap;
-                le_gap = __Gap;
-                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = (Int32)le_gap;
+                *(Int32*)_inst.Ptr = __PaperType;
+                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = (Int32)__Quality;
+                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = (Int32)__Gap;
                 return _inst.Ptr;
             }
         }
