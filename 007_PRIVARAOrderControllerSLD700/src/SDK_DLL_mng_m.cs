@@ -258,9 +258,7 @@ namespace PRIVARA.OrderController.SLD700
         /// Reads the fields back in the same order and at the same offsets that Ptr writes them.
         /// </summary>
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_PAPER* lo_work;
-	        lo_work = _inst.Ptr;
-	        __PaperType = *(Int32*)lo_work;
+	        __PaperType = *(Int32*)_inst.Ptr;
 	        __PaperRemaining = *(Int32*)((IntPtr)_inst.Ptr+1*sizeof(Int32));
 	        __PaperWidth = *(Int32*)((IntPtr)_inst.Ptr+2*sizeof(Int32));
         }
@@ -412,9 +410,7 @@ namespace PRIVARA.OrderController.SLD700
         /// Reads the single Int32 back from byte 0.
         /// </summary>
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_MAINTENANCETANK* lo_work;
-	        lo_work = _inst.Ptr;
-	        __MaintenanceTank = *(Int32*)lo_work;
+	        __MaintenanceTank = *(Int32*)_inst.Ptr;
         }
 
         #region IDisposable 実装
@@ -573,10 +569,8 @@ namespace PRIVARA.OrderController.SLD700
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_BUZZER* lo_work;
-	        lo_work = _inst.Ptr;
 	        // The native Int32 is cast to the enum unchecked.
-	        __Buzzer = (BuzzerState)(*(Int32*)lo_work);
+	        __Buzzer = (BuzzerState)(*(Int32*)_inst.Ptr);
         }
 
         #region IDisposable 実装
@@ -646,10 +640,8 @@ namespace PRIVARA.OrderController.SLD700
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_ENERGYSAVING* lo_work;
-	        lo_work = _inst.Ptr;
 	        // Any Int32 the native side holds becomes an enum value, named or not.
-	        __EnergySaving = (EnergySavingTime)(*(Int32*)lo_work);
+	        __EnergySaving = (EnergySavingTime)(*(Int32*)_inst.Ptr);
         }
 
         #region IDisposable 実装
@@ -720,10 +712,8 @@ namespace PRIVARA.OrderController.SLD700
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_TOTALNUMBERPRINT* lo_work;
-	        lo_work = _inst.Ptr;
 	        // Reads the count from byte 0.
-	        __TotalNumberPrint = *(Int32*)lo_work;
+	        __TotalNumberPrint = *(Int32*)_inst.Ptr;
         }
 
         #region IDisposable 実装
