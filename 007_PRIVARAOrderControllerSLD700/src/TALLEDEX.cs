@@ -676,7 +676,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				object obj = new object();
 				IntPtr handle;
-				if (in_eChangeObject == 0)
+				if (in_eChangeObject == (int)StateChangeObject.PrinterStatus)
 				{
 					PrinterStateChangeInfo printerStateChangeInfo = new PrinterStateChangeInfo((PSM_PRINTER_STATE_CHANGE_INFO*)(void*)in_pChangeInfo);
 					obj = printerStateChangeInfo;
