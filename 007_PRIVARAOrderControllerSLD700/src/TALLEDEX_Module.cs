@@ -27,9 +27,6 @@ namespace PRIVARA.OrderController.SLD700
 		OK
 	}
 	/// <summary>
-	/// Members are ordinal positions starting at 0, not minute counts; Minute30 is 4.
-	/// </summary>
-	/// <summary>
 	/// Event codes the print engine tells apart: a third-party ink cartridge.
 	/// </summary>
 	public enum EventCode
@@ -59,6 +56,9 @@ namespace PRIVARA.OrderController.SLD700
 	public enum PFValue
 	{
 	}
+	/// <summary>
+	/// Members are ordinal positions starting at 0, not minute counts; Minute30 is 4.
+	/// </summary>
 	public enum EnergySavingTime
 	{
 		Minute0,
