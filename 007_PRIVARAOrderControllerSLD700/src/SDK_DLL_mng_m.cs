@@ -65,13 +65,10 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                string lcs_work;
-                lcs_work = __ModelName;
                 // The model field is 32 UTF-16 chars at byte 0.
-                Module1.kl((char*)_inst.Ptr, 32, lcs_work);
-                lcs_work = __SerialNumber;
+                Module1.WriteString((char*)_inst.Ptr, 32, __ModelName);
                 // The serial field starts 32*2 = 64 bytes in, right after the model field.
-                Module1.kl((char*)((IntPtr) _inst.Ptr + 32*2), 32, lcs_work);
+                Module1.WriteString((char*)((IntPtr) _inst.Ptr + 32*2), 32, __SerialNumber);
                 return _inst.Ptr;
             }
         }
@@ -158,12 +155,8 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                string lcs_work;
-                lcs_work = __FirmwareVersion;
-                Module1.kl((char*)_inst.Ptr, 32, lcs_work);
-                FirmwareVersionMatching le_work;
-                le_work = __VersionStatus;
-                *(Int32*)((IntPtr) _inst.Ptr + 32*2) = (Int32)le_work;
+                Module1.WriteString((char*)_inst.Ptr, 32, __FirmwareVersion);
+                *(Int32*)((IntPtr) _inst.Ptr + 32*2) = (Int32)__VersionStatus;
                 return _inst.Ptr;
             }
         }
@@ -254,13 +247,9 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __PaperType;
-                *(Int32*)_inst.Ptr = li_work;
-                li_work = __PaperRemaining;
-                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = li_work;
-                li_work = __PaperWidth;
-                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = li_work;
+                *(Int32*)_inst.Ptr = __PaperType;
+                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = __PaperRemaining;
+                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = __PaperWidth;
                 return _inst.Ptr;
             }
         }
@@ -269,9 +258,7 @@ namespace PRIVARA.OrderController.SLD700
         /// Reads the fields back in the same order and at the same offsets that Ptr writes them.
         /// </summary>
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_PAPER* lo_work;
-	        lo_work = _inst.Ptr;
-	        __PaperType = *(Int32*)lo_work;
+	        __PaperType = *(Int32*)_inst.Ptr;
 	        __PaperRemaining = *(Int32*)((IntPtr)_inst.Ptr+1*sizeof(Int32));
 	        __PaperWidth = *(Int32*)((IntPtr)_inst.Ptr+2*sizeof(Int32));
         }
@@ -341,17 +328,15 @@ namespace PRIVARA.OrderController.SLD700
         }
         public virtual unsafe void* Ptr {
             get {
-                Int32[] lnc_work;
-                lnc_work = __InkRemainingAmount;
                 // Copies the managed array into the 8 native slots before exposing the block.
-                Module1.km((Int32*)_inst.Ptr, 8, lnc_work);
+                Module1.WriteInt32Array((Int32*)_inst.Ptr, 8, __InkRemainingAmount);
                 return _inst.Ptr;
             }
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
 	        // Replaces the array with a new one read from the 8 native slots.
-	        __InkRemainingAmount = Module1.kn((Int32*)_inst.Ptr, 8);
+	        __InkRemainingAmount = Module1.ReadInt32Array((Int32*)_inst.Ptr, 8);
         }
 
         #region IDisposable 実装
@@ -416,9 +401,7 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __MaintenanceTank;
-                *(Int32*)_inst.Ptr = li_work;
+                *(Int32*)_inst.Ptr = __MaintenanceTank;
                 return _inst.Ptr;
             }
         }
@@ -427,9 +410,7 @@ namespace PRIVARA.OrderController.SLD700
         /// Reads the single Int32 back from byte 0.
         /// </summary>
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_MAINTENANCETANK* lo_work;
-	        lo_work = _inst.Ptr;
-	        __MaintenanceTank = *(Int32*)lo_work;
+	        __MaintenanceTank = *(Int32*)_inst.Ptr;
         }
 
         #region IDisposable 実装
@@ -582,18 +563,14 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                BuzzerState le_work;
-                le_work = __Buzzer;
-                *(Int32*)_inst.Ptr = (Int32)le_work;
+                *(Int32*)_inst.Ptr = (Int32)__Buzzer;
                 return _inst.Ptr;
             }
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_BUZZER* lo_work;
-	        lo_work = _inst.Ptr;
 	        // The native Int32 is cast to the enum unchecked.
-	        __Buzzer = (BuzzerState)(*(Int32*)lo_work);
+	        __Buzzer = (BuzzerState)(*(Int32*)_inst.Ptr);
         }
 
         #region IDisposable 実装
@@ -657,18 +634,14 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                EnergySavingTime le_work;
-                le_work = __EnergySaving;
-                *(Int32*)_inst.Ptr = (Int32)le_work;
+                *(Int32*)_inst.Ptr = (Int32)__EnergySaving;
                 return _inst.Ptr;
             }
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_ENERGYSAVING* lo_work;
-	        lo_work = _inst.Ptr;
 	        // Any Int32 the native side holds becomes an enum value, named or not.
-	        __EnergySaving = (EnergySavingTime)(*(Int32*)lo_work);
+	        __EnergySaving = (EnergySavingTime)(*(Int32*)_inst.Ptr);
         }
 
         #region IDisposable 実装
@@ -733,18 +706,14 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __TotalNumberPrint;
-                *(Int32*)_inst.Ptr = li_work;
+                *(Int32*)_inst.Ptr = __TotalNumberPrint;
                 return _inst.Ptr;
             }
         }
         public virtual void Synchronize() { SynchronizeCore(); }
         private unsafe void SynchronizeCore() {
-	        PSM_INFO_TOTALNUMBERPRINT* lo_work;
-	        lo_work = _inst.Ptr;
 	        // Reads the count from byte 0.
-	        __TotalNumberPrint = *(Int32*)lo_work;
+	        __TotalNumberPrint = *(Int32*)_inst.Ptr;
         }
 
         #region IDisposable 実装
@@ -824,15 +793,9 @@ namespace PRIVARA.OrderController.SLD700
         /// </summary>
         public virtual unsafe void* Ptr {
             get {
-                Int32 li_work;
-                li_work = __PaperType;
-                *(Int32*)_inst.Ptr = li_work;
-                QualityType le_work;
-                le_work = __Quality;
-                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = (Int32)le_work;
-                GapValue le_gap;
-                le_gap = __Gap;
-                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = (Int32)le_gap;
+                *(Int32*)_inst.Ptr = __PaperType;
+                *(Int32*)((IntPtr) _inst.Ptr + 1*sizeof(Int32)) = (Int32)__Quality;
+                *(Int32*)((IntPtr) _inst.Ptr + 2*sizeof(Int32)) = (Int32)__Gap;
                 return _inst.Ptr;
             }
         }

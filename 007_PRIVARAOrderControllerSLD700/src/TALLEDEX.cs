@@ -179,17 +179,17 @@ namespace PRIVARA.OrderController.SLD700
 			__byAPGPosition = *(byte*)((byte*)in_obj + 72);
 			// Each array read creates a fresh managed array, so later native writes do not change
 			// arrays already handed out.
-			__bySkew = Module1.kp((byte*)in_obj + 1, 7);
-			__sPaperFeed = Module1.kq((short*)((byte*)in_obj + 10), 7);
-			__sSSparam = Module1.kq((short*)((byte*)in_obj + 24), 7);
-			__uBRSOffset = Module1.kr((uint*)((byte*)in_obj + 104), 2);
+			__bySkew = Module1.ReadByteArray((byte*)in_obj + 1, 7);
+			__sPaperFeed = Module1.ReadInt16Array((short*)((byte*)in_obj + 10), 7);
+			__sSSparam = Module1.ReadInt16Array((short*)((byte*)in_obj + 24), 7);
+			__uBRSOffset = Module1.ReadUInt32Array((uint*)((byte*)in_obj + 104), 2);
 			// Reads 4 rows of 2 shorts from offset 40, 16 bytes in all; the user setting block
 			// starts right after it at 56.
-			__sBiDParam = mdc_source((short*)((byte*)in_obj + 40), 4, 2);
-			__sBiDUserSetting = mdc_source((short*)((byte*)in_obj + 56), 4, 2);
+			__sBiDParam = ReadInt16Rows((short*)((byte*)in_obj + 40), 4, 2);
+			__sBiDUserSetting = ReadInt16Rows((short*)((byte*)in_obj + 56), 4, 2);
 			// Reads 4 rows of 7 bytes from offset 73, ending at byte 100, before the BRS offsets
 			// at 104.
-			__byHeaterParam = mde_source((byte*)in_obj + 73, 4, 7);
+			__byHeaterParam = ReadByteRows((byte*)in_obj + 73, 4, 7);
 		}
 
 		/// <summary>
@@ -197,7 +197,7 @@ namespace PRIVARA.OrderController.SLD700
 		/// Row i starts at in_src + i * in_count2 shorts, so 4 x 2 reads 8 shorts. A zero in_count1
 		/// returns an empty outer array without touching in_src.
 		/// </summary>
-		private unsafe short[][] mdc_source(short* in_src, int in_count1, int in_count2)
+		private unsafe short[][] ReadInt16Rows(short* in_src, int in_count1, int in_count2)
 		{
 			short[][] array = new short[in_count1][];
 			int index = 0;
@@ -206,7 +206,7 @@ namespace PRIVARA.OrderController.SLD700
 				short* current = in_src;
 				do
 				{
-					array[index] = Module1.kq(current, in_count2);
+					array[index] = Module1.ReadInt16Array(current, in_count2);
 					index++;
 					// Pointer arithmetic on short* advances by elements, not bytes, so each row
 					// moves 2 * in_count2 bytes.
@@ -218,10 +218,10 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		/// <summary>
-		/// Byte counterpart of mdc_source: row i starts at in_src + i * in_count2 bytes, so 4 x 7
+		/// Byte counterpart of ReadInt16Rows: row i starts at in_src + i * in_count2 bytes, so 4 x 7
 		/// reads 28 bytes.
 		/// </summary>
-		private unsafe byte[][] mde_source(byte* in_src, int in_count1, int in_count2)
+		private unsafe byte[][] ReadByteRows(byte* in_src, int in_count1, int in_count2)
 		{
 			byte[][] array = new byte[in_count1][];
 			int index = 0;
@@ -230,7 +230,7 @@ namespace PRIVARA.OrderController.SLD700
 				byte* current = in_src;
 				do
 				{
-					array[index] = Module1.kp(current, in_count2);
+					array[index] = Module1.ReadByteArray(current, in_count2);
 					index++;
 					current += in_count2;
 				}
@@ -260,9 +260,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				// Dispose deletes _pInst and clears it, so a second Dispose call does not pass the
 				// same pointer to delete again.
@@ -280,7 +280,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -328,8 +328,7 @@ namespace PRIVARA.OrderController.SLD700
 		{
 			get
 			{
-				byte nMediaIndex = this.__nMediaIndex;
-				*(byte*)_inst.Ptr = nMediaIndex;
+				*(byte*)_inst.Ptr = this.__nMediaIndex;
 				return _inst.Ptr;
 			}
 		}
@@ -341,8 +340,7 @@ namespace PRIVARA.OrderController.SLD700
 		/// </summary>
 		public virtual unsafe void Synchronize()
 		{
-			PSM_MEDIA_TABLE_REQUEST* ptr = _inst.Ptr;
-			this.__nMediaIndex = *(byte*)ptr;
+			this.__nMediaIndex = *(byte*)_inst.Ptr;
 			// Updates the existing MediaTableInfo instead of replacing it, so callers holding
 			// stInfo see the new values.
 			__stInfo.Set((PSM_MEDIA_TABLE_INFO*)((byte*)_inst.Ptr + 4));
@@ -353,9 +351,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				_inst.Dispose();
 			}
@@ -363,7 +361,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -412,9 +410,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Free();
 			}
@@ -426,7 +424,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -677,19 +675,18 @@ namespace PRIVARA.OrderController.SLD700
 			unsafe
 			{
 				object obj = new object();
-				IntPtr intPtr3;
-				if (in_eChangeObject == 0)
+				IntPtr handle;
+				if (in_eChangeObject == (int)StateChangeObject.PrinterStatus)
 				{
-					IntPtr intPtr = (IntPtr)in_pChangeInfo;
-					void* ptr = intPtr.ToPointer();
-					PrinterStateChangeInfo printerStateChangeInfo = (PrinterStateChangeInfo)(obj = new PrinterStateChangeInfo((PSM_PRINTER_STATE_CHANGE_INFO*)ptr));
-					intPtr3 = printerStateChangeInfo.pPrinterHandle;
+					PrinterStateChangeInfo printerStateChangeInfo = new PrinterStateChangeInfo((PSM_PRINTER_STATE_CHANGE_INFO*)(void*)in_pChangeInfo);
+					obj = printerStateChangeInfo;
+					handle = printerStateChangeInfo.pPrinterHandle;
 				}
 				else
 				{
-					intPtr3 = (IntPtr)0L;
+					handle = IntPtr.Zero;
 				}
-				to_NotifyStateChangeDelegate(intPtr3, DelegateType.NotifyStateChange)?.Invoke((StateChangeObject)in_eChangeObject, obj);
+				to_NotifyStateChangeDelegate(handle, DelegateType.NotifyStateChange)?.Invoke((StateChangeObject)in_eChangeObject, obj);
 			}
 		}
 
@@ -752,17 +749,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyEventDelegate)obj;
+			return (NotifyEventDelegate)sender;
 		}
 
 		private NotifyCompletionDelegate to_NotifyCompletionDelegate(IntPtr in_handle, DelegateType in_type)
@@ -772,17 +759,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyCompletionDelegate)obj;
+			return (NotifyCompletionDelegate)sender;
 		}
 
 		private NotifyMaintenanceCompletionDelegate to_NotifyMaintenanceCompletionDelegate(IntPtr in_handle, DelegateType in_type)
@@ -792,17 +769,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyMaintenanceCompletionDelegate)obj;
+			return (NotifyMaintenanceCompletionDelegate)sender;
 		}
 
 		private NofityInitializeCompletionDelegate to_NofityInitializeCompletionDelegate(IntPtr in_handle, DelegateType in_type)
@@ -812,17 +779,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NofityInitializeCompletionDelegate)obj;
+			return (NofityInitializeCompletionDelegate)sender;
 		}
 
 		private NotifyPrintCompletionExDelegate to_NotifyPrintCompletionExDelegate(IntPtr in_handle, DelegateType in_type)
@@ -832,17 +789,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyPrintCompletionExDelegate)obj;
+			return (NotifyPrintCompletionExDelegate)sender;
 		}
 
 		private OptionalPrintDrawDelegate to_OptionalPrintDrawDelegate(IntPtr in_handle, DelegateType in_type)
@@ -852,17 +799,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (OptionalPrintDrawDelegate)obj;
+			return (OptionalPrintDrawDelegate)sender;
 		}
 
 		private NotifyStateChangeDelegate to_NotifyStateChangeDelegate(IntPtr in_handle, DelegateType in_type)
@@ -872,17 +809,7 @@ namespace PRIVARA.OrderController.SLD700
 			{
 				sender = GetSender(IntPtr.Zero, in_type);
 			}
-			Delegate obj;
-			if (sender == null)
-			{
-				obj = null;
-			}
-			else
-			{
-				Delegate delegate2 = sender;
-				obj = delegate2;
-			}
-			return (NotifyStateChangeDelegate)obj;
+			return (NotifyStateChangeDelegate)sender;
 		}
 
 		/// <summary>
@@ -899,9 +826,9 @@ namespace PRIVARA.OrderController.SLD700
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				ClearDelegates();
 			}
@@ -913,7 +840,7 @@ namespace PRIVARA.OrderController.SLD700
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 	}
