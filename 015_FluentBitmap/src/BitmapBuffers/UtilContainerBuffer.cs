@@ -53,11 +53,11 @@ namespace FluentBitmap.BitmapBuffers
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected unsafe override void Dispose ( [MarshalAs (UnmanagedType.U1)] bool A_0 )
+		protected unsafe override void Dispose ( [MarshalAs (UnmanagedType.U1)] bool disposing )
 		{
 			// Disposing releases through LDispose and the finalizer path through LFinalize; in
 			// both, the base is disposed even if release throws.
-			if ( A_0 )
+			if ( disposing )
 			{
 				try
 				{

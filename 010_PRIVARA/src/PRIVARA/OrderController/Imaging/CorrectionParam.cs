@@ -263,11 +263,11 @@ namespace PRIVARA.OrderController.Imaging
         #region Dispose/Finalize
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        unsafe protected virtual void Dispose(bool A_0)
+        unsafe protected virtual void Dispose(bool disposing)
         {
             // Both branches run delete on _param. Dispose(true) suppresses finalization, so that
             // path releases the block once.
-            if (A_0)
+            if (disposing)
             {
                 if (_param != null)
                 {

@@ -83,9 +83,9 @@ namespace PRIVARA.OrderController.Imaging
         /// Both branches release only the native handle, so disposing and finalizing behave the
         /// same.
         /// </summary>
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 DisposeResizeHandle();
             }

@@ -33,13 +33,13 @@ namespace PRIVARA.OrderController.Imaging
             return _nativeTransform;
         }
 
-        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             if (_nativeTransform == null)
             {
                 return;
             }
-            if (A_0)
+            if (disposing)
             {
                 Module1.DeleteColorTransform(_nativeTransform);
             }
