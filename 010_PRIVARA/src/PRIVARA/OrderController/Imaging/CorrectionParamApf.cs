@@ -987,14 +987,14 @@ namespace PRIVARA.OrderController.Imaging
         /// <summary>
         /// NotifyPropertyChangedイベント発火
         /// </summary>
-        protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+        protected virtual void raise_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Copying the handler into a local first means a subscriber removed on another thread
             // cannot turn the null check and the call into a null invocation.
             PropertyChangedEventHandler l_eventHandler = this.PropertyChanged;
             if (l_eventHandler != null)
             {
-                l_eventHandler(value0, value1);
+                l_eventHandler(sender, e);
             }
         }
 

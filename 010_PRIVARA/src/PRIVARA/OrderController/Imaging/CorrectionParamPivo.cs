@@ -183,12 +183,12 @@ namespace PRIVARA.OrderController.Imaging
         }
 
         public virtual event PropertyChangedEventHandler PropertyChanged;
-        protected virtual void raise_PropertyChanged(Object value0, PropertyChangedEventArgs value1)
+        protected virtual void raise_PropertyChanged(Object sender, PropertyChangedEventArgs e)
         {
             PropertyChangedEventHandler tempSubscribers = this.PropertyChanged;
             if (tempSubscribers != null)
             {
-                tempSubscribers.Invoke(value0, value1);
+                tempSubscribers.Invoke(sender, e);
             }
         }
         public void OnPropertyChanged(string propertyName)

@@ -256,7 +256,7 @@ namespace PRIVARA.OrderController.Imaging
 		 
 		 public virtual event PropertyChangedEventHandler PropertyChanged ;
 
-		 protected virtual void raise_PropertyChanged ( object value0 ,  PropertyChangedEventArgs value1 )
+		 protected virtual void raise_PropertyChanged ( object sender ,  PropertyChangedEventArgs e )
 		 {
 		 	 // The delegate is read once so a handler removed concurrently cannot cause a null
 		 	 // invocation.
@@ -264,7 +264,7 @@ namespace PRIVARA.OrderController.Imaging
 		 	 tempSubscribers  = PropertyChanged ;
 		 	 if ( tempSubscribers != null )
 		 	 {
-		 	 	 tempSubscribers.Invoke (  value0 ,  value1  )  ;
+		 	 	 tempSubscribers.Invoke (  sender ,  e  )  ;
 		 	 }
 		 }
 

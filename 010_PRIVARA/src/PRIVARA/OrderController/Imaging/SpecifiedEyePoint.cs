@@ -158,12 +158,12 @@ namespace PRIVARA.OrderController.Imaging
         /// Copies the delegate first so a handler removed on another thread between the check and
         /// the call cannot cause a null invocation.
         /// </summary>
-        protected virtual void raise_PropertyChanged(Object value0, PropertyChangedEventArgs value1)
+        protected virtual void raise_PropertyChanged(Object sender, PropertyChangedEventArgs e)
         {
             PropertyChangedEventHandler tempSubscribers = this.PropertyChanged;
             if (tempSubscribers != null)
             {
-                tempSubscribers.Invoke(value0, value1);
+                tempSubscribers.Invoke(sender, e);
             }
         }
         /// <summary>
