@@ -108,10 +108,10 @@ namespace FluentBitmap
             IFluentBitmap<T> self, CorrectionParam param)
             where T : RawBitmapBufferBase
         {
-            var _imageCollection = new ImageCorrection();
+            var correction = new ImageCorrection();
             // Each call creates its own ImageCorrection, so separate chains do not share
             // correction state. The empty string is passed as the final argument.
-            return new FluentApfEffectedBitmap<T, T>(self, _imageCollection, param, String.Empty);
+            return new FluentApfEffectedBitmap<T, T>(self, correction, param, String.Empty);
 
         }
         /// <summary>
@@ -121,8 +121,8 @@ namespace FluentBitmap
             IFluentBitmap<T> self,IFluentBitmap<T> dst, CorrectionParam param)
             where T : RawBitmapBufferBase
         {
-            var _imageCollection = new ImageCorrection();
-            return new FluentApfEffectedBitmap<T, T>(self,dst, _imageCollection, param, String.Empty);
+            var correction = new ImageCorrection();
+            return new FluentApfEffectedBitmap<T, T>(self,dst, correction, param, String.Empty);
 
         }
 

@@ -19,7 +19,7 @@ namespace FluentBitmap.BitmapSources
     /// </summary>
     public class FluentApfEffectedBitmap<T, U> : FluentEffectBitmap<T, U> where T : U where U : RawBitmapBufferBase
     {
-        ImageCorrection _imageCollection;
+        ImageCorrection _imageCorrection;
         CorrectionParam param;
         string samplingPath;
 
@@ -27,13 +27,13 @@ namespace FluentBitmap.BitmapSources
 
         public bool IsSampled
         {
-            get { return _imageCollection.Sampled; }
+            get { return _imageCorrection.Sampled; }
         }
 
         public FluentApfEffectedBitmap(IFluentBitmap<T> origin, ImageCorrection correction, CorrectionParam parameter, string samplingFilePath) :
             base(origin, new ApfEffect<U>(correction, parameter))
         {
-            this._imageCollection = correction;
+            this._imageCorrection = correction;
             this.param = parameter;
             this.samplingPath = samplingFilePath;
 
@@ -44,7 +44,7 @@ namespace FluentBitmap.BitmapSources
         public FluentApfEffectedBitmap(IFluentBitmap<T> origin, IFluentBitmap<T> dst, ImageCorrection correction, CorrectionParam parameter, string samplingFilePath) :
             base(origin,dst, new ApfEffect<U>(correction, parameter))
         {
-            this._imageCollection = correction;
+            this._imageCorrection = correction;
             this.param = parameter;
             this.samplingPath = samplingFilePath;
 

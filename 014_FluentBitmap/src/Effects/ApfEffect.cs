@@ -18,7 +18,7 @@ namespace FluentBitmap.Effects
         /// <summary>
         /// FluentBitmap用の補正をまとめたクラス
         /// </summary>
-        private ImageCorrection _imageCollection;
+        private ImageCorrection _imageCorrection;
 
         /// <summary>
         /// 補正でつかう設定
@@ -49,7 +49,7 @@ namespace FluentBitmap.Effects
         /// </summary>
         public bool IsSampled
         {
-            get { return _imageCollection.Sampled; }
+            get { return _imageCorrection.Sampled; }
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace FluentBitmap.Effects
         /// </summary>
         public bool IsFaceDetected
         {
-            get { return _imageCollection.FaceInfo.FaceNum != 0; }
+            get { return _imageCorrection.FaceInfo.FaceNum != 0; }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace FluentBitmap.Effects
         /// <param name="samplingFilePath">サンプリング用の画像のパス</param>
         public ApfEffect(ImageCorrection correction, CorrectionParam parameter, string samplingFilePath)
         {
-            this._imageCollection = correction;
+            this._imageCorrection = correction;
             this.Param = parameter;
             this.SamplingPath = samplingFilePath;
         }
@@ -129,7 +129,7 @@ namespace FluentBitmap.Effects
 
                 Trace.WriteLine("Do Sampling");
                 Trace.WriteLine(SamplingPath);
-                this._imageCollection.DoSampling(samplingData.BackBuffer, samplingData.PixelWidth, samplingData.PixelHeight, samplingData.BackBufferStride);
+                this._imageCorrection.DoSampling(samplingData.BackBuffer, samplingData.PixelWidth, samplingData.PixelHeight, samplingData.BackBufferStride);
                 samplingData.Unlock();
 
             }
@@ -142,7 +142,7 @@ namespace FluentBitmap.Effects
         public void ClearSampling()
         {
             // A fresh instance carries no sampling, so IsSampled reads its state from now on.
-            this._imageCollection = new ImageCorrection();
+            this._imageCorrection = new ImageCorrection();
 
         }
 
@@ -150,7 +150,7 @@ namespace FluentBitmap.Effects
         {
             // Both effects now share one correction instance and its sampling, so disposing either
             // effect disposes the shared instance.
-            this._imageCollection = origin._imageCollection;
+            this._imageCorrection = origin._imageCorrection;
         }
 
         public override IEnumerable<PixelFormat> GetSupportFormats()
@@ -199,8 +199,8 @@ namespace FluentBitmap.Effects
             {
                 // Copied on every run because the correction instance may be shared or replaced
                 // between runs.
-                this._imageCollection.SkipRedeyeRemove = this.SkipRedeyeRemove;
-                this._imageCollection.DoCorrection(srcPoint, w, h, stride, dstPoint, Param);
+                this._imageCorrection.SkipRedeyeRemove = this.SkipRedeyeRemove;
+                this._imageCorrection.DoCorrection(srcPoint, w, h, stride, dstPoint, Param);
 
                 return true;
             }
@@ -233,7 +233,7 @@ namespace FluentBitmap.Effects
             // The pixel format here is fixed at 24bpp BGR by the conversion above.
             imgData.Lock();
             //ピクセルラスターフォーマットが24bpp BGRで固定
-            this._imageCollection.DoRedEyeDetection(imgData.BackBuffer, imgData.PixelWidth, imgData.PixelHeight, imgData.BackBufferStride,
+            this._imageCorrection.DoRedEyeDetection(imgData.BackBuffer, imgData.PixelWidth, imgData.PixelHeight, imgData.BackBufferStride,
                     ref specifiedEyePoints);
             imgData.Unlock();
 
@@ -337,7 +337,7 @@ namespace FluentBitmap.Effects
             // already have been finalized.
             if (disposing)
             {
-                this._imageCollection.Dispose();
+                this._imageCorrection.Dispose();
             }
 
             this.IsDisposed = true;
@@ -347,7 +347,7 @@ namespace FluentBitmap.Effects
 
         private void Cancel()
         {
-            this._imageCollection.Cancel = true;
+            this._imageCorrection.Cancel = true;
         }
 
     }

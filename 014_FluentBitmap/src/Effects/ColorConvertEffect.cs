@@ -17,7 +17,7 @@ namespace FluentBitmap.Effects
     public class ColorConvertEffect<T> : FluentBitmapEffectBase<T>
         where T : BitmapBufferBase
     {
-        ImageCorrection _imageCollection;
+        ImageCorrection _imageCorrection;
         public string SourceColorContextPath { get; set; }
         public string DestinationColorContextPath { get; set; }
         /// <summary>
@@ -26,7 +26,7 @@ namespace FluentBitmap.Effects
         /// </summary>
         public ColorConvertEffect(string sourcePath, string destinationPath,PixelFormat format)
         {
-            _imageCollection = new ImageCorrection();
+            _imageCorrection = new ImageCorrection();
             SourceColorContextPath = sourcePath;
             DestinationColorContextPath = destinationPath;
         }
@@ -60,10 +60,10 @@ namespace FluentBitmap.Effects
             // already in progress can stop as well as the row loop.
             token.Register(() =>
             {
-                _imageCollection.Cancel = true;
+                _imageCorrection.Cancel = true;
             });
 
-            using (var transform = _imageCollection.CreateTransform(SourceColorContextPath,DestinationColorContextPath))
+            using (var transform = _imageCorrection.CreateTransform(SourceColorContextPath,DestinationColorContextPath))
             {
                 // With no transform, dst receives an unconverted copy of src. The false result
                 // tells the caller that no colour conversion took place.
@@ -80,7 +80,7 @@ namespace FluentBitmap.Effects
                     token.ThrowIfCancellationRequested();
                     var srcRowData = src.GetLine(y);
                     var dstRowData = dst.GetLine(y);
-                    _imageCollection.TranslateColorGeneral(transform,srcRowData, src.PixelWidth, dstRowData, pixelFormat);
+                    _imageCorrection.TranslateColorGeneral(transform,srcRowData, src.PixelWidth, dstRowData, pixelFormat);
                     dst.SetLine(dstRowData, y);
                 }
             }

@@ -18,7 +18,7 @@ namespace FluentBitmap.Effects
     public class TranslateColorEffect<T> : FluentBitmapEffectBase<T>
         where T : RawBitmapBufferBase
     {
-        ImageCorrection _imageCollection; 
+        ImageCorrection _imageCorrection; 
         private PixelFormat dstFormat;
         /// <summary>
         /// format becomes the pixel format of the result buffer, and the source keeps its own
@@ -26,7 +26,7 @@ namespace FluentBitmap.Effects
         /// </summary>
         public TranslateColorEffect(PixelFormat format)
         {
-            _imageCollection = new ImageCorrection();
+            _imageCorrection = new ImageCorrection();
             this.dstFormat = format;
         }
 
@@ -77,12 +77,12 @@ namespace FluentBitmap.Effects
             // the only way the single whole-image call can be interrupted.
             token.Register(() =>
             {
-                _imageCollection.Cancel = true;
+                _imageCorrection.Cancel = true;
                 Trace.WriteLine("★★★ICMのキャンセル");
             });
             // The whole image is converted in one call. The source and destination strides are
             // passed separately because the formats can differ, for example Bgr24 and Bgra32.
-            _imageCollection.TranslateColor(srcData, width, height, srcStride, dstData, dstStride, dstFormat);
+            _imageCorrection.TranslateColor(srcData, width, height, srcStride, dstData, dstStride, dstFormat);
             return true;
         }
     }
