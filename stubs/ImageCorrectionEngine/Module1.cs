@@ -43,20 +43,20 @@ namespace CalleRix
 			return true;
 		}
 
-		public static bool zl(ImageCorrectionNative* n) { return n->cancel != 0; }
+		public static bool GetCancel(ImageCorrectionNative* n) { return n->cancel != 0; }
 
-		public static void zk(ImageCorrectionNative* n, bool value) { n->cancel = (byte)(value ? 1 : 0); }
+		public static void SetCancel(ImageCorrectionNative* n, bool value) { n->cancel = (byte)(value ? 1 : 0); }
 
-		public static bool zj(ImageCorrectionNative* n) { return n->sampled != 0; }
+		public static bool IsSampled(ImageCorrectionNative* n) { return n->sampled != 0; }
 
-		public static bool zi(ImageCorrectionNative* n) { return n->skipRedeye != 0; }
+		public static bool GetSkipRedeyeRemove(ImageCorrectionNative* n) { return n->skipRedeye != 0; }
 
-		public static void zh(ImageCorrectionNative* n, bool value) { n->skipRedeye = (byte)(value ? 1 : 0); }
+		public static void SetSkipRedeyeRemove(ImageCorrectionNative* n, bool value) { n->skipRedeye = (byte)(value ? 1 : 0); }
 
-		public static sFaceDetectResult* zg(ImageCorrectionNative* n) { return &n->faceDetect; }
+		public static sFaceDetectResult* GetFaceDetectResult(ImageCorrectionNative* n) { return &n->faceDetect; }
 
 		/// <summary>DoCorrection: rows of in_stride bytes are carried to the output unchanged.</summary>
-		public static int ze(ImageCorrectionNative* n, void* input, int width, int height, int stride, void* output, sCorrectionParam* param)
+		public static int DoCorrection(ImageCorrectionNative* n, void* input, int width, int height, int stride, void* output, sCorrectionParam* param)
 		{
 			if (input == null || output == null || param == null || width <= 0 || height <= 0 || stride <= 0)
 			{
@@ -75,7 +75,7 @@ namespace CalleRix
 		}
 
 		/// <summary>DoSampling: marks the engine sampled; no faces are found.</summary>
-		public static int zf(ImageCorrectionNative* n, void* input, int width, int height, int stride)
+		public static int DoSampling(ImageCorrectionNative* n, void* input, int width, int height, int stride)
 		{
 			if (input == null || width <= 0 || height <= 0 || stride < width * 3)
 			{
@@ -94,7 +94,7 @@ namespace CalleRix
 		/// TranslateColor from 24-bit BGR rows: format 2 writes 24-bit BGR, format 1538 writes
 		/// 128-bit float RGBA in linear light (sRGB curve removed, alpha 1).
 		/// </summary>
-		public static int zc(ImageCorrectionNative* n, void* input, int width, int height, int inStride, void* output, int outStride, int format)
+		public static int TranslateColor(ImageCorrectionNative* n, void* input, int width, int height, int inStride, void* output, int outStride, int format)
 		{
 			if (input == null || output == null || width <= 0 || height <= 0 || (format != 2 && format != 1538))
 			{
@@ -144,7 +144,7 @@ namespace CalleRix
 		/// CreateTransform: both paths must name readable ICC profiles ("acsp" at byte 36), else
 		/// no transform. Colours pass through the transform unchanged.
 		/// </summary>
-		public static void* zb(ImageCorrectionNative* n, char* sourceProfile, char* destinationProfile)
+		public static void* CreateTransform(ImageCorrectionNative* n, char* sourceProfile, char* destinationProfile)
 		{
 			if (!IsProfile(new string(sourceProfile)) || !IsProfile(new string(destinationProfile)))
 			{
@@ -178,7 +178,7 @@ namespace CalleRix
 		}
 
 		/// <summary>TranslateColorGeneral: one row of size pixels in the transform's layout (format 0, or 2 for 24-bit BGR).</summary>
-		public static int za(ImageCorrectionNative* n, void* transform, void* input, int size, void* output, int format)
+		public static int TranslateColorGeneral(ImageCorrectionNative* n, void* transform, void* input, int size, void* output, int format)
 		{
 			if (transform == null || input == null || output == null || size < 0 || (format != 0 && format != 2))
 			{
@@ -197,7 +197,7 @@ namespace CalleRix
 		}
 
 		/// <summary>DoRedEyeDetection on 24-bit BGR: finds no eyes.</summary>
-		public static int zd(ImageCorrectionNative* n, void* input, int width, int height, int stride, sSpecifiedEyePoint* eyes, int* count)
+		public static int DoRedEyeDetection(ImageCorrectionNative* n, void* input, int width, int height, int stride, sSpecifiedEyePoint* eyes, int* count)
 		{
 			*count = 0;
 			if (input == null || eyes == null || width <= 0 || height <= 0 || stride < width * 3)

@@ -34,7 +34,7 @@ namespace PRIVARA.OrderController.Imaging
             fixed (char* source = in_sourceProfile)
             fixed (char* destination = in_destinationProfile)
             {
-                void* transform = Module1.zb(_native, source, destination);
+                void* transform = Module1.CreateTransform(_native, source, destination);
                 return transform == null ? null : new IcmTransform(transform);
             }
         }
@@ -52,7 +52,7 @@ namespace PRIVARA.OrderController.Imaging
         {
             sSpecifiedEyePoint* eyes = stackalloc sSpecifiedEyePoint[PRIVARA_MAX_REDEYE];
             int count = 0;
-            var result = (ImageCorrectionError)Module1.zd(_native, in_pInput.ToPointer(), in_width, in_height, in_stride, eyes, &count);
+            var result = (ImageCorrectionError)Module1.DoRedEyeDetection(_native, in_pInput.ToPointer(), in_width, in_height, in_stride, eyes, &count);
 
             out_eyePoints = new SpecifiedEyePoint[count];
             for (int i = 0; i < count; ++i)

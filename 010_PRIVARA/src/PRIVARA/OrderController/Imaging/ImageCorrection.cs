@@ -109,12 +109,12 @@ namespace PRIVARA.OrderController.Imaging
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return Module1.zl(_native);
+                return Module1.GetCancel(_native);
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                Module1.zk(_native, value);
+                Module1.SetCancel(_native, value);
             }
         }
 
@@ -126,7 +126,7 @@ namespace PRIVARA.OrderController.Imaging
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return Module1.zj(_native);
+                return Module1.IsSampled(_native);
             }
         }
 
@@ -135,12 +135,12 @@ namespace PRIVARA.OrderController.Imaging
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return Module1.zi(_native);
+                return Module1.GetSkipRedeyeRemove(_native);
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                Module1.zh(_native, value);
+                Module1.SetSkipRedeyeRemove(_native, value);
             }
         }
 
@@ -151,7 +151,7 @@ namespace PRIVARA.OrderController.Imaging
         {
             get
             {
-                return new FaceDetectResult(Module1.zg(_native));
+                return new FaceDetectResult(Module1.GetFaceDetectResult(_native));
             }
         }
 
@@ -167,7 +167,7 @@ namespace PRIVARA.OrderController.Imaging
             IntPtr out_pOutput,
             CorrectionParam in_param)
         {
-            return (ImageCorrectionError)Module1.ze(
+            return (ImageCorrectionError)Module1.DoCorrection(
                 _native, in_pInput.ToPointer(), in_width, in_height, in_stride,
                 out_pOutput.ToPointer(), in_param._param);
         }
@@ -180,7 +180,7 @@ namespace PRIVARA.OrderController.Imaging
             )
         {
             // Samples the image into the engine; check the Sampled property afterwards.
-            return (ImageCorrectionError)Module1.zf(_native, in_pInput.ToPointer(), in_width, in_height, in_stride);
+            return (ImageCorrectionError)Module1.DoSampling(_native, in_pInput.ToPointer(), in_width, in_height, in_stride);
         }
 
         public unsafe ImageCorrectionError TranslateColor(
@@ -203,7 +203,7 @@ namespace PRIVARA.OrderController.Imaging
                 return ImageCorrectionError.IrregalParam;
             // The input stride and output stride are passed separately, so input and output rows
             // may differ in length.
-            return (ImageCorrectionError)Module1.zc(_native, in_pInput.ToPointer(), in_width, in_height, in_inputStride, out_pOutput.ToPointer(), in_outputStride, colorFormat);
+            return (ImageCorrectionError)Module1.TranslateColor(_native, in_pInput.ToPointer(), in_width, in_height, in_inputStride, out_pOutput.ToPointer(), in_outputStride, colorFormat);
         }
 
         public unsafe ImageCorrectionError TranslateColorGeneral(
@@ -221,7 +221,7 @@ namespace PRIVARA.OrderController.Imaging
                 colorFormat = 2;
             else if (PixelFormats.Rgba128Float == in_outputFormat)
                 colorFormat = 1538;
-            return (ImageCorrectionError)Module1.za(_native, transform.GetPointer(), in_pInput.ToPointer(), in_size, out_pOutput.ToPointer(), colorFormat);
+            return (ImageCorrectionError)Module1.TranslateColorGeneral(_native, transform.GetPointer(), in_pInput.ToPointer(), in_size, out_pOutput.ToPointer(), colorFormat);
         }
 
         /// <summary>
