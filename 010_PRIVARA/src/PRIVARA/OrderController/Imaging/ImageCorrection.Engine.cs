@@ -19,7 +19,7 @@ namespace PRIVARA.OrderController.Imaging
         /// <summary>
         /// Releases the native engine; a second call finds nothing left to release.
         /// </summary>
-        private unsafe void aaj()
+        private unsafe void DeleteNative()
         {
             Module1.delete(_native);
             _native = null;

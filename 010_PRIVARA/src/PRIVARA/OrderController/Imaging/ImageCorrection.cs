@@ -97,7 +97,7 @@ namespace PRIVARA.OrderController.Imaging
 
         private void ReleaseUnmanaged()
         {
-            aaj();
+            DeleteNative();
         }
 
         /// <summary>
@@ -233,11 +233,11 @@ namespace PRIVARA.OrderController.Imaging
         {
             if (disposing)
             {
-                aaj();
+                DeleteNative();
             }
             else
             {
-                aaj();
+                DeleteNative();
             }
         }
 
