@@ -29,7 +29,7 @@ namespace ModuleSupport
         [SecuritySafeCritical]
         internal void AddHandler(System.EventHandler handler)
         {
-            Boolean @as = false;
+            Boolean lockTaken = false;
 
             RuntimeHelpers.PrepareConstrainedRegions();
             try
@@ -37,14 +37,14 @@ namespace ModuleSupport
                 RuntimeHelpers.PrepareConstrainedRegions();
                 // The ref flag records whether the lock was really taken, so the finally block
                 // releases it only in that case.
-                Monitor.Enter(@lock, ref @as);
+                Monitor.Enter(@lock, ref lockTaken);
                 RuntimeHelpers.PrepareDelegate(handler);
 
                 this.Push(handler);
             }
             finally
             {
-                if (@as)
+                if (lockTaken)
                 {
                     Monitor.Exit(@lock);
                 }
@@ -82,37 +82,37 @@ namespace ModuleSupport
         [PrePrepareMethod]
         private void SingletonDomainUnload(System.Object source, System.EventArgs arguments)
         {
-            IEnumerator @enum;
+            IEnumerator enumerator;
 
-            Boolean @as = false;
+            Boolean lockTaken = false;
 
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(@lock, ref @as);
+                Monitor.Enter(@lock, ref lockTaken);
 
                 // Enumerating under the lock keeps AddHandler from changing the stack while
                 // handlers run; a handler that throws stops the ones after it.
-                @enum = this.GetEnumerator();
+                enumerator = this.GetEnumerator();
                 try
                 {
-                    while (@enum.MoveNext())
+                    while (enumerator.MoveNext())
                     {
-                        ((System.EventHandler)@enum.Current).Invoke(source, arguments);
+                        ((System.EventHandler)enumerator.Current).Invoke(source, arguments);
                     }
                 }
                 finally
                 {
-                    if (@enum is IDisposable)
+                    if (enumerator is IDisposable)
                     {
-                        ((IDisposable)@enum).Dispose();
+                        ((IDisposable)enumerator).Dispose();
                     }
                 }
             } 
             finally
             {
-                if (@as)
+                if (lockTaken)
                 {
                     Monitor.Exit(@lock);
                 }
