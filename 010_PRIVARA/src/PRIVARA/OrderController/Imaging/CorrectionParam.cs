@@ -197,12 +197,12 @@ namespace PRIVARA.OrderController.Imaging
         /// <summary>
         /// NotifyPropertyChangedイベント発火
         /// </summary>
-        protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+        protected virtual void raise_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             PropertyChangedEventHandler l_eventHandler = this.PropertyChanged;
             if (l_eventHandler != null)
             {
-                l_eventHandler(value0, value1);
+                l_eventHandler(sender, e);
             }
         }
 
@@ -263,11 +263,11 @@ namespace PRIVARA.OrderController.Imaging
         #region Dispose/Finalize
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        unsafe protected virtual void Dispose(bool A_0)
+        unsafe protected virtual void Dispose(bool disposing)
         {
             // Both branches run delete on _param. Dispose(true) suppresses finalization, so that
             // path releases the block once.
-            if (A_0)
+            if (disposing)
             {
                 if (_param != null)
                 {
