@@ -1,6 +1,7 @@
 // Stand-in for the C++/CLI global functions of the PIC wrapper (the C runtime's operator new and
-// delete, the SDK's free function px, and the array builders mc, md and me that reach 012's
-// internal constructors), which a C# build has no source for. Compiled into 012.
+// delete, the SDK's free function FreeSdkMemory, and the array builders ReadInkCartridgeInfos,
+// ReadTankInfos and ReadCustomMedia that reach 012's internal constructors), which a C# build has
+// no source for. Compiled into 012.
 using System;
 using System.Runtime.InteropServices;
 using PRIVARA.OrderController.PIC;
@@ -23,27 +24,27 @@ internal static unsafe class Module1
     }
 
     /// <summary>Frees a block the SDK allocated for its caller.</summary>
-    internal static void px(void* in_block)
+    internal static void FreeSdkMemory(void* in_block)
     {
         if (in_block != null) Marshal.FreeHGlobal((IntPtr)in_block);
     }
 
     /// <summary>The ink cartridge array at the 32-bit address in_ptr, in_count entries.</summary>
-    internal static PrinterParamInkCartridgeInfo[] mc(int in_ptr, int in_count)
+    internal static PrinterParamInkCartridgeInfo[] ReadInkCartridgeInfos(int in_ptr, int in_count)
     {
         var array = new PrinterParamInkCartridgeInfo[in_count];
         for (int i = 0; i < in_count; i++) array[i] = new PrinterParamInkCartridgeInfo((PICEX_PRINTERPARAM_ICINFOW*)in_ptr + i);
         return array;
     }
 
-    internal static PrinterParamTankInfo[] md(int in_ptr, int in_count)
+    internal static PrinterParamTankInfo[] ReadTankInfos(int in_ptr, int in_count)
     {
         var array = new PrinterParamTankInfo[in_count];
         for (int i = 0; i < in_count; i++) array[i] = new PrinterParamTankInfo((PICEX_PRINTERPARAM_TANKINFOW*)in_ptr + i);
         return array;
     }
 
-    internal static CustomMedia[] me(int in_ptr, int in_count)
+    internal static CustomMedia[] ReadCustomMedia(int in_ptr, int in_count)
     {
         var array = new CustomMedia[in_count];
         for (int i = 0; i < in_count; i++) array[i] = new CustomMedia((PICEX_CUSTOMMEDIA*)in_ptr + i);

@@ -59,7 +59,7 @@ namespace PRIVARA.OrderController.PIC
             __lDataCount = in_obj->lDataCount;
             // The pData array length comes from lDataCount; the int cast on the pointer assumes a
             // 32-bit process.
-            __pData = Module1.me((int)in_obj->pData, in_obj->lDataCount);
+            __pData = Module1.ReadCustomMedia((int)in_obj->pData, in_obj->lDataCount);
         }
     }
 }

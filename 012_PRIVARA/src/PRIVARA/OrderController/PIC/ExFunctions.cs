@@ -34,8 +34,8 @@ namespace PRIVARA.OrderController.PIC
 
         unsafe private void Release()
         {
-            // Released with delete rather than px, so the allocation must come from the matching
-            // allocator.
+            // Released with delete rather than FreeSdkMemory, so the allocation must come from the
+            // matching allocator.
             Module1.delete((void*)_pInst);
         }
 

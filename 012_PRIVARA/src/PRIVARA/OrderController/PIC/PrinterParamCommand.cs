@@ -56,7 +56,7 @@ namespace PRIVARA.OrderController.PIC
             __lIcCount = in_obj->lIcCount;
             __lIcCountGet = in_obj->lIcCountGet;
             // Pointer narrowed to int, so this only holds in a 32-bit process.
-            __pstIcInfo = Module1.mc((int)in_obj->pstIcInfo, in_obj->lIcCount);
+            __pstIcInfo = Module1.ReadInkCartridgeInfos((int)in_obj->pstIcInfo, in_obj->lIcCount);
         }
     }
 }

@@ -37,10 +37,10 @@ namespace PRIVARA.OrderController.PIC
             // Loops over Count elements, so Count must match the native array length.
             for (int index = 0; index < __Count; index++)
             {
-                Module1.px((void*)__Ptr[index].pszName);
-                Module1.px((void*)__Ptr[index].pszManufacture);
+                Module1.FreeSdkMemory((void*)__Ptr[index].pszName);
+                Module1.FreeSdkMemory((void*)__Ptr[index].pszManufacture);
             }
-            Module1.px((void*)__Ptr);
+            Module1.FreeSdkMemory((void*)__Ptr);
             __Ptr = null;
             __Count = 0;
         }
@@ -84,7 +84,7 @@ namespace PRIVARA.OrderController.PIC
 
         unsafe private void Release()
         {
-            Module1.px((void*)Ptr);
+            Module1.FreeSdkMemory((void*)Ptr);
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -93,7 +93,7 @@ namespace PRIVARA.OrderController.PIC
             // Both branches free the same pointer; it is cleared, so a second Dispose frees nothing.
             if (disposing)
             {
-                Module1.px((void*)Ptr);
+                Module1.FreeSdkMemory((void*)Ptr);
                 Ptr = null;
             }
             else

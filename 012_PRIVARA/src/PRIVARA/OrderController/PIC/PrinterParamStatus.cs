@@ -89,11 +89,11 @@ namespace PRIVARA.OrderController.PIC
             __lIcCount = in_obj->lIcCount;
             // The native array pointer is narrowed to int before the helper gets it, which only
             // holds while pointers fit in 32 bits, as in a 32-bit process.
-            __pstIcInfo = Module1.mc((int)in_obj->pstIcInfo, in_obj->lIcCount);
+            __pstIcInfo = Module1.ReadInkCartridgeInfos((int)in_obj->pstIcInfo, in_obj->lIcCount);
             __lTankCount = in_obj->lTankCount;
             // The tank array length comes from lTankCount, so a count larger than the native array
             // reads past its end.
-            __pstTankInfo = Module1.md((int)in_obj->pstTankInfo, in_obj->lTankCount);
+            __pstTankInfo = Module1.ReadTankInfos((int)in_obj->pstTankInfo, in_obj->lTankCount);
             // The serial number is read as an ANSI string, unlike the UTF-16 text fields; the
             // marshaller returns null for a null pointer.
             __pucSerialNo = Marshal.PtrToStringAnsi((IntPtr) in_obj->pucSerialNo);
