@@ -23,8 +23,8 @@ namespace PRIVARA.OrderController.PIC {
 
 		internal void Set(EPUTIL_SIZE* in_obj) {
 			// The native layout puts height first and width second, each a 4-byte int.
-			this.__height = (int)((((int*)(in_obj))[0]));
-			this.__width = (int)((((int*)(in_obj))[1]));
+			this.__height = (((int*)(in_obj))[0]);
+			this.__width = (((int*)(in_obj))[1]);
 		}
 
 
@@ -71,13 +71,13 @@ public unsafe partial class Data<T> where T : struct {
           // The native int is boxed and unboxed as T, so T must be int or an enum over int; any
           // other T fails here with InvalidCastException.
           this.__lValue = (T)(object)((((int*)(in_obj))[0]));
-          this.__bIsSetting = (((int)((((int*)(in_obj))[1])) == 0) ? false : true);
-          this.__bIsFixValue = (((int)((((int*)(in_obj))[2])) == 0) ? false : true);
-          this.__lAttribute = (int)((((int*)(in_obj))[3]));
+          this.__bIsSetting = (((((int*)(in_obj))[1]) == 0) ? false : true);
+          this.__bIsFixValue = (((((int*)(in_obj))[2]) == 0) ? false : true);
+          this.__lAttribute = (((int*)(in_obj))[3]);
           this.__lResult = (DataResult)((((int*)(in_obj))[4]));
           // Shorts 10 and 11 are bytes 20..23, just after the five ints that fill bytes 0..19.
-          this.__nOption1 = (short)((((short*)(in_obj))[10]));
-          this.__nOption2 = (short)((((short*)(in_obj))[11]));
+          this.__nOption1 = (((short*)(in_obj))[10]);
+          this.__nOption2 = (((short*)(in_obj))[11]);
           // The paper size starts at byte 24, after the two shorts, and takes 8 bytes.
           this.__stPaperSize = new LongSize(((EPUTIL_SIZE*)(((byte*)in_obj) + 24)));
         }
@@ -195,15 +195,15 @@ public unsafe class Range{
 		}
 
         internal void Set(PIC_RANGEW* in_obj) {
-          this.__bIsChanged = (((int)((((int*)(in_obj))[0])) == 0) ? false : true);
-          this.__lDataCount = (int)((((int*)(in_obj))[1]));
+          this.__bIsChanged = (((((int*)(in_obj))[0]) == 0) ? false : true);
+          this.__lDataCount = (((int*)(in_obj))[1]);
           // Counted in shorts, bytes 8..11 hold nOption1 and the range data type, between int 1
           // (bytes 4..7) and int 3 (bytes 12..15).
-          this.__nOption1 = (short)((((short*)(in_obj))[4]));
+          this.__nOption1 = (((short*)(in_obj))[4]);
           this.__nRangeDataType = (RangeType)((((short*)(in_obj))[5]));
           // Min and max sit at bytes 12..19, right after the two shorts.
-          this.__lMinValue = (int)((((int*)(in_obj))[3]));
-          this.__lMaxValue = (int)((((int*)(in_obj))[4]));
+          this.__lMinValue = (((int*)(in_obj))[3]);
+          this.__lMaxValue = (((int*)(in_obj))[4]);
         }
 
 
@@ -239,10 +239,10 @@ public unsafe class Range2{
 		}
 
         internal void Set(PIC_RANGE2W* in_obj) {
-          this.__bIsChanged = (((int)((((int*)(in_obj))[0])) == 0) ? false : true);
-          this.__lDataCount = (int)((((int*)(in_obj))[1]));
+          this.__bIsChanged = (((((int*)(in_obj))[0]) == 0) ? false : true);
+          this.__lDataCount = (((int*)(in_obj))[1]);
           // The Range2 header matches Range up to byte 11, but Range2 reads no min or max.
-          this.__nOption1 = (short)((((short*)(in_obj))[4]));
+          this.__nOption1 = (((short*)(in_obj))[4]);
         }
 
 
@@ -316,10 +316,10 @@ public unsafe class RangeDataOptData{
 		}
 
         internal void Set(PIC_RANGEDATAOPT_DATA* in_obj) {
-          this.__lOption1 = (int)((((int*)(in_obj))[0]));
-          this.__lOption2 = (int)((((int*)(in_obj))[1]));
-          this.__lOption3 = (int)((((int*)(in_obj))[2]));
-          this.__lOption4 = (int)((((int*)(in_obj))[3]));
+          this.__lOption1 = (((int*)(in_obj))[0]);
+          this.__lOption2 = (((int*)(in_obj))[1]);
+          this.__lOption3 = (((int*)(in_obj))[2]);
+          this.__lOption4 = (((int*)(in_obj))[3]);
         }
 
     internal RangeDataOptData(PIC_RANGEDATAOPT_DATA* in_obj){
@@ -387,7 +387,7 @@ public unsafe class RangeData<T> where T : struct {
 
         internal void Set(PIC_RANGEDATAW* in_obj) {
           this.__lValue = (T)(object)((((int*)(in_obj))[0]));
-          this.__bIsEnable = (((int)((((int*)(in_obj))[1])) == 0) ? false : true);
+          this.__bIsEnable = (((((int*)(in_obj))[1]) == 0) ? false : true);
           // The option union starts at byte 8, after the value and the enable flag.
           this.__uOption = new RangeDataOpt(((PIC_RANGEDATAOPT*)(((byte*)in_obj) + 8)));
         }
@@ -424,7 +424,7 @@ public unsafe class RangeData2<T> where T : struct {
 
         internal void Set(PIC_RANGEDATA2W* in_obj) {
           this.__lValue = (T)(object)((((int*)(in_obj))[0]));
-          this.__bIsEnable = (((int)((((int*)(in_obj))[1])) == 0) ? false : true);
+          this.__bIsEnable = (((((int*)(in_obj))[1]) == 0) ? false : true);
         }
 
 
@@ -571,9 +571,9 @@ public unsafe partial class UserPreset{
       }
 
         internal void Set(PICEX_USERPRESET* in_obj) {
-          this.__bIsEnable = (((int)((((int*)(in_obj))[0])) == 0) ? false : true);
-          this.__lPresetID = (int)((((int*)(in_obj))[1]));
-          this.__bIsExported = (((int)((((int*)(in_obj))[2])) == 0) ? false : true);
+          this.__bIsEnable = (((((int*)(in_obj))[0]) == 0) ? false : true);
+          this.__lPresetID = (((int*)(in_obj))[1]);
+          this.__bIsExported = (((((int*)(in_obj))[2]) == 0) ? false : true);
         }
 };
 /// <summary>
@@ -658,8 +658,8 @@ public unsafe partial class UserPresetRange : IDisposable {
       }
 
         internal void Set(PICEX_USERPRESETRANGE* in_obj) {
-          this.__bIsChanged = (((int)((((int*)(in_obj))[0])) == 0) ? false : true);
-          this.__lDataCount = (int)((((int*)(in_obj))[1]));
+          this.__bIsChanged = (((((int*)(in_obj))[0]) == 0) ? false : true);
+          this.__lDataCount = (((int*)(in_obj))[1]);
           // The preset array address is read as a 32-bit int; lDataCount elements are read from
           // it, and each UserPreset copies one element.
           PICEX_USERPRESET* pPresets = (PICEX_USERPRESET*)((((int*)(in_obj))[2]));
@@ -946,7 +946,7 @@ public unsafe class UserPresetImport : IDisposable {
 			// and the count stays 0.
 			if (_inst.Ptr != null){
 			  this.__pImportData = new IntPtr((((int*)(_inst.Ptr))[0]));
-		    this.__lDataCount = (int)((((int*)(_inst.Ptr))[1]));
+		    this.__lDataCount = (((int*)(_inst.Ptr))[1]);
 
 			UserPresetImportData[] pL;
 			// The count is read again from native memory rather than from __lDataCount; both come
@@ -1041,10 +1041,10 @@ public unsafe class PrinterParamSpec {
         internal void Set(PICEX_PRINTERPARAM_SPECW* in_obj) {
 
           this.__lIcType = (ICType)((((int*)(in_obj))[0]));
-          this.__lIcCount = (int)((((int*)(in_obj))[1]));
-          this.__lTankCount = (int)((((int*)(in_obj))[2]));
-          this.__lStringSize = (int)((((int*)(in_obj))[3]));
-          this.__lSerialSize = (int)((((int*)(in_obj))[4]));
+          this.__lIcCount = (((int*)(in_obj))[1]);
+          this.__lTankCount = (((int*)(in_obj))[2]);
+          this.__lStringSize = (((int*)(in_obj))[3]);
+          this.__lSerialSize = (((int*)(in_obj))[4]);
           // Both strings are read through 32-bit addresses at ints 5 and 6, right after the five
           // int fields.
           this.__pszVersion = Marshal.PtrToStringUni(new IntPtr((((int*)(in_obj))[5])));
