@@ -285,11 +285,11 @@ namespace PRIVARA.OrderController
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             // レジ直け注文
-            if(1 != _orderData.PrinterID && 3 == _orderData.OrderStatusID)
+            if((long)DB.DBValue.SpecialPrinterID.File != _orderData.PrinterID && (long)DB.DBValue.OrderStat.Processing == _orderData.OrderStatusID)
             {
                 if(DB.DBValue.PrinterType.PIC == SelectedPrinterType)
                 {
-                    _orderData.OrderSubStatusID = 8;
+                    _orderData.OrderSubStatusID = (long)DB.DBValue.OrderSubStat.Information;
                 }
             }
 
