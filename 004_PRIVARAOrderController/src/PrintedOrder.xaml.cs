@@ -931,7 +931,7 @@ namespace PRIVARA.OrderController
 				IndexColumn = (long)in_order["INDEX_COLUMN"];
 				IndexRow = (long)in_order["INDEX_ROW"];
 				// Only the value 1 marks index printing. Any other value means no index sheets.
-				IsIndexCurrent = (long)in_order["INDEX_PRINT"] == 1;
+				IsIndexCurrent = (long)in_order["INDEX_PRINT"] == (long)DBValue.PresetOrderType.Current;
 				IsIndexDivision = (long)in_order["DIVISION"] != 0;
 				// The division preset is read only when division is set.
 				IndexDivPreset = IsIndexDivision ? (long)in_order["INDEX_DIVISION_PRESET_ID"] : (long?)null;
@@ -964,7 +964,7 @@ namespace PRIVARA.OrderController
 					IsJudgeEnabled = (long)preset["PRINT_METHOD"] != 0,
 					IndexColumn = (long)preset["INDEX_COLUMN"],
 					IndexRow = (long)preset["INDEX_ROW"],
-					IsIndexCurrent = (long)preset["INDEX_PRINT"] == 1,
+					IsIndexCurrent = (long)preset["INDEX_PRINT"] == (long)DBValue.PresetOrderType.Current,
 					IsIndexDivision = isDivision,
 				};
 				child.IndexDivPreset = isDivision ? (long)preset["INDEX_DIVISION_PRESET_ID"] : (long?)null;
