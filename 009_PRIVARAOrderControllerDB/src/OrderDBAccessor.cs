@@ -592,9 +592,9 @@ namespace PRIVARA.OrderController.DB
                     DataRowView img = images[i];
 
                     long mediaWritingStatus = long.Parse(img["MEDIA_WRITING_STATUS"].ToString());
-                    if (mediaWritingStatus == 1 || mediaWritingStatus == 2)
+                    if (mediaWritingStatus == (int)DBValue.MediaWritingStatus.Before || mediaWritingStatus == (int)DBValue.MediaWritingStatus.Writing)
                     {
-                        img["MEDIA_WRITING_STATUS"] = 3;
+                        img["MEDIA_WRITING_STATUS"] = (int)DBValue.MediaWritingStatus.After;
                     }
 
                     if (long.Parse(img["PRINT_TYPE"].ToString()) == (int)DBValue.ImagePrintType.Index)
