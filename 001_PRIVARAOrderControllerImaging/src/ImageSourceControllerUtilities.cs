@@ -105,7 +105,7 @@ namespace PRIVARA.OrderController.Imaging
                 (long)in_row["PRINT_MARGIN_TOP"],
                 (long)in_row["PRINT_MARGIN_RIGHT"],
                 (long)in_row["PRINT_MARGIN_BOTTOM"]);
-            in_src.AutoFitPrint = (long)in_row["PRINT_TYPE"] == 0
+            in_src.AutoFitPrint = (long)in_row["PRINT_TYPE"] == (long)DBValue.ImagePrintType.Image
                 ? (ImageSourceController.AutoFitType)(long)in_row["AUTO_FIT_PRINT"]
                 : ImageSourceController.AutoFitType.None;
             if (in_src.AutoFitPrint == ImageSourceController.AutoFitType.None)
@@ -176,7 +176,7 @@ namespace PRIVARA.OrderController.Imaging
             var imageHeight = (long)in_row["IMAGE_HEIGHT"];
             io_rotate = imageHeight > imageWidth ? ImageSourceController.AutoRotationAngle : 0;
 
-            var autoFit = (long)in_row["AUTO_FIT_PRINT"] != 0 && (long)in_row["PRINT_TYPE"] == 0;
+            var autoFit = (long)in_row["AUTO_FIT_PRINT"] != 0 && (long)in_row["PRINT_TYPE"] == (long)DBValue.ImagePrintType.Image;
             var print = autoFit ? AutoFit(in_row, null).Item2 : new Size((long)in_row["PRINT_WIDTH"], (long)in_row["PRINT_LENGTH"]);
             var width = print.Width - (in_margin.Left + in_margin.Right);
             var height = print.Height - (in_margin.Top + in_margin.Bottom);
