@@ -37,7 +37,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Marshalling
 
 			// Auto-fit applies only when the order enables it and the image's print type is 0.
 			// Otherwise the paper size comes straight from the order setting.
-			bool isAutoFitPrint	= in_dbOrderPrintSetting.AutoFitPrintEnabled && (in_dbImage.PrintType == 0);
+			bool isAutoFitPrint	= in_dbOrderPrintSetting.AutoFitPrintEnabled && (in_dbImage.PrintType == (long)PRIVARA.OrderController.DB.DBValue.ImagePrintType.Image);
 			if( isAutoFitPrint )
 			{
 				var transform	= new TransformData();

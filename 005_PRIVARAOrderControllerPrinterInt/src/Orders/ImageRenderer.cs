@@ -95,7 +95,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
                 bool FixedWith = param[0]["PAPER_WIDTH"] is System.DBNull == false && param[0]["PAPER_LENGTH"] is System.DBNull == false;
                 // Auto-fit only applies when the flag is set and PRINT_TYPE is 0; the same test is
                 // repeated in CreateRenderingParam and the two must agree.
-                bool AutoFitPrint = (long)param[0]["AUTO_FIT_PRINT"] != 0 && (long)param[0]["PRINT_TYPE"] == 0;
+                bool AutoFitPrint = (long)param[0]["AUTO_FIT_PRINT"] != 0 && (long)param[0]["PRINT_TYPE"] == (long)PRIVARA.OrderController.DB.DBValue.ImagePrintType.Image;
 
                 var offsetParam = renderingParam.Item7;
 
@@ -353,7 +353,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
             double in_imageDpi)
         {
             bool fixedWith = in_row["PAPER_WIDTH"] is System.DBNull == false && in_row["PAPER_LENGTH"] is System.DBNull == false;
-            bool autoFitPrint = (long)in_row["AUTO_FIT_PRINT"] != 0 && (long)in_row["PRINT_TYPE"] == 0;
+            bool autoFitPrint = (long)in_row["AUTO_FIT_PRINT"] != 0 && (long)in_row["PRINT_TYPE"] == (long)PRIVARA.OrderController.DB.DBValue.ImagePrintType.Image;
             // Only negative PAPER_MARGIN values count here; each becomes a positive size added to
             // the paper, and positive values add nothing.
             Thickness printMarginInch = new Thickness(Math.Abs(Math.Min(0, (long)in_row["PAPER_MARGIN_RIGHT"])),
