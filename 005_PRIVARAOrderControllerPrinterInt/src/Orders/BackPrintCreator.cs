@@ -76,7 +76,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders {
             foreach (var element in line) {
                 // For print type 1 every element except the order ID is skipped, leaving only the
                 // order ID on the line.
-                if (BackPrintElement.OrderID != element && 1 == in_dbImage.PrintType) { continue; }
+                if (BackPrintElement.OrderID != element && (long)PRIVARA.OrderController.DB.DBValue.ImagePrintType.Index == in_dbImage.PrintType) { continue; }
                 switch (element) {
                     case BackPrintElement.None: { continue; }
                     case BackPrintElement.OrderID: {

@@ -61,7 +61,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
         FrontPrintFormat = string.Empty, 
         ContactNo = 0,
         OrderImageNum = 0, 
-        PrintType = 1
+        PrintType = (long) PRIVARA.OrderController.DB.DBValue.ImagePrintType.Index
       };
       var image = new Image(in_setting, inputInfo);
       _param = image.PrintParam;
