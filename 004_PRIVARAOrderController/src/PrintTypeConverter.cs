@@ -19,9 +19,9 @@ namespace PRIVARA.OrderController
             }
             switch (System.Convert.ToInt64(value))
             {
-                case 0:
+                case (long)DB.DBValue.ImagePrintType.Image:
                     return SummarySheet.Properties.Resources.Str_Com_Preset_Print;
-                case 1:
+                case (long)DB.DBValue.ImagePrintType.Index:
                     return SummarySheet.Properties.Resources.Str_Com_Preset_Index;
                 default:
                     return SummarySheet.Properties.Resources.Str_Com_Preset_Media;

@@ -43,9 +43,9 @@ namespace PRIVARA.OrderController.SummarySheet {
 			// not numbers pass through unchanged.
 			if (long.TryParse (value.ToString (), out longValue)) {
 				switch (longValue) {
-				case 0:
+				case (long)DBValue.ImagePrintType.Image:
 					return Resources.Str_Com_Preset_Print;
-				case 1:
+				case (long)DBValue.ImagePrintType.Index:
 					return Resources.Str_Com_Preset_Index;
 				}
 				if (longValue == OrderSheetCore.ItemType_Media)
