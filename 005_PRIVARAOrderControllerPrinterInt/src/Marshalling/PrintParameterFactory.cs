@@ -11,7 +11,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Marshalling
 		public static PrintParameter Create( OrderPrintSetting in_dbOrderPrintSetting, ImageInfo in_dbImage )
 		{
 			// Printer ID 1 always saves to file, whatever printer type the order setting holds.
-			if( in_dbImage.PrinterID == 1 )
+			if( in_dbImage.PrinterID == Printers.DummyPrinter.PrintServerDef.FILE_SAVE_PRINTER_ID )
 			{
 				return new PRIVARA.OrderController.PrinterInterface.Marshalling.DummyPrinter.FileSaveMarshaller()
 					.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
@@ -19,19 +19,19 @@ namespace PRIVARA.OrderController.PrinterInterface.Marshalling
 
 			switch( in_dbOrderPrintSetting.PrinterType )
 			{
-				case 1:
+				case (long)PRIVARA.OrderController.DB.DBValue.PrinterType.FileSave:
 					return new Marshalling.DummyPrinter.FileSaveMarshaller()	// dummy
 						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
 
-				case 2:	// Kayak
+				case (long)PRIVARA.OrderController.DB.DBValue.PrinterType.KayakB:	// Kayak
 					return new Marshalling.KayakSeries.KayakMarshaller()
 						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
 
-				case 3:	// Clipper
+				case (long)PRIVARA.OrderController.DB.DBValue.PrinterType.ClipperB:	// Clipper
 					return new Marshalling.Clipper.ClipperMarshaller()
 						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
 
-				case 4:	// PIC
+				case (long)PRIVARA.OrderController.DB.DBValue.PrinterType.PIC:	// PIC
 					return new Marshalling.PIC.PicMarshaller()
 						.GetPrintParameter( in_dbOrderPrintSetting, in_dbImage );
 
