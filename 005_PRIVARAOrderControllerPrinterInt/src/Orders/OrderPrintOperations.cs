@@ -98,7 +98,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
       }
       // Only printer ID 1 checks that the save folder from the config table exists before
       // starting.
-      if (_printerID == 1) // DUMMYプリンタでDB書き込みチェック
+      if (_printerID == Printers.DummyPrinter.PrintServerDef.FILE_SAVE_PRINTER_ID) // DUMMYプリンタでDB書き込みチェック
       {
         var config = new PRIVARA.OrderController.DB.Config.ConfigTableAdapter() {};
         config.Load();
