@@ -33,8 +33,8 @@ namespace PRIVARA.OrderController.PrinterInterface.Orders
     {
       // -100 and -1 are the only results handled here; any other value leaves the order's
       // sub-status as it is.
-      var newPrinterID = PrinterSelector.Select(_printerID, _order);
-      switch (newPrinterID)
+      var selectResult = PrinterSelector.Select(_printerID, _order);
+      switch (selectResult)
       {
         case -100: // 有効なプリンタが見つからない
           _DB.UpdateOrderSubStatus(_order.OrderID, OrderSubStat.Error);
