@@ -497,9 +497,7 @@ namespace PRIVARA.OrderController.Imaging
                 ClipGeometry = new RectangleGeometry(new Rect(0, 0, logicalRenderingSize.Width, logicalRenderingSize.Height))
             };
 
-           var renderistImage = new ComposableImage(group, renderingSize, dpi);
-
-            return renderistImage;
+            return new ComposableImage(group, renderingSize, dpi);
         }
     }
 }
