@@ -91,16 +91,17 @@ namespace PRIVARA.OrderController.PrinterInterface.Marshalling
 		}
 
 		/// <summary>
-		/// Maps stored quality to the app value: 1 to 1, 2 to 2, 3 to 4, and anything else to 0.
+		/// Maps stored quality to the app value: Standard (1) to Normal (1), Quality (2) to High (2),
+		/// Fast (3) to Low (4), and anything else to Undefined (0).
 		/// </summary>
 		long GetAppPrintQuality( long in_dbQuality )
 		{
 			switch( in_dbQuality )
 			{
-				case 1:		return 1;
-				case 2:		return 2;
-				case 3:		return 4;
-				default:	return 0;
+				case (long)PRIVARA.OrderController.DB.DBValue.PrintQuality.Standard:	return (long)Printer.PrintQualities.Normal;
+				case (long)PRIVARA.OrderController.DB.DBValue.PrintQuality.Quality:	return (long)Printer.PrintQualities.High;
+				case (long)PRIVARA.OrderController.DB.DBValue.PrintQuality.Fast:		return (long)Printer.PrintQualities.Low;
+				default:	return (long)Printer.PrintQualities.Undefined;
 			}
 		}
 	} // class
