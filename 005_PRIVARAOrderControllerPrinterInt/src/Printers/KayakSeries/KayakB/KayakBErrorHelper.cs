@@ -82,11 +82,11 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries.KayakB
 
         private bool IsThirdPartyInkError(int in_eventID)
         {
-            return in_eventID == 2350;
+            return in_eventID == (int)PRIVARAEventID.PRIVARAEventID_Ink_IrregularCartridge_Error;
         }
         private bool IsThirdPartyInkAttention(int in_eventID)
         {
-            return in_eventID == 2351;
+            return in_eventID == (int)PRIVARAEventID.PRIVARAEventID_UrgeReplace_RegularCartridge;
         }
         // 優先順位
         // ①Iconが決まるもの
