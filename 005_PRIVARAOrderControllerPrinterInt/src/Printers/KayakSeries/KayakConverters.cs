@@ -31,18 +31,18 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 		/// <summary>print job event to job progress.</summary>
 		/// <param name="in_eProgressKind">system progress flags.</param>
 		/// <returns>progress.</returns>
-		public static Progress SysProgressToAppProgress(int in_eProgressKind/*KayakSeries.Header.Enum.PRIVARAListenerProgressKind*/)
+		public static Progress SysProgressToAppProgress(int in_eProgressKind/*KayakSeries.Header.Enum.EMLCCompleteEventType*/)
 		{
 			// Codes not listed here, including 2, 5 and 8, map to Unknown.
 			switch (in_eProgressKind)
 			{
-				case 0:/*SENT_PAGE*/ return Progress.SentPage;
-				case 1:/*PRINTED_PAGE*/ return Progress.PrintedPage;
-				case 3:/*PRINTED_TASK*/ return Progress.PrintedTask;
-				case 4:/*CANCELED_PAGE*/ return Progress.CanceledPage;
-				case 6:/*CANCELED_TASK*/ return Progress.CanceledTask;
-				case 7:/*ABORT_PAGE*/ return Progress.AbortPage;
-				case 9:/*ABORT_TASK*/ return Progress.AbortTask;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_Send: return Progress.SentPage;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_PrintedPage: return Progress.PrintedPage;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_PrintedTask: return Progress.PrintedTask;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_CanceledPage: return Progress.CanceledPage;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_CanceledTask: return Progress.CanceledTask;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_AbnormalTerminatedPage: return Progress.AbortPage;
+				case (int)Header.Enum.EMLCCompleteEventType.EMLCCompleteEventType_AbnormalTerminatedTask: return Progress.AbortTask;
 				default: return Progress.Unknown;
 			}
 		}
