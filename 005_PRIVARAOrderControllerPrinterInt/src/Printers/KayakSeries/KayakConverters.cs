@@ -167,18 +167,18 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 		{
 			var sys = ((KayakSeries.Header.Struct.SEMLLEDMediaProperty)in_MediaProperty).stMediaProperty;
 
-			// Entries with paper kind -2 are dropped; AppSurfaceToSysSurface returns the same
-			// value (0xfffffffe) when nothing matches. Duplicate app surfaces keep only the first
+			// Entries with paper kind PRIVARAPaperKind_Unknown (-2) are dropped; AppSurfaceToSysSurface
+			// returns the same value when nothing matches. Duplicate app surfaces keep only the first
 			// entry, and the result is sorted by app surface.
 			var dest =
-				(from p1 in sys.Where(p1 => p1.ePaperKind != -2)
+				(from p1 in sys.Where(p1 => p1.ePaperKind != (int)Header.Enum.PRIVARAPaperKind.PRIVARAPaperKind_Unknown)
 				 select new Printer.SupportedInfo
 				 {
 					 AppSurface = SysSurfaceToAppSurface(p1.ePaperKind, in_Papers),
 					 SysSurface = p1.ePaperKind,
-					 Qualities = (((p1.eSupprotInfo & 0x0000000000000001) == 0 ? 0 : PrintQualities.Normal)
-					 			| ((p1.eSupprotInfo & 0x0000000000000002) != 0 ? PrintQualities.High : 0)),
-					 BackPrint = (p1.eSupprotInfo & 0x0000000100000000) != 0,
+					 Qualities = (((p1.eSupprotInfo & (long)Header.Enum.PRIVARAMediaSupport.PRIVARAMediaSupport_NormalQuality) == 0 ? 0 : PrintQualities.Normal)
+					 			| ((p1.eSupprotInfo & (long)Header.Enum.PRIVARAMediaSupport.PRIVARAMediaSupport_HighQuality) != 0 ? PrintQualities.High : 0)),
+					 BackPrint = (p1.eSupprotInfo & (long)Header.Enum.PRIVARAMediaSupport.PRIVARAMediaSupport_BackPrint) != 0,
 					 SurfaceName = in_Papers.Where(p => p.SysSurface == p1.ePaperKind).Select(p => p.SurfaceName).FirstOrDefault(),
 				 }).GroupBy(p2 => p2.AppSurface, p3 => p3).Select(p4 => p4.FirstOrDefault()).OrderBy(p5 => p5.AppSurface);
 
@@ -207,7 +207,7 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
 		public static int AppSurfaceToSysSurface(long in_appSurface, Printer.SupportedInfo[] in_sysSupportedInfo)
 		{
 			var candidates = in_sysSupportedInfo.Where(i1 => i1.AppSurface == in_appSurface).Select(i2 => i2.SysSurface);
-			if (candidates.Count() == 0) return unchecked((int)0xfffffffe);
+			if (candidates.Count() == 0) return (int)Header.Enum.PRIVARAPaperKind.PRIVARAPaperKind_Unknown;
 			return (int)candidates.First();
 		}
 
