@@ -35,10 +35,10 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC.SDK
 
         private Error SetDataInfEx( DataInf in_inf, IDictionary<int, Data<int>> in_infEx )
         {
-            // Returns -1 as an error when extended items cannot be read, without writing any of
-            // them.
+            // Returns FunctionNotSupported (-1) when extended items cannot be read, without writing
+            // any of them.
             if ( !_ext.IsGetDataOfExtendedItemSupported )
-                return unchecked((Error)(-1));
+                return Error.FunctionNotSupported;
 
             // Items are written in this order because later items can depend on earlier ones. IDs
             // not listed here follow afterwards in dictionary order.
