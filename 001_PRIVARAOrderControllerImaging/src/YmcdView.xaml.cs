@@ -245,35 +245,38 @@ namespace PRIVARA.OrderController.Imaging
             else
                 sign = -1;
 
-            // A step of zero makes % throw. A value that is a multiple of the step moves by one
-            // step. Any other value snaps to the next multiple in the click direction, so the
-            // offset is not kept.
-            if(oldVal % step == 0)            
-                oldVal = oldVal + (step * sign);
+            // No bounds are applied here. The result goes straight to the property setter.
+            proInfo.SetValue(src.Parameter.Ymcd, StepValue(oldVal, step, sign), null);
+        }
+
+        /// <summary>
+        /// A step of zero makes % throw. A value that is a multiple of the step moves by in_sign
+        /// steps. Any other value snaps to the next multiple in the direction of in_sign (down when
+        /// in_sign is 0), so the offset is not kept.
+        /// </summary>
+        public static int StepValue(int in_value, int in_step, int in_sign)
+        {
+            if(in_value % in_step == 0)
+                return in_value + (in_step * in_sign);
+
+            // With a step of 5, 7 goes up to 10 or down to 5, and -7 goes up to -5 or down to
+            // -10. C# % keeps the sign of the dividend, so -7 % 5 is -2; hence Math.Abs and
+            // the separate negative branch.
+            var tempStep = Math.Abs(in_value % in_step);
+            if(in_value > 0)
+            {
+                if(in_sign > 0)
+                    return in_value + (in_step - tempStep);
+                else
+                    return in_value - tempStep;
+            }
             else
             {
-                // With a step of 5, 7 goes up to 10 or down to 5, and -7 goes up to -5 or down to
-                // -10. C# % keeps the sign of the dividend, so -7 % 5 is -2; hence Math.Abs and
-                // the separate negative branch.
-                var tempVal = oldVal;
-                var tempStep = Math.Abs(tempVal % step);
-                if(tempVal > 0)
-                {
-                    if(sign > 0)
-                        oldVal = oldVal + (step - tempStep);
-                    else
-                        oldVal = oldVal - tempStep;
-                }
+                if(in_sign > 0)
+                    return in_value + tempStep;
                 else
-                {
-                    if(sign > 0)
-                        oldVal = oldVal + tempStep;
-                    else
-                        oldVal = oldVal - (step - tempStep);
-                }
+                    return in_value - (in_step - tempStep);
             }
-            // No bounds are applied here. The result goes straight to the property setter.
-            proInfo.SetValue(src.Parameter.Ymcd, oldVal, null);
         }
 
 

@@ -652,24 +652,7 @@ namespace PRIVARA.OrderController.Judgement
                 // With offset 5 and flag +1, 7 becomes 10 and 10 becomes 15. With flag -1, 7
                 // becomes 5 and 10 becomes 5. Keys 0 and 2 leave flag at 0: an aligned value stays
                 // as it is and an unaligned one drops to the multiple below.
-                if (value % offset == 0)
-                {
-                    // 整数
-                    value = value + offset * flag;
-                }
-                else if (flag > 0)
-                {
-                    // 增量
-                    value = value - ((value % offset) + offset) % offset + offset * flag;
-                }
-                else
-                {
-                    // 减量
-                    value = value - ((value % offset) + offset) % offset;
-
-                }
-
-                prop.SetValue(ImageSourceController.Parameter.Ymcd, value, null);
+                prop.SetValue(ImageSourceController.Parameter.Ymcd, YmcdView.StepValue(value, offset, flag), null);
 
             }
             else

@@ -637,19 +637,7 @@ namespace PRIVARA.OrderController.Judgement
                 // off-grid value first moves down to the grid instead of taking a full step. Keys
                 // 0 and 2 leave the multiplier at 0, so they only snap an off-grid value down and
                 // move nothing else.
-                if ((current % stepDefault) == 0) //如果step设置为2 那么输入的count就会已2来做加减 
-                {
-                    current += stepDefault * multiplier;
-                }
-                else if (multiplier > 0)
-                {
-                    current = current - ((current % stepDefault) + stepDefault) % stepDefault + stepDefault * multiplier;
-                }
-                else
-                {
-                    current = current - ((current % stepDefault) + stepDefault) % stepDefault;
-                }
-                prop.SetValue(ImageSourceController.Parameter.Ymcd, current, null);
+                prop.SetValue(ImageSourceController.Parameter.Ymcd, YmcdView.StepValue(current, stepDefault, multiplier), null);
                 return;
             }
             // Digits append on the right, so typing 1 then 2 on a count of 0 gives 12. A digit

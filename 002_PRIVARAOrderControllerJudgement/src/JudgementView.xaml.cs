@@ -383,20 +383,7 @@ namespace PRIVARA.OrderController.Judgement
                 // Off-step values are first snapped to the step grid. For example, with step 5 and
                 // value 7: plus gives 7 - 2 + 5 = 10, and minus gives 7 - 2 = 5. From an aligned
                 // 10, plus gives 15 and minus gives 5.
-                if (value % step == 0)
-                {
-                    value = value + (step * sign);
-                }
-                else if (sign > 0)
-                {
-                    value = value - ((value % step) + step) % step + (step * sign);
-                }
-                else
-                {
-                    value = value - ((value % step) + step) % step;
-                }
-
-                property.SetValue(ImageSourceController.Parameter.Ymcd, value, null);
+                property.SetValue(ImageSourceController.Parameter.Ymcd, YmcdView.StepValue(value, step, sign), null);
             }
             else
             {
