@@ -819,28 +819,17 @@ namespace PRIVARA.OrderController.DB
 
                 using (StreamReader reader = new StreamReader(fileName, Encoding.Default))
                 {
-                    bool skip = false;
                     while (!reader.EndOfStream)
                     {
                         string sql = reader.ReadLine();
 
                         if (sql.StartsWith("--") || sql.Equals(string.Empty))
                         {
-                            skip = false;
                             continue;
                         }
 
-                        skip = false;
-                        if (!skip)
-                        {
-                            if (excludeTable == null || !sql.Contains(excludeTable))
-                            {
-                                // スキップ処理なし
-                                skip = true;
-                            }
-                        }
-
-                        if (skip)
+                        // スキップ処理なし: each line that does not name the excluded table runs.
+                        if (excludeTable == null || !sql.Contains(excludeTable))
                         {
                             if (!ExecNonQuery(sql))
                             {
