@@ -91,40 +91,40 @@ namespace PRIVARA.OrderController
                     // 画像読み込み
                     using (Image orgImage = System.Drawing.Image.FromStream(stream, false, false))
                     {
-                    Image orgFile = orgImage;
+                        Image orgFile = orgImage;
 
-                    // プロパティリストの取得
-                    int[] propList = orgFile.PropertyIdList;
+                        // プロパティリストの取得
+                        int[] propList = orgFile.PropertyIdList;
 
-                    // 解像度の取得
-                    _width = (uint)orgFile.Width;
-                    // Size and resolution are taken before the tag parsers run, so they survive a
-                    // parser that throws.
-                    _height = (uint)orgFile.Height;
-                    // Adding 0.5 before the truncating cast rounds to the nearest whole dpi; for
-                    // example, 71.6 becomes 72 and 72.4 becomes 72.
-                    _dpiX = (uint)(orgFile.HorizontalResolution + 0.5);
-                    _dpiY = (uint)(orgFile.VerticalResolution + 0.5);
+                        // 解像度の取得
+                        _width = (uint)orgFile.Width;
+                        // Size and resolution are taken before the tag parsers run, so they survive a
+                        // parser that throws.
+                        _height = (uint)orgFile.Height;
+                        // Adding 0.5 before the truncating cast rounds to the nearest whole dpi; for
+                        // example, 71.6 becomes 72 and 72.4 becomes 72.
+                        _dpiX = (uint)(orgFile.HorizontalResolution + 0.5);
+                        _dpiY = (uint)(orgFile.VerticalResolution + 0.5);
 
-                    // 画像情報読み込み
-                    ParseCameraModel(ref orgFile, ref propList);
-                    // Each parser fills its field only when the tag exists with the expected EXIF
-                    // type (2 ASCII, 3 SHORT, 5 RATIONAL); a tag of any other type is ignored. The
-                    // first exception skips every later parser, so a zero denominator in FNumber
-                    // also leaves focal length, ISO, orientation, exposure, colour space and date
-                    // unset.
-                    ParseLensModel(ref orgFile, ref propList);
-                    ParseSoftware(ref orgFile, ref propList);
-                    ParseLensAperture(ref orgFile, ref propList);
-                    ParseFocalLength(ref orgFile, ref propList);
-                    ParseFocalLengthIn35mmFilm(ref orgFile, ref propList);
-                    ParseIsoSpeed(ref orgFile, ref propList);
-                    ParseOrientaion(ref orgFile, ref propList);
-                    ParseExposureTime(ref orgFile, ref propList);
-                    ParseColorRepresentation(ref orgFile, ref propList);
-                    // Because the date is parsed last, a date string that fails to parse loses no
-                    // other field.
-                    ParseDateTimeOriginal(ref orgFile, ref propList);
+                        // 画像情報読み込み
+                        ParseCameraModel(ref orgFile, ref propList);
+                        // Each parser fills its field only when the tag exists with the expected EXIF
+                        // type (2 ASCII, 3 SHORT, 5 RATIONAL); a tag of any other type is ignored. The
+                        // first exception skips every later parser, so a zero denominator in FNumber
+                        // also leaves focal length, ISO, orientation, exposure, colour space and date
+                        // unset.
+                        ParseLensModel(ref orgFile, ref propList);
+                        ParseSoftware(ref orgFile, ref propList);
+                        ParseLensAperture(ref orgFile, ref propList);
+                        ParseFocalLength(ref orgFile, ref propList);
+                        ParseFocalLengthIn35mmFilm(ref orgFile, ref propList);
+                        ParseIsoSpeed(ref orgFile, ref propList);
+                        ParseOrientaion(ref orgFile, ref propList);
+                        ParseExposureTime(ref orgFile, ref propList);
+                        ParseColorRepresentation(ref orgFile, ref propList);
+                        // Because the date is parsed last, a date string that fails to parse loses no
+                        // other field.
+                        ParseDateTimeOriginal(ref orgFile, ref propList);
                     }
                 }
             }

@@ -522,38 +522,38 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.PIC
 			{
 				try
 				{
-				var param = (PicPrintParameter)in_Param;
-				var component = this._printers[in_printerID];
-				var configurator = component.PrinterConfigurator;
-				byte[] devMode;
-				lock (configurator)
-				{
-					configurator.CurrentPrintSetting = param.PrintDataInf;
-					devMode = configurator.CurrentDevMode;
-				}
-				var id = new Tuple<long, long>(in_printerID, in_taskID);
+					var param = (PicPrintParameter)in_Param;
+					var component = this._printers[in_printerID];
+					var configurator = component.PrinterConfigurator;
+					byte[] devMode;
+					lock (configurator)
+					{
+						configurator.CurrentPrintSetting = param.PrintDataInf;
+						devMode = configurator.CurrentDevMode;
+					}
+					var id = new Tuple<long, long>(in_printerID, in_taskID);
 
-				// 指定コピー回数分印刷する
-				for (int copyIndex = 0; copyIndex < in_Param.Copies && !this._canceledTasks.Contains(id); copyIndex++)
-				{
-					// Copy numbers are 1-based. With 3 copies the jobs are named
-					// OrderController_<order>_<image>_1 to _3.
-					var job = (int)(copyIndex + 1);
-					var name = string.Format("{0}_{1}_{2}_{3}", JOB_NAME_PREFIX, param.OrderID, param.ImageNo, job);
+					// 指定コピー回数分印刷する
+					for (int copyIndex = 0; copyIndex < in_Param.Copies && !this._canceledTasks.Contains(id); copyIndex++)
+					{
+						// Copy numbers are 1-based. With 3 copies the jobs are named
+						// OrderController_<order>_<image>_1 to _3.
+						var job = (int)(copyIndex + 1);
+						var name = string.Format("{0}_{1}_{2}_{3}", JOB_NAME_PREFIX, param.OrderID, param.ImageNo, job);
 					
-					var systemJobInfo = component.PrintQueue.AddJobGDI(name, in_Param.Path, devMode);
-					// A null job ends the remaining copies. The file is still added to the
-					// container below.
-					if (systemJobInfo == null) break;
+						var systemJobInfo = component.PrintQueue.AddJobGDI(name, in_Param.Path, devMode);
+						// A null job ends the remaining copies. The file is still added to the
+						// container below.
+						if (systemJobInfo == null) break;
 					
-					// ジョブ添字管理クラスに印刷タスクを通知する
-					component.JobManager.Add(in_taskID, pageID, job, in_Param.Copies, systemJobInfo.JobIdentifier, systemJobInfo.Name);
-					// ジョブの進捗管理するため、最終ジョブを記憶する
-					component.PrintJob = systemJobInfo;
-				}
+						// ジョブ添字管理クラスに印刷タスクを通知する
+						component.JobManager.Add(in_taskID, pageID, job, in_Param.Copies, systemJobInfo.JobIdentifier, systemJobInfo.Name);
+						// ジョブの進捗管理するため、最終ジョブを記憶する
+						component.PrintJob = systemJobInfo;
+					}
 
-				// 出力対象ファイルを格納する
-				this._fileContainer.Add(in_printerID, in_taskID, pageID, param.Copies, param.Path);
+					// 出力対象ファイルを格納する
+					this._fileContainer.Add(in_printerID, in_taskID, pageID, param.Copies, param.Path);
 				}
 				catch (Exception ex)
 				{
