@@ -56,11 +56,13 @@ namespace OrderController.Tests
                 handler.AcceptRequest(1, 10);
                 Assert.Null(handler.Get(ErrorState.Occurred).Single().ButtonReply);
 
+                Assert.True(handler.Exists(ErrorLevel.Error));
+                Assert.False(handler.Exists(ErrorLevel.FatalError));
                 handler.Release(1, 10);
                 Assert.Single(handler.Get(ErrorState.Released));
                 Assert.Empty(handler.Get(ErrorState.Occurred, ErrorState.Replied, ErrorState.Requested));
-                Assert.True(handler.Exists(ErrorLevel.Error));
-                Assert.False(handler.Exists(ErrorLevel.FatalError));
+                // A released error is resolved: closing asks about unresolved errors only.
+                Assert.False(handler.Exists());
 
                 handler.Cleanup();
                 Assert.False(handler.Exists());

@@ -353,8 +353,8 @@ namespace PRIVARA.OrderController.ErrorHandling
     /// <returns></returns>
     public bool Exists(params ErrorLevel[] in_level)
     {
-      // Loads every error in every state, released ones included, so released errors also count.
-      var errors = Get();
+      // Released errors are resolved, so only the errors still in hand count.
+      var errors = Get(ErrorState.Occurred, ErrorState.Replied, ErrorState.Requested);
       if (in_level != null && 0 < in_level.Length)
       {
         return errors.Any(i => in_level.Any(s => s == i.ErrorLevel));
