@@ -184,6 +184,18 @@ namespace OrderController.Tests
                 Assert.Equal(0L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 520"));
                 Assert.Equal(0L, test.Scalar("select IMAGE_STATUS_ID from T_IMAGE where ORDER_ID = @p1", divided));
                 Assert.Null(db.Execute("needs_to_apply_child", parent, parent));
+
+                // A page that holds only the first of an order's images still passes on all of them.
+                long partial = NewOrder(test, (long)DBValue.OrderStat.Processing, true);
+                long partialChild = NewOrder(test, (long)DBValue.OrderStat.Processing, true, partial);
+                AddImage(test, partial, 1, 600);
+                AddImage(test, partial, 2, 601);
+                AddImage(test, partialChild, 1, 610, (long)DBValue.ImagePrintType.Disabled);
+                AddImage(test, partialChild, 2, 611, (long)DBValue.ImagePrintType.Disabled);
+                Assert.True((bool)db.Execute("commit_judgement", CommitParam(1, partial, 600, 1)));
+                Assert.True((bool)db.Execute("commit_judgement", CommitParam(2, partial, 601, 1)));
+                ApplyToChildOrder(Controller(1), partial);
+                Assert.Equal(3L, test.Scalar("select CYAN from T_COLOR_CORRECTION where CORRECTION_ID = 611"));
             }
         }
 

@@ -128,9 +128,9 @@ namespace PRIVARA.OrderController.Judgement
             _db.BeginTransaction();
             try
             {
-                // Image numbers run from 1 to the number of loaded images, so the parent and child
-                // are expected to share that numbering.
-                for (var imgNo = 1; imgNo <= _countParPage.Sum(); imgNo++)
+                // Image numbers run from 1 until the parent has no image of that number; the
+                // parent and child share that numbering.
+                for (var imgNo = 1; ; imgNo++)
                 {
                     var parentImg = _db.Execute(JudgementSQL.get_parent_params.ToString(),
                                                 imgNo, orderID) as DataView;
