@@ -1093,22 +1093,20 @@ namespace PRIVARA.OrderController.DB.Config
 
             //フロントプリントフォーマット
             char[] delim = new char[] { ',' };
-            // Only filled when the list is empty, so calling Load again neither duplicates nor
-            // refreshes these entries. Each stored value is split into name and format.
-            if (_FrontPrintList.Count == 0)
+            // Rebuilt from the rows each time, as the other lists. Each stored value is split into
+            // name and format.
+            _FrontPrintList.Clear();
+            // The keys are sorted as text, so a 10th entry sorts before the 2nd. AddFrontPrint
+            // then renumbers the entries in that order.
+            foreach (string pf in (from dr in rows.Cast<DataRow>()
+                                   where dr[0].ToString().StartsWith(this.GetPropSym(o => o.FrontPrintList))
+                                   orderby dr[0]
+                                   select dr[1].ToString()).ToArray())
             {
-                // The keys are sorted as text, so a 10th entry sorts before the 2nd. AddFrontPrint
-                // then renumbers the entries in that order.
-                foreach (string pf in (from dr in rows.Cast<DataRow>()
-                                       where dr[0].ToString().StartsWith(this.GetPropSym(o => o.FrontPrintList))
-                                       orderby dr[0]
-                                       select dr[1].ToString()).ToArray())
-                {
-                    string[] items = pf.Split(delim);
-                    // A value with more than one comma keeps only its first two parts.
-                    if (items.Length >= 2)
-                        AddFrontPrint(items[0], items[1]);
-                }
+                string[] items = pf.Split(delim);
+                // A value with more than one comma keeps only its first two parts.
+                if (items.Length >= 2)
+                    AddFrontPrint(items[0], items[1]);
             }
 
             #region FrontPrint表示設定
