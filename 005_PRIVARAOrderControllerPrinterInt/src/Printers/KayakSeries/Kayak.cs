@@ -129,16 +129,17 @@ namespace PRIVARA.OrderController.PrinterInterface.Printers.KayakSeries
         /// <returns>The result of finalize.</returns>
         public override int Finalize()
         {
-            // Teardown clears delegates before Terminate, so callbacks arriving during shutdown
-            // find null delegates and only log a warning or do nothing.
+            // Teardown clears the app's delegates before Terminate, so callbacks arriving during
+            // shutdown find null delegates and only log a warning or do nothing. The callbacks
+            // the SDK holds stay referenced until Terminate has returned.
             _Container.Dispose();
-            _ProgressCallback = null;
-            _StateChangeCallback = null;
-            _EventCallback = null;
             _ProgressDelegate = null;
             _StateChangeDelegate = null;
             _ErrorNotifyDelegate = null;
             int result = _SDK.Terminate();
+            _ProgressCallback = null;
+            _StateChangeCallback = null;
+            _EventCallback = null;
             _SDK.FreeLibrary();
             return result;
         }
